@@ -1,0 +1,112 @@
+using MELVILIA.AIS.Constants;
+using MELVILIA.AIS.WebService.IntegraService;
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Text;
+
+namespace MELVILIA.AIS.ISProcessor
+{
+    public sealed class AisSender : AisSenderBase
+    {
+        private integrationServiceClient _srvClient;
+
+        public AisSender(string endPoint)
+        {
+            // MTOM encoding with UTF-8 without BOM; the same timeout from GeneralConstants applies
+            // to both sending and receiving.
+            var basicBinding = new BasicHttpBinding
+            {
+                MessageEncoding = WSMessageEncoding.Mtom,
+                TextEncoding = new UTF8Encoding(false),
+                SendTimeout = TimeSpan.FromSeconds(GeneralConstants.AisTimeOutSec),
+                ReceiveTimeout = TimeSpan.FromSeconds(GeneralConstants.AisTimeOutSec),
+            };
+            EndpointAddress address = new EndpointAddress(endPoint);
+            _srvClient = new integrationServiceClient(basicBinding, address);
+        }
+
+        public packageRegSystemResponse Send_RegistrationOrganization(
+            string sysId, string orgName, string unp, string unpf, out string rqTs, out string rqId)
+        {
+            packageRegSystemRequest requestPackage = Create_packageRegSystemRequest(sysId, orgName, unp, unpf);
+            // These out values are read before SendRequest, which resets dateoftransmission, so
+            // rqTs can differ from the stored transmission time.
+            rqTs = requestPackage.dateoftransmission;
+            rqId = requestPackage.idpackage;
+            packageRegSystemResponse responsePackage = SendRequest(ref requestPackage, _srvClient.RegistrationOrganization, null, null, null, null);
+            return responsePackage;
+        }
+
+        public saveInventoryResponse Send_AcceptanceInventory(
+           string extSysId, byte[] docInBytes, byte[] sigBase64, DateTime signTs, string signName, string signPos,
+           int? psoId, int? psxId, List<int> sentElmIds, out Guid requestId)
+        {
+            saveInventoryRequest requestPackage = CreateBaseRequest<saveInventoryRequest>(
+                PackageType.SaveInventory, "Отправка приёмо-сдаточной описи");
+            requestPackage.PackageBody = new saveInventoryRequestBody
+            {
+                System = GetSenderSystemBlock(extSysId),
+            };
+            // requestId is taken from the package's own id, so the stored record's PacketIdPSO
+            // equals its PacketId for an acceptance inventory.
+            requestId = Guid.Parse(requestPackage.idpackage);
+            requestPackage.PackageBody.Inventory = new inventory
+            {
+                Document = docInBytes,
+                Signature = sigBase64,
+                SignatureTime = ToPacketTs(signTs),
+                EmployeeSubmittingDocuments = new employeeSubmittingDocuments
+                {
+                    Name = signName,
+                    Position = signPos,
+                },
+            };
+
+            saveInventoryResponse responsePackage = SendRequest(
+                ref requestPackage, _srvClient.SaveAcceptanceInventory, requestId, psoId, psxId, sentElmIds);
+            return responsePackage;
+        }
+
+        public innerInventoryResponse Send_InnerInventory(
+            string externalSysId, innerInventory[] innInvs, Guid psoRequestId, int? psoId, int? psxId, List<int> sentElmIds)
+        {
+            innerInventoryRequest requestPackage = CreateBaseRequest<innerInventoryRequest>(
+                PackageType.InnerInventory, "Отправка внутренней описи");
+            requestPackage.PackageBody = new innerInventoryRequestBody
+            {
+                System = GetSenderSystemBlock(externalSysId),
+                InnerInventories = innInvs
+            };
+            innerInventoryResponse responsePackage = SendRequest(
+                ref requestPackage, _srvClient.SaveInnerInventory, psoRequestId, psoId, psxId, sentElmIds);
+            return responsePackage;
+        }
+
+        public inventoryTransferCompletedResponse Send_InventoriesTransferCompleted(
+           string externalSysId, long[] inventoriesIds, Guid psoRequestId, int? psoId, int? psxId)
+        {
+            inventoryTransferCompletedRequest requestPackage = CreateBaseRequest<inventoryTransferCompletedRequest>(
+                PackageType.InvTransferCompleted, "Установка признака окончания передачи");
+            requestPackage.PackageBody = new inventoryTransferCompletedRequestBody
+            {
+                System = GetSenderSystemBlock(externalSysId),
+                CompletedInventory = inventoriesIds,
+            };
+            // No element ids are passed, so transfer-completed and status packages are never
+            // linked to sent elements.
+            inventoryTransferCompletedResponse responsePackage = SendRequest(
+                ref requestPackage, _srvClient.InvTransferCompleted, psoRequestId, psoId, psxId, null);
+            return responsePackage;
+        }
+
+        public getInventoryStatusResponse Send_GetAcceptanceInventoryStatus(
+            string externalSysId, long inventoryId, Guid? psoRequestId, int? psoId, int? psxId)
+        {
+            getInventoryStatusRequest requestPackage = Create_getInventoryStatusRequest(externalSysId, inventoryId);
+            getInventoryStatusResponse responsePackage = SendRequest(
+                ref requestPackage, _srvClient.GetInventoryStatus, psoRequestId, psoId, psxId, null);
+            return responsePackage;
+        }
+    }
+}

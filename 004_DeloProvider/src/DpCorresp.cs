@@ -1,0 +1,46 @@
+using System;
+
+namespace DeloProvider
+{
+    /// <summary>
+    /// Карточка корреспондента
+    /// </summary>
+    public sealed class DpCorresp
+    {
+        private string _SignerFIO;
+        internal DpCorresp() { }
+        /// <summary>
+        /// Информация об организации
+        /// </summary>
+        public DpOrganiz Organiz { get; internal set; }
+        /// <summary>
+        /// Подписавший
+        /// </summary>
+        public string SignerFIO
+        {
+            get { return _SignerFIO; }
+            internal set
+            {
+                _SignerFIO = value;
+                // Same splitting as in DpAuthor: the first word becomes the surname and the second
+                // word the name. Any further words are ignored, and a blank value leaves both
+                // fields unchanged.
+                var fio = _SignerFIO.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+
+                if (fio.Length >= 1)
+                    SignerFaml = fio[0];
+
+                if (fio.Length > 1)
+                    SignerName = fio[1];
+            }
+        }
+        /// <summary>
+        /// Фамилия подписавшего
+        /// </summary>
+        public string SignerFaml { get; internal set; }
+        /// <summary>
+        /// Имя и отчество подписавшего
+        /// </summary>
+        public string SignerName { get; internal set; }
+    }
+}

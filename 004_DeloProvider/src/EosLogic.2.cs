@@ -1,0 +1,86 @@
+using DeloProvider.Models;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using EApi;
+using EdExtensions;
+using Microsoft.CSharp.RuntimeBinder;
+using Newtonsoft.Json;
+
+using DeloProvider.Helper;
+using DeloProvider.ProcessManagement;
+using System.Net.Http.Headers;
+using System.Net.Http;
+using System.Security.Cryptography;
+
+using static HeadWrapper.HeadLink;
+
+namespace DeloProvider
+{
+    [Obsolete("use provider")]
+    public static class EosLogic
+    {
+        #region Группа методов, которые касаются получения
+        /// <summary>
+        /// Returns one CardModel per card in UserInfo.Card that grants every right in rights. With
+        /// no rights passed, every card is returned. Rights are read from the card's indexer by
+        /// their enum name.
+        /// </summary>
+        public static List<CardModel> GetCardList(params CardPermission[] rights)
+        {
+            var list = new List<CardModel>();
+            foreach (dynamic item in UserInfo.Card)
+            {
+                UserCard card = (UserCard)item;
+
+                bool flag = true;
+                foreach (var right in rights)
+                {
+                    // The flag stays false once any right fails, but the loop keeps checking the
+                    // remaining rights.
+                    if (!(bool)Convert.ToBoolean(card[right.ToString()]))
+                    {
+                        flag = false;
+                    }
+
+                }
+                if (flag)
+                {
+                    list.Add(new CardModel(card.CardIndex));
+                }
+            }
+
+            return list;
+        }
+
+        public static object GetRc(int isn)
+        {
+            // Looks up a registration record by matching Rc.ISN to isn and returns the first item.
+            var result = ApiQueries.GetFirstItem(
+                new Dictionary<string, string>
+                {
+                    { "Rc.ISN", isn.ToString() }
+                });
+
+            return result;
+        }
+
+        /// <summary>
+        /// Contains no await, so the query runs synchronously and the task returns already
+        /// completed.
+        /// </summary>
+        public static async Task<object> GetRcAsync(int isn)
+        {
+            var result = ApiQueries.GetFirstItem(
+                new Dictionary<string, string>
+                {
+                    { "Rc.ISN", isn.ToString() }
+                });
+
+            return result;
+        }
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace DeloProvider
+{
+    public sealed partial class GrafProvider
+    {
+    }
+}
