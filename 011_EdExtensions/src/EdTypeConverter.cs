@@ -8,7 +8,7 @@ namespace EdExtensions
         /// Returns default(T) for null or DBNull; only InvalidCastException is swallowed, so
         /// FormatException or OverflowException from ChangeType still propagate.
         /// </summary>
-        public static T TryConvertTo<T>(object? source)
+        public static T TryConvertTo<T>(this object? source)
         {
             if (source == DBNull.Value)
                 return default(T);
@@ -22,7 +22,7 @@ namespace EdExtensions
 
             try
             {
-                return (T)Convert.ChangeType(source, typeof(T));
+                return (T)Convert.ChangeType(source, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
             }
             catch (InvalidCastException)
             {
@@ -45,7 +45,7 @@ namespace EdExtensions
                 return (T)source!;
 
 
-            return (T)Convert.ChangeType(d, typeof(T));
+            return (T)Convert.ChangeType(d, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
 
         public static string? EmpStrToNull(object? source)

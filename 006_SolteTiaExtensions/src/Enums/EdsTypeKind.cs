@@ -1,0 +1,9 @@
+namespace SolteTia.Enums
+{
+    /// <summary>
+    /// Тип электронной подписи файла.
+    /// </summary>
+    public enum EdsTypeKind
+    {
+    }
+}
