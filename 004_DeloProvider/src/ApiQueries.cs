@@ -35,7 +35,7 @@ namespace DeloProvider
             }
         }
 
-        public static object GetFirstItem(Dictionary<string, string> parameters)
+        public static dynamic GetFirstItem(Dictionary<string, string> parameters)
         {
             try
             {
@@ -86,7 +86,7 @@ namespace DeloProvider
                 // Unlike GetFirstItem, an error code from the API is raised as an exception
                 // instead of giving an empty list.
                 if (result.ErrCode != 0)
-                    throw new EosException(result.ErrCode, result.ErrText);
+                    throw new BrirariaException(result.ErrCode, result.ErrText);
                 
                 for (int i = 0; i < result.Count; i++)
                 {

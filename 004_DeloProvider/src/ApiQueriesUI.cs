@@ -64,7 +64,7 @@ namespace DeloProvider
         public static OrganizModel SelectOrganiz()
         {
             OrganizModel organiz = null;
-            Organiz o = SelectOne<Organiz>(ItemTypeKind.Instance);
+            Organiz o = SelectOne<Organiz>(ItemTypeKind.Leaf);
             if (o != null)
             {
                 dynamic superior = null;

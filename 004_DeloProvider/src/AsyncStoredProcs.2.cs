@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Data;
 using System.Data.Common;
-using HeadWrapper;
+using static DeloProvider.HeadWrapper;
 
 namespace DeloProvider
 {

@@ -19,26 +19,26 @@ namespace DeloProvider
 				var proc = HeadWrapper.HeadLink.GetProc("save_citizen_web");
 				// Parameters are appended in the procedure's parameter order, so a new parameter
 				// must be inserted at its matching position, not just added at the end.
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aOper", ADODB.DataTypeEnum.adVarChar, 3, aOper, ADODB.ParameterDirectionEnum.adParamInputOutput));
+				proc.Parameters.Append(PG.Get(proc, "aOper", ADODB.DataTypeEnum.adVarChar, 3, aOper, ADODB.ParameterDirectionEnum.adParamInputOutput));
 				// aIsn starts at 0 and is input-output; the procedure writes the record's assigned
 				// number back into it.
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aIsn", ADODB.DataTypeEnum.adInteger, 4, aIsn, ADODB.ParameterDirectionEnum.adParamInputOutput));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aSurname", ADODB.DataTypeEnum.adVarChar, 64, aSurname));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aZipCode", ADODB.DataTypeEnum.adChar, 12, aZipCode));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aCity", ADODB.DataTypeEnum.adVarChar, 255, aCity));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aAddress", ADODB.DataTypeEnum.adVarChar, 255, aAddress));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aDue_region", ADODB.DataTypeEnum.adVarChar, 48, aDue_region));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aIsn_Addr_Category", ADODB.DataTypeEnum.adInteger, 4, aIsn_Addr_Category));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aCitstatusCl_Due", ADODB.DataTypeEnum.adVarChar, 48, aCitstatusCl_Due));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aEmail", ADODB.DataTypeEnum.adVarChar, 64, aEmail));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aPhone", ADODB.DataTypeEnum.adVarChar, 64, aPhone));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aNote", ADODB.DataTypeEnum.adVarChar, 255, aNote));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aInn", ADODB.DataTypeEnum.adVarChar, 64, aInn));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aSnils", ADODB.DataTypeEnum.adVarChar, 14, aSnils));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aSex", ADODB.DataTypeEnum.adSmallInt, 4, aSex));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aSeries", ADODB.DataTypeEnum.adVarChar, 64, aSeries));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aNPasport", ADODB.DataTypeEnum.adVarChar, 64, aNPasport));
-				proc.Parameters.Append(ParamBuilder.Get(typeof(PG), proc, "aGiven", ADODB.DataTypeEnum.adVarChar, 255, aGiven));
+				proc.Parameters.Append(PG.Get(proc, "aIsn", ADODB.DataTypeEnum.adInteger, 4, aIsn, ADODB.ParameterDirectionEnum.adParamInputOutput));
+				proc.Parameters.Append(PG.Get(proc, "aSurname", ADODB.DataTypeEnum.adVarChar, 64, aSurname));
+				proc.Parameters.Append(PG.Get(proc, "aZipCode", ADODB.DataTypeEnum.adChar, 12, aZipCode));
+				proc.Parameters.Append(PG.Get(proc, "aCity", ADODB.DataTypeEnum.adVarChar, 255, aCity));
+				proc.Parameters.Append(PG.Get(proc, "aAddress", ADODB.DataTypeEnum.adVarChar, 255, aAddress));
+				proc.Parameters.Append(PG.Get(proc, "aDue_region", ADODB.DataTypeEnum.adVarChar, 48, aDue_region));
+				proc.Parameters.Append(PG.Get(proc, "aIsn_Addr_Category", ADODB.DataTypeEnum.adInteger, 4, aIsn_Addr_Category));
+				proc.Parameters.Append(PG.Get(proc, "aCitstatusCl_Due", ADODB.DataTypeEnum.adVarChar, 48, aCitstatusCl_Due));
+				proc.Parameters.Append(PG.Get(proc, "aEmail", ADODB.DataTypeEnum.adVarChar, 64, aEmail));
+				proc.Parameters.Append(PG.Get(proc, "aPhone", ADODB.DataTypeEnum.adVarChar, 64, aPhone));
+				proc.Parameters.Append(PG.Get(proc, "aNote", ADODB.DataTypeEnum.adVarChar, 255, aNote));
+				proc.Parameters.Append(PG.Get(proc, "aInn", ADODB.DataTypeEnum.adVarChar, 64, aInn));
+				proc.Parameters.Append(PG.Get(proc, "aSnils", ADODB.DataTypeEnum.adVarChar, 14, aSnils));
+				proc.Parameters.Append(PG.Get(proc, "aSex", ADODB.DataTypeEnum.adSmallInt, 4, aSex));
+				proc.Parameters.Append(PG.Get(proc, "aSeries", ADODB.DataTypeEnum.adVarChar, 64, aSeries));
+				proc.Parameters.Append(PG.Get(proc, "aNPasport", ADODB.DataTypeEnum.adVarChar, 64, aNPasport));
+				proc.Parameters.Append(PG.Get(proc, "aGiven", ADODB.DataTypeEnum.adVarChar, 255, aGiven));
 				HeadWrapper.HeadLink.ExecuteProc(proc);
 				// Checked before reading the output parameters so values from a failed call are
 				// never wrapped in a result.

@@ -1,5 +1,5 @@
 using ADODB;
-using HeadWrapper;
+using static DeloProvider.HeadWrapper;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -78,7 +78,7 @@ namespace DeloProvider
                 // servers older than 15.3 get DBNull instead of the caller's value; the comparison
                 // is ordinal on strings, so "15.3" sorts above "15.10" and a two-digit minor
                 // version would compare wrongly.
-                cmd.Parameters.Append(PG.Get(cmd, "aCito", DataTypeEnum.adInteger, 4, String.Compare(HeadWrapper.SystemVersion, "15.3") >= 0 ? (object)aCito : Convert.DBNull, ParameterDirectionEnum.adParamInput));
+                cmd.Parameters.Append(PG.Get(cmd, "aCito", DataTypeEnum.adInteger, 4, HeadWrapper.CompareSystemVersion("15.3") >= 0 ? (object)aCito : Convert.DBNull, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkingDoc", DataTypeEnum.adInteger, 4, aIsnLinkingDoc, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkingPrj", DataTypeEnum.adInteger, 4, aIsnLinkingPrj, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnClLink", DataTypeEnum.adInteger, 4, aIsnClLink, ParameterDirectionEnum.adParamInput));
@@ -87,25 +87,25 @@ namespace DeloProvider
                 // Same rule as aCito: the slot is always present, and the value is replaced by
                 // DBNull below 15.3 so older servers receive a null rather than a field they do
                 // not understand.
-                cmd.Parameters.Append(PG.Get(cmd, "aEDocument", DataTypeEnum.adSmallInt, 2, String.Compare(HeadWrapper.SystemVersion, "15.3") >= 0 ? (object)aEDocument : Convert.DBNull, ParameterDirectionEnum.adParamInput));
+                cmd.Parameters.Append(PG.Get(cmd, "aEDocument", DataTypeEnum.adSmallInt, 2, HeadWrapper.CompareSystemVersion("15.3") >= 0 ? (object)aEDocument : Convert.DBNull, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aSends", DataTypeEnum.adVarChar, 8000, aSends, ParameterDirectionEnum.adParamInput));
 
                 // From here parameters are appended only when the server is new enough, so every
                 // later block must keep this ascending version order; each block extends the list
                 // built before it.
-                if (String.Compare(HeadWrapper.SystemVersion, "13.1") >= 0) // 13100
+                if (HeadWrapper.CompareSystemVersion("13.1") >= 0) // 13100
                 {
                     cmd.Parameters.Append(PG.Get(cmd, "askipcopy_ref_file_isns", DataTypeEnum.adVarChar, 8000, askipcopy_ref_file_isns, ParameterDirectionEnum.adParamInput));
                     cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkTranparent", DataTypeEnum.adSmallInt, 2, aIsnLinkTranparent, ParameterDirectionEnum.adParamInput));
                     cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkTranparentPare", DataTypeEnum.adSmallInt, 2, aIsnLinkTranparentPare, ParameterDirectionEnum.adParamInput));
                 }
-                if (String.Compare(HeadWrapper.SystemVersion, "13.2") >= 0) // 13200
+                if (HeadWrapper.CompareSystemVersion("13.2") >= 0) // 13200
                 {
                     cmd.Parameters.Append(PG.Get(cmd, "aTelNum", DataTypeEnum.adVarChar, 64, aTelNum, ParameterDirectionEnum.adParamInput));
                 }
                 // Added last because it is the newest field; a parameter for a later version must
                 // be appended after this block, not between earlier ones.
-                if (String.Compare(HeadWrapper.SystemVersion, "14.5") >= 0) // 14500
+                if (HeadWrapper.CompareSystemVersion("14.5") >= 0) // 14500
                 {
                     cmd.Parameters.Append(PG.Get(cmd, "aAccessMode", DataTypeEnum.adSmallInt, 2, aAccessMode, ParameterDirectionEnum.adParamInput));
                 }

@@ -1,8 +1,6 @@
 using EdExtensions;
 using System;
 using System.Threading.Tasks;
-using static EApi.AsyncTasks;
-using static EApi.Proc;
 
 namespace DeloProvider
 {

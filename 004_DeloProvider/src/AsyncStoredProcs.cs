@@ -15,7 +15,7 @@ namespace DeloProvider
         private static void ThrowExceptionIfError([CallerMemberName] string callerMemberName = "")
         {
             if (HeadWrapper.HeadLink.ErrCode != 0)
-                throw new EosException(HeadWrapper.HeadLink.ErrCode, callerMemberName + ": " + HeadWrapper.HeadLink.ErrText);
+                throw new BrirariaException(HeadWrapper.HeadLink.ErrCode, callerMemberName + ": " + HeadWrapper.HeadLink.ErrText);
         }
 
         public static async Task EditArAsync(int aIsnOwner, string aArName, string aValue)

@@ -146,7 +146,7 @@ namespace DeloProvider
             string strFileName = Convert.ToString(fileName);
             string safeFileName = strFileName.GetSafeFileName();
             string filepathToSave = Path.Combine(globalPath, safeFileName);
-            string fullStr = String.Format("{0}/download?handle={1}", _queryUrl, blobHandle);
+            string fullStr = String.Format("{0}download?handle={1}", _queryUrl, blobHandle);
             HttpResponseMessage response = await CustomClient.GetAsync(fullStr, HttpCompletionOption.ResponseHeadersRead);
             string rawContent = await response.Content.ReadAsStringAsync();
             switch (response.StatusCode)

@@ -1,3 +1,4 @@
+using EdExtensions;
 using Microsoft.CSharp.RuntimeBinder;
 using System;
 using System.Linq.Expressions;

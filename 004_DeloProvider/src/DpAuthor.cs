@@ -52,7 +52,7 @@ namespace DeloProvider
                 // Splits on spaces and drops empty pieces, so repeated spaces do not shift the
                 // parts. For example, "Иванов  Иван Иванович" gives SignerFaml "Иванов" and
                 // SignerName "Иван"; only the second word is kept, and the patronymic is dropped.
-                var fio = _SignerFIO.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var fio = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if(fio.Length >= 1)
                     SignerFaml = fio[0];

@@ -25,7 +25,7 @@ namespace DeloProvider
                 // Same splitting as in DpAuthor: the first word becomes the surname and the second
                 // word the name. Any further words are ignored, and a blank value leaves both
                 // fields unchanged.
-                var fio = _SignerFIO.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var fio = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if (fio.Length >= 1)
                     SignerFaml = fio[0];

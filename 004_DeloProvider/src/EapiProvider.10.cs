@@ -9,7 +9,7 @@ namespace DeloProvider
 	{
 		async Task<DpRefLink[]> GetDpLinksAsync(string link, string rcIsn)
 		{
-			dynamic rc = BrirariaLogic.GetRc(rcIsn);
+			dynamic rc = EosLogic.GetRc(Convert.ToInt32(rcIsn));
 			int LinkCnt = Convert.ToInt32(rc.LinkCnt);
 			// The array is sized from LinkCnt, so LinkRef must hold at least that many entries.
 			var DpLinks = new DpRefLink[LinkCnt];
@@ -21,7 +21,7 @@ namespace DeloProvider
 				try
 				{
 					var rcLinkIsn = Convert.ToInt32(_link.RcLink.Isn);
-					dpLink.RcLink = await GetFlatRcAsync(link, rcLinkIsn);
+					dpLink.RcLink = await GetFlatRcAsync(rcLinkIsn);
 				}
 				catch { }
 				dpLink.LinkIsn = Convert.ToInt32(_link.TypeLink.Isn);

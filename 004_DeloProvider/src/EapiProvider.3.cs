@@ -82,9 +82,11 @@ namespace DeloProvider
 
             int? uploadFileResult = await AsyncStoredProcs.SaveFileWfAsync(
                 rcIsn: rcIsn,
-                fileType: 1,
-                descript: newDescription,
-                localFile: pathToFile);
+                aKind_Doc: (int)await GetRcTypeAsync(rcIsn),
+                description: newDescription,
+                category: null, securLevel: null, lockFlag: null, accessDues: null, dontDelFlag: null,
+                fileName: pathToFile,
+                applyEds: 0);
 
             if (uploadFileResult.HasValue)
                 return uploadFileResult.Value;
@@ -117,9 +119,12 @@ namespace DeloProvider
         public async Task AddRefLinkAsync(int mainRcIsn, int linkedRcIsn, int linkIsn)
         {
             await AsyncStoredProcs.AddLinkAsync(
-                   isn_Doc: mainRcIsn,
-                   isn_linkedDoc: linkedRcIsn,
-                   isn_link: linkIsn);
+                   docIsn: mainRcIsn,
+                   linkDocIsn: linkedRcIsn,
+                   linkIsn: linkIsn,
+                   linkedNum: null,
+                   cardDue: HeadWrapper.ActiveUserMainCard.DCode,
+                   urlStr: null);
         }
 
         [Obsolete("rename with GetRefSendByIsnAsync - GetRcAddrsAsync")]
@@ -163,18 +168,11 @@ namespace DeloProvider
 
             DataTable dt = await SqlQueries.ExecQueryAsync(query, "GetRefLinksAsync");
 
-            // Organisation, author, creation date and action fields are not read by this query and
-            // are filled with fixed defaults.
+            // The linked card is given by its isn only; its kind stays undetermined.
             return dt.Rows.Cast<DataRow>().Select(x =>
-                new DpRefLink(isn: Convert.ToInt32(x["ISN_REF_LINK"]),
-                  linkType: x["Тип связи"].ToString(),
-                  sourceDocIsn: Convert.ToInt32(x["ISN_LINK_DOC_BASE"]),
-                  targetDocIsn: Convert.ToInt32(x["ISN_LINK_DOC"]),
-                  orgIsn: 0,
-                  note: x["NOTE"].ToString(),
-                  createDate: null,
-                  authorIsn: 0,
-                  intAct: 0)).ToArray();
+                new DpRefLink { Isn = Convert.ToInt32(x["ISN_REF_LINK"]),
+                  LinkName = x["Тип связи"].ToString(),
+                  RcLink = new DpFlatRc(Convert.ToInt32(x["ISN_LINK_DOC"]), 0) }).ToArray();
         }
 
     }

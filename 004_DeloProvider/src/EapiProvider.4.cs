@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace DeloProvider
 {
-    public sealed class EapiProvider : BaseProvider, IDeloProvider
+    public sealed partial class EapiProvider : BaseProvider, IDeloProvider
     {
         /// <summary>
         /// Returns an empty array, never null, when the card's kind is not 1 or 2 or it has no

@@ -1,6 +1,5 @@
 using EApi;
 using EdExtensions;
-using LinqKit;
 using Newtonsoft.Json;
 using System;
 using System.Linq;

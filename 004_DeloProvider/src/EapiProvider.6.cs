@@ -8,12 +8,8 @@ using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Dynamic;
 
-using LinqKit;
 
 using EdExtensions;
-using DeloProvider.EGarant;
-using DeloProvider.EGarant.Entities;
-using DeloProvider.ViewModels;
 
 namespace DeloProvider
 {

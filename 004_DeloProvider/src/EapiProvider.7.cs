@@ -5,7 +5,7 @@ using EdExtensions;
 
 namespace DeloProvider {
 
-    public sealed class EapiProvider : BaseProvider, IDeloProvider {
+    public sealed partial class EapiProvider : BaseProvider, IDeloProvider {
 
         /// <summary>
         /// Returns one record per author the card reports; authors who are not citizens still get

@@ -1,13 +1,8 @@
 using System;
 using System.Resources;
 using System.Threading.Tasks;
-using IXVAVIK.DELOGMS;
-using IXVAVIK.DELOGMS.EapiUtils;
-using IXVAVIK.DELO3GEN;
 using EdExtensions;
-using DelodParams;
 using System.Data.Linq;
-using EApi.Net40.WS;
 using EApi;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

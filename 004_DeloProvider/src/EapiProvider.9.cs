@@ -5,8 +5,6 @@ using System.Runtime.Remoting;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using EdNetClient;
-using EdNetClient.Models;
 
 namespace DeloProvider
 {
@@ -148,18 +146,18 @@ namespace DeloProvider
 
         public void ViewRc(int isn)
         {
-            BrirariaLogic.ViewRc(isn);
+            EosLogic.ViewRc(isn);
         }
 
         public bool IsDeloInstalled()
         {
-            return BrirariaLogic.IsDeloInstalled();
+            return EosLogic.IsDeloInstalled();
         }
 
         public string GetRcArValue(int rcIsn, string arName)
         {
 
-            var value = BrirariaLogic.GetAddPropValue(rcIsn, arName);
+            var value = EosLogic.GetAddPropValue(rcIsn, arName);
             return value;
             
         }

@@ -11,7 +11,7 @@ namespace DeloProvider {
             var result = new List<AddrModel>();
             var query = @"SELECT ISN_REF_SEND, ISN_REF_DOC, SEND_PERSON, ISN_DELIVERY, SEND_DATE, ISN_CONTACT, NOTE, REG_N, REG_DATE "
                 + $@"FROM REF_SEND WHERE ISN_REF_DOC={rcIsn}";
-            DataTable dt = SqlQueries.ExecQuery(query, funcName: "GetRcAddrsAsync");
+            DataTable dt = SqlQueries.ExecQuery(query, caller: "GetRcAddrsAsync");
             if (dt != null) {
                 foreach (DataRow row in dt.Rows) {
                     // Convert.ToInt32 throws on DBNull, so these two key columns must be present
@@ -42,7 +42,7 @@ namespace DeloProvider {
                + "left join DELIVERY_CL on DELIVERY_CL.ISN_LCLASSIF = REF_SEND.ISN_DELIVERY"
                + $" WHERE ISN_REF_DOC={rcIsn}";
 
-            var dt = await SqlQueries.ExecQueryAsync(query, funcName: "GetRcAddrsExtendedAsync");
+            var dt = await SqlQueries.ExecQueryAsync(query, caller: "GetRcAddrsExtendedAsync");
             // A null table yields an empty array instead of null, so callers can always iterate
             // the result.
             if (dt == null) return new RcAddr[] { };

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace DeloProvider
 {
-    public sealed class EapiProvider : BaseProvider, IDeloProvider
+    public sealed partial class EapiProvider : BaseProvider, IDeloProvider
     {
         internal EapiProvider() { }
 
@@ -45,7 +45,7 @@ namespace DeloProvider
                     AuthKind = AuthKindEnum.EapiDomain;
                 }
             }
-            bool connected = HeadWrapper.Connect(Convert.ToBoolean(values[0]), values[1], values[2], values[3], values[4]);
+            bool connected = HeadWrapper.Connect(useOfficeIni, server, owner, user, pass);
             if (connected)
             {
                 // The cache is filled before SetConnectedAs, so if no home cabinet is found the
@@ -55,9 +55,9 @@ namespace DeloProvider
                     HeadWrapper.ActiveUser.Isn,
                     HeadWrapper.ActiveUser.Name,
                     HeadWrapper.ActiveUser.Login);
-                // Only cards with SedView permission are listed, each prefixed with a tab for the
+                // Only cards with W_DELO permission are listed, each prefixed with a tab for the
                 // message text.
-                var availableCardList = HeadWrapper.AvailableCards.Where(a => a.Permissions.Contains(CardPermission.SedView)).Select(a => "\t" + a.Name).ToList();
+                var availableCardList = HeadWrapper.AvailableCards.Where(a => a.Permissions.Contains(CardPermission.W_DELO)).Select(a => "\t" + a.Name).ToList();
                 ShowSuccessConnectionMessage(
                     "Авторизация EAPI",
                     HeadWrapper.ActiveUser.Login,
@@ -120,7 +120,7 @@ namespace DeloProvider
             if (sedAvailCards == null) return;
 
             List<UserCardDocGroup> cardsDueDocgroupAllowList = new List<UserCardDocGroup>();
-            IEnumerable<string> cardsDues = sedAvailCards.Select(x => x.Due);
+            IEnumerable<string> cardsDues = sedAvailCards.Select(x => x.DCode);
 
             // Concat is empty when every Due is null or empty, so no query is run and no cards are
             // built.
@@ -180,7 +180,7 @@ namespace DeloProvider
                         // Ordering by Allowed puts 0 rows before 1 rows, so for each card the
                         // removals run before any additions. A DUE shared by several groups
                         // matches all of them.
-                        foreach (var kvp in cardsDueDocgroupAllowList.Where(x => x.DueCard == card.Due).OrderBy(a => a.Allowed))
+                        foreach (var kvp in cardsDueDocgroupAllowList.Where(x => x.DueCard == card.DCode).OrderBy(a => a.Allowed))
                         {
                             switch (kvp.Allowed)
                             {

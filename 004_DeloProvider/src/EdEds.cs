@@ -42,7 +42,7 @@ namespace DeloProvider
         {
             // The extension is chosen by the unload from the content, so filePath is passed
             // without one.
-            BrirariaLogic.UnloadEds(ParentRcIsn, ParentFileIsn, Isn, filePath, out success);
+            EosLogic.UnloadEds(ParentRcIsn, ParentFileIsn, Isn, filePath, out success);
         }
 
         #endregion

@@ -41,7 +41,7 @@ namespace DeloProvider
         /// <returns></returns>
         public bool ContentExists()
         {
-            return BrirariaLogic.FileContentExists(this);
+            return EosLogic.FileContentExists(this);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace DeloProvider
         /// <param name="dir">Папка.</param>
         public void SaveToFile(string dir)
         {
-            BrirariaLogic.UnloadFile(this, dir);
+            EosLogic.UnloadFile(this, dir);
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace DeloProvider
             // A fresh GUID subfolder under the temp path keeps each export separate, so the single
             // file inside can be found.
             string TmpFileDir = Path.Combine(Path.GetTempPath(), "DP", Guid.NewGuid().ToString());
-            bool success;
-            BrirariaLogic.UnloadFile(this, TmpFileDir, out success);
-            if (!success) {
+            bool noAccess;
+            EosLogic.UnloadFile(this, TmpFileDir, out noAccess);
+            if (noAccess) {
                 return null;
             }
 

@@ -1,4 +1,3 @@
-using DeloProvider.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -7,18 +6,14 @@ using EdExtensions;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 
-using DeloProvider.Helper;
-using DeloProvider.ProcessManagement;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using System.Security.Cryptography;
 
-using static HeadWrapper.HeadLink;
 
 namespace DeloProvider
 {
-    [Obsolete("use provider")]
-    public static class EosLogic
+    public static partial class EosLogic
     {
         #region Группа методов, которые касаются получения
         /// <summary>
@@ -29,7 +24,7 @@ namespace DeloProvider
         public static List<CardModel> GetCardList(params CardPermission[] rights)
         {
             var list = new List<CardModel>();
-            foreach (dynamic item in UserInfo.Card)
+            foreach (dynamic item in HeadWrapper.HeadLink.UserInfo.Card)
             {
                 UserCard card = (UserCard)item;
 
@@ -69,7 +64,7 @@ namespace DeloProvider
         /// Contains no await, so the query runs synchronously and the task returns already
         /// completed.
         /// </summary>
-        public static async Task<object> GetRcAsync(int isn)
+        public static async Task<dynamic> GetRcAsync(int isn)
         {
             var result = ApiQueries.GetFirstItem(
                 new Dictionary<string, string>

@@ -1,6 +1,4 @@
-using DeloProvider.EApi;
 using EApi;
-using EosSvadba;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,8 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace DeloProvider
 {
-    [Obsolete("use provider")]
-    public static class EosLogic
+    public static partial class EosLogic
     {
         public static void UnloadEds(int rcIsn, int edsIsn, string filePath, out bool success)
         {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EdExtensions;
-using EDI.Data;
-using EApi.Types;
-using EApi.Types.Catalog;
 using Convert = System.Convert;
 
 namespace DeloProvider {
@@ -14,7 +11,7 @@ namespace DeloProvider {
       docGroupDcode = null;
       try {
         dynamic rfcard = ApiQueries.GetFirstItem(new Dictionary<string, string>() { { "Rc.ISN", rcIsn.ToString() } });
-        docGroupDcode = Convert.ToString(rfcard.docGroup.DCode);
+        docGroupDcode = Convert.ToString(rfcard.DocGroup.DCode);
         EApi.LinksCollection linkRefs = rfcard.LinkRef as EApi.LinksCollection;
         if (linkRefs != null)
           foreach (EApi.LinkRef lr in linkRefs) {

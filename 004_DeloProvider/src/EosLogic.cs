@@ -4,16 +4,12 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using EOSENVIRONMENTLib;
-using EosHeadWrapper;
 using Microsoft.Win32;
 using System.Runtime.Remoting.Messaging;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using DeloProvider.Annotations;
-using EosApiWrapper;
-using EosExtensions;
 using static DeloProvider.SqlQueries;
 
 namespace DeloProvider

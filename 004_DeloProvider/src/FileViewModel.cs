@@ -1,4 +1,3 @@
-using ApiProvider;
 
 namespace DeloProvider
 {

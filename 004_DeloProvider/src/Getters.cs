@@ -111,7 +111,7 @@ namespace DeloProvider {
         }
 
         public static DepartmentShortModel[] SelectDepartments() {
-            var response = ApiQueriesUI.SelectMany<Department>(ItemTypeKind.Vocabulary);
+            var response = ApiQueriesUI.SelectMany<Department>(ItemTypeKind.Node);
             var result = new DepartmentShortModel[response.Length];
             for (int i = 0; i < response.Length; i++) {
                 var item = response[i];

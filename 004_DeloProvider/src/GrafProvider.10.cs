@@ -1,11 +1,9 @@
 using System;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
-using LinqKit;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EdExtensions;
-using DeloProvider.Models;
 
 namespace DeloProvider
 {

@@ -17,9 +17,9 @@ namespace DeloProvider
             var query = "mutation{updateDocRc(input:{clientMutationId:\"test\" data:{isnDoc: " + rcIsn + " arRcValue:{updateArRcValue:{isnRc: " + rcIsn + " " + arApiName.ToCamelCase('_') + ": \"" + EscapeStringValue(arValue) + "\"}}}}){success message messageCode}}";
             var qc = new QueryContainer(query);
             var response = await CoreHost.ExecuteAsync(qc);
-            var success = Convert.ToString(response.Obj.data.success);
-            var message = Convert.ToString(response.Obj.data.message);
-            var messageCode = Convert.ToString(response.Obj.data.messageCode);
+            var success = Convert.ToString(response.Obj.data.updateDocRc.success);
+            var message = Convert.ToString(response.Obj.data.updateDocRc.message);
+            var messageCode = Convert.ToString(response.Obj.data.updateDocRc.messageCode);
             // A non-empty message is treated as failure regardless of the success flag; success
             // and messageCode are read but not checked.
             if (!string.IsNullOrEmpty(message))

@@ -9,10 +9,7 @@ using System.Net.Sockets;
 using System.IO;
 using System.IO.Compression;
 
-using LinqKit;
 
-using DeloProvider.Constants;
-using DeloProvider.Models;
 using System.Threading.Tasks;
 
 namespace DeloProvider {
@@ -52,28 +49,8 @@ namespace DeloProvider {
       return result;
     }
 
-    public async Task<string> DownloadFileAsync(int rcIsn, int fileIsn, string targetFolder) {
-      QueryContainer qc = new QueryContainer(@"{getDocRc(isnDoc:" + rcIsn + @"){refFiles(filterBy:""isnRefFile == " + fileIsn + @"""){" +
-          "isnRefFile,name,filesize" +
-          "}}}");
-
-      QueryExecutionResponse response = await CoreHost.ExecuteAsync(qc);
-
-      // Not-found and download failure come back as plain strings, not exceptions, so callers must
-      // check File.Exists on the result rather than trusting it.
-      if (response.Obj.data.getDocRc.refFiles.Count == 0) {
-        return "File not found!";
-      }
-
-      string fileName = response.Obj.data.getDocRc.refFiles[0].name;
-
-      string result = await CoreHost.DownloadFileByIdAsync(fileIsn);
-
-      return File.Exists(result) ? result : "File not downloaded";
-    }
-
     public async Task<int> UploadFileAsync(int rcIsn, string pathToFile, string description = null) {
-      await CoreHost.UploadFileAsync(rcIsn, pathToFile);
+      await CoreHost.UploadFileAsync(rcIsn, pathToFile, description);
       RcFileInfo[] files = await GetFileListAsync(rcIsn);
       // First() throws if the list comes back empty; ties on InsDate pick an arbitrary file.
       return files.OrderByDescending(x => x.InsDate).First().Isn;

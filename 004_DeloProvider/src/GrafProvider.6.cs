@@ -49,41 +49,7 @@ namespace DeloProvider
 
 		public async Task<DpRefLink[]> GetRefLinksAsync(int rcIsn)
 		{
-			// ReSharper disable ConvertToConstant.Local
-			var query = @"{getDocRefLink(isnRefDoc:" + rcIsn +
-				@"){isnRefDoc,isnLinkedDoc,isnCllink,kindDoc,kindLinkedDoc,person,dateLink,note}}";
-			// ReSharper restore ConvertToConstant.Local
-
-			var qc = new QueryContainer(query);
-
-			var response = await CoreHost.ExecuteAsync(qc);
-			var data = response.Obj.getDocRefLink.data;
-
-			var result = new List<DpRefLink>();
-			foreach (var item in data)
-
-			{
-				var refLink = new DpRefLink
-				{
-					IsnRefDoc = item.isnRefDoc,
-					IsnLinkedDoc = item.isnLinkedDoc,
-					IsnLink = item.isnCllink,
-					KindDoc = item.kindDoc,
-					KindLinkedDoc = item.kindLinkedDoc,
-					Person = item.person,
-					DateLink = item.dateLink,
-					Note = item.note
-				};
-
-				result.Add(refLink);
-			}
-
-			// Links are grouped by KindDocRank first. Within a group the newest link comes first,
-			// and ties go to the lower linked id. For example, with equal ranks, links dated the
-			// 5th and the 3rd come out 5th then 3rd. Two links on the same date with ids 7 and 4
-			// come out 4 then 7.
-			return result.OrderBy(a => a.KindDocRank).ThenByDescending(a => a.DateLink).ThenBy(a => a.IsnLinkedDoc)
-				.ToArray();
+			return await GetDocRcAsync(rcIsn);
 		}
 
 		public async Task<DpCoverDoc[]> GetCoverDocsAsync(int rcIsn)
@@ -96,29 +62,19 @@ namespace DeloProvider
 			var qc = new QueryContainer(query);
 
 			var response = await CoreHost.ExecuteAsync(qc);
-			var data = response.Obj.getDocCoverdocs.data;
+			var data = response.Obj.data.getDocCoverdocs;
 
 			var result = new List<DpCoverDoc>();
 			foreach (var item in data)
 			{
-				var refLink = new DpCoverDoc
-				{
-					IsnRefDoc = item.isnRefDoc,
-					IsnLinkedDoc = item.isnLinkedDoc,
-					IsnLink = item.isnCllink,
-					KindDoc = item.kindDoc,
-					KindLinkedDoc = item.kindLinkedDoc,
-					Person = item.person,
-					DateLink = item.dateLink,
-					Note = item.note
-				};
+				var refLink = new DpCoverDoc(item.isnLinkedDoc, null, null, null, item.dateLink, item.person, null, item.note);
 
 				result.Add(refLink);
 			}
 
 			// Cover documents have no rank grouping. The newest link comes first, and the linked
 			// id breaks ties in ascending order.
-			return result.OrderByDescending(a => a.DateLink).ThenBy(a => a.IsnLinkedDoc).ToArray();
+			return result.OrderByDescending(a => a.OutDate).ThenBy(a => a.Isn).ToArray();
 		}
 
 		public async Task<DpJournal[]> GetJournalsAsync(int rcIsn)
@@ -129,32 +85,16 @@ namespace DeloProvider
 			var qc = new QueryContainer(query);
 
 			var response = await CoreHost.ExecuteAsync(qc);
-			var data = response.Obj.getJournal.data;
+			var data = response.Obj.data.getJournal;
 
 			var result = new List<DpJournal>();
 			foreach (var item in data)
 			{
 				var journalLine = new DpJournal
 				{
-					IsnStep = item.isnStep,
-					IsnDoc = item.isnDoc,
-					TypeStep = item.typeStep,
-					IsnInitiator = item.isnInitiator,
-					DateStart = item.dateStart,
-					DateEnd = item.dateEnd,
-					IsnExecutor = item.isnExecutor,
-					IsnStage = item.isnStage,
-					DateComplete = item.dateComplete,
-					IsnNextStage = item.isnNextStage,
-					StatusTask = item.statusTask,
-					StatusMessage = item.statusMessage,
-					NameSection = item.nameSection,
-					Content = item.content,
-					Answer = item.answer,
-					ParentTask = item.parentTask,
-					ParentDoc = item.parentDoc,
-					ExaminerLink = item.examinerLink,
-					SemanticHeader = item.semanticHeader,
+					Isn = item.isnStep,
+					Kind = (JournalKind)(int)item.typeStep,
+					Notes = item.content,
 				};
 
 				result.Add(journalLine);
@@ -173,20 +113,14 @@ namespace DeloProvider
 			var qc = new QueryContainer(query);
 
 			var response = await CoreHost.ExecuteAsync(qc);
-			var data = response.Obj.getDocRubr.data;
+			var data = response.Obj.data.getDocRubr;
 
 			var result = new List<DpRubric>();
 			foreach (var item in data)
 			{
 				var docRubr = new DpRubric
 				{
-					Kind = item.kind,
-					IsnClRubric = item.isnClRubric,
-					RubricName = item.rubricName,
-					IsnHierarchy = item.isnHierarchy,
-					IsnNode = item.isnNode,
-					KindNode = item.kindNode,
-					FullPath = item.fullPath
+					Name = item.rubricName
 				};
 
 				result.Add(docRubr);
@@ -200,7 +134,7 @@ namespace DeloProvider
 		{
 			// The card search request is created before fhGetSearch is called. Reversing the two
 			// calls would read a search that has not been set up for this document.
-			var searchDrequestQuery = @"{createDocSearchDrequest(input:{clientMutationId:""id"",data:{fhContainerType:""card"",fhTypeRef:""standard"",isnDoc:" + rcIsn +
+			var searchDrequestQuery = @"mutation{createDocSearchDrequest(input:{clientMutationId:""id"",data:{fhContainerType:""card"",fhTypeRef:""standard"",isnDoc:" + rcIsn +
 									   @",})
 			{success, clientMutationId, message, messageCode, systemMessage}}";
 
@@ -223,45 +157,13 @@ namespace DeloProvider
 			var response = await CoreHost.ExecuteAsync(qc);
 			// getFlatDoc returns one object rather than a list, so there is no loop or ordering in
 			// this method.
-			var data = response.Obj.getFlatDoc.data;
+			var data = response.Obj.data.getFlatDoc;
 
-			var result = new DpFlatRc
+			var result = new DpFlatRc((int)data.isnDoc, (int)data.kindDoc)
 			{
-				IsnDoc = data.isnDoc,
-				KindDoc = data.kindDoc,
-				IsnCardType = data.isnCardType,
-				NumberDoc = data.numberDoc,
-				DateDoc = data.dateDoc,
-				Content = data.content,
-				IdsLinkDoc = data.idsLinkDoc,
-				IsnAuthor = data.isnAuthor,
-				IsnCardAuthor = data.isnCardAuthor,
-				AuthorSurname = data.authorSurname,
-				AuthorName = data.authorName,
-				AuthorPatronymic = data.authorPatronymic,
-				AuthorPosition = data.authorPosition,
-				CardAuthorPosition = data.cardAuthorPosition,
-				CardAuthorSurname = data.cardAuthorSurname,
-				CardAuthorName = data.cardAuthorName,
-				CardAuthorPatronymic = data.cardAuthorPatronymic,
-				IsnCorrespondent = data.isnCorrespondent,
-				IsnCardCorrespondent = data.isnCardCorrespondent,
-				CorrPosition = data.corrPosition,
-				CorrSurname = data.corrSurname,
-				CorrName = data.corrName,
-				CorrPatronymic = data.corrPatronymic,
-				CardCorrPosition = data.cardCorrPosition,
-				CardCorrSurname = data.cardCorrSurname,
-				CardCorrName = data.cardCorrName,
-				CardCorrPatronymic = data.cardCorrPatronymic,
-				IsnInitiator = data.isnInitiator,
-				DocText = data.docText,
-				ExecAuthorPosition = data.execAuthorPosition,
-				ExecAuthorSurname = data.execAuthorSurname,
-				ExecAuthorName = data.execAuthorName,
-				ExecAuthorPatronymic = data.execAuthorPatronymic,
-				ActInitiator = data.actInitiator,
-				DigestInitiator = data.digestInitiator,
+				RegNumber = data.numberDoc,
+				RegDate = data.dateDoc,
+				Contents = data.content,
 			};
 
 			// Additional properties are added only when the caller asks for them. By default
@@ -285,34 +187,27 @@ namespace DeloProvider
 			var qc = new QueryContainer(query);
 
 			var response = await CoreHost.ExecuteAsync(qc);
-			var data = response.Obj.getRcAddrs.data;
+			var data = response.Obj.data.getRcAddrs;
 
 			var result = new List<RcAddr>();
 			foreach (var item in data)
 			{
 				var addr = new RcAddr
 				{
-					IsnRefSend = item.isnRefSend,
-					IsnRefDoc = item.isnRefDoc,
-					SendPerson = item.sendPerson,
-					IsnDelivery = item.isnDelivery,
-					SendDate = item.sendDate,
-					IsnContact = item.isnContact,
+					Isn = item.isnRefSend,
+					RcIsn = item.isnRefDoc,
+					DelivIsn = item.isnDelivery,
+					DelivName = item.cardDelivery,
+					SendDat = item.sendDate,
+					OrgCtIsn = item.isnContact,
+					OrgCtName = item.cardContact,
 					Note = item.note,
-					RegN = item.regN,
-					RegDate = item.regDate,
-					CardDelivery = item.cardDelivery,
-					CardContact = item.cardContact,
-					Kind = item.kind,
-					IsnAddrOrg = item.isnAddrOrg,
-					Abbrev = item.abbrev,
-					OrgFullName = item.orgFullName,
-					IsnAddrPerson = item.isnAddrPerson,
-					Birthdate = item.birthdate,
-					PersonKind = item.personKind,
-					PersonSurname = item.personSurname,
-					PersonName = item.personName,
-					PersonPatronymic = item.personPatronymic
+					RegNum = item.regN,
+					RegDat = item.regDate,
+					IsOrg = item.isnAddrOrg != null,
+					OrgName = item.orgFullName,
+					CtzIsn = item.isnAddrPerson,
+					CtzName = item.personSurname
 				};
 
 				result.Add(addr);
@@ -335,19 +230,13 @@ namespace DeloProvider
 
 			var response = await CoreHost.ExecuteAsync(qc);
 			// Only items are read; resultCount is requested but not used here.
-			var data = response.Obj.findDnPersonClassif.items;
+			var data = response.Obj.data.findDnPersonClassif.items;
 
 			var result = new List<CitizenViewModel>();
 			foreach (var item in data)
 			{
-				var citizen = new CitizenViewModel
-				{
-					Isn = (int)item.isn,
-					LName = item.identity.lname,
-					FName = item.identity.fname,
-					MName = item.identity.mname,
-					IdentityDocs = string.Join(", ", ((List<dynamic>)item.identityDocuments).Select(d => d.docSeries + " " + d.docNumber))
-				};
+				var citizen = new CitizenViewModel((int)item.isn, string.Join(" ", item.identity.lname, item.identity.fname, item.identity.mname), null, null, null,
+					Convert.ToString(item.email), Convert.ToString(item.phones), null);
 
 				result.Add(citizen);
 			}

@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using OpenDelo;
-using OpenDelo.Contracts;
-using QueryProvider;
 using System.Net.Http;
 
 namespace DeloProvider;
@@ -44,10 +41,10 @@ public sealed partial class GrafProvider : BaseProvider, IDeloProvider {
   public async Task<string> GetRcArValueAsync(int rcIsn, string arName)
   {
     // Doubled braces in the interpolated strings produce literal braces in the query text. For
-    // example, rcIsn 42 and arName "X" give {getDocRc(isnDoc: 42){arRcValue{X}}}.
+    // example, rcIsn 42 and arName "NUM_IN_KEEP" give {getDocRc(isnDoc: 42){arRcValue{numInKeep}}}.
     string result = await ExecuteScalarAsync<string>("{" +
                                                        $"getDocRc(isnDoc: {rcIsn}){{" +
-                                                         $"arRcValue{{{arName}}}" +
+                                                         $"arRcValue{{{arName.ToCamelCase('_')}}}" +
                                                        "}" +
                                                      "}");
 

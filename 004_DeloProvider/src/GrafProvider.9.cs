@@ -1,13 +1,3 @@
-using Edmfunc;
-using EdmtoCSharp;
-using EdmtoEF;
-using EdmtoGraphQL;
-using EDoc2;
-using EDoc2.SupportClasses;
-using ExtensionCombo2;
-using GQLclient;
-using IEnumerables;
-using IListSources;
 using Microsoft.CSharp;
 using System;
 using System.Collections.Concurrent;
@@ -15,11 +5,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
-using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static microJSONFuncs.microJSON;
 using io = System.IO;
 using net = System.Net;
 
@@ -33,7 +21,7 @@ namespace DeloProvider
         /// Signs in over GraphQL, then loads the current user's cards. Nothing further runs unless
         /// the user query returns HTTP 200, and in that case no message is shown.
         /// </summary>
-        public override async Task Authorize()
+        private async Task LoginInternalAsync(string[] values)
         {
             // Cleared first so no parameters remain from a previous session.
             _SpecificParams.Clear();
@@ -66,11 +54,11 @@ namespace DeloProvider
                         if (item.homeCard == "1")
                             mainCabinet = department;
                         // The indexer below assumes the parsed dictionary always contains
-                        // UploadDocs; a missing key would throw.
+                        // _11_Отметка_отправки; a missing key would throw.
                         Dictionary<FuncList, bool> permissionsG = ParseFuncList(Convert.ToString(item.funclist));
                         // Only the functions granted as true are kept on the card.
                         cardModel._permissionsG = permissionsG.Where(x => x.Value == true).Select(x => x.Key).ToArray();
-                        if (permissionsG[FuncList.UploadDocs])
+                        if (permissionsG[FuncList._11_Отметка_отправки])
                             cardNames.Add(department.CardName);
                     }
 

@@ -14,7 +14,7 @@ public sealed partial class GrafProvider : BaseProvider, IDeloProvider
 	private async Task GetIsnOfMainCabinetOfMainCardOfCurrentUser()
 	{
 		// Only the home card (homeCard = 1) and its home cabinet (homeCabinet = 1) are selected.
-		IsnOfMainCabinetOfMainCardOfCurrentUser = await ExecuteScalarAsync<int>("{getCurrentUserCl{isnLclassif classifName surnamePatron note userCardsPg(filter:{homeCard:{equal:{value:1}}}){items{isnLclassif homeCard userCabinetsPg(filter:{homeCabinet:{equal:{value:1}}}){items{isnCabinet}}}}}}");
+		IsnOfMainCabinetOfMainCardOfCurrentUser = await ExecuteScalarAsync<int>("{getCurrentUserCl{userCardsPg(filter:{homeCard:{equal:{value:1}}}){items{userCabinetsPg(filter:{homeCabinet:{equal:{value:1}}}){items{isnCabinet}}}}}}");
 	}
 
 	#region IProvider

@@ -33,7 +33,7 @@ namespace DeloProvider
 		public static bool Connect(bool useOfficeIni, string server, string owner, string user, string pass)
 		{
 			// Domain login passes no credentials, so the given user and password are ignored.
-			if (BrirariaLogic.LoginType == LoginKind.Domain)
+			if (EosLogic.LoginType == LoginKind.Domain)
 			{
 				user = null;
 				pass = null;
@@ -41,8 +41,8 @@ namespace DeloProvider
 			bool res;
 			// производим отключение от предыдущего подключения
 			Disconnect();
-			// создаём главную компоненту - экземпляр COM-класса
-			_headLink = (EApi.Head)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid(@"21BDDC4B-55FE-11D1-B41D-0800099D6A49")));
+			// создаём главную компоненту
+			_headLink = new EApi.Head();
 			// устанавливаем соединение с БД
 			if (useOfficeIni)
 			{
@@ -55,7 +55,32 @@ namespace DeloProvider
 			// Refresh cached session data even on failure, so a failed connect clears the previous
 			// user and cards.
 			UpdateSessionInfo(res);
+			// 012 (MELVILIA.AIS.EosDelo) reads the session's server, owner and main version from its
+			// EosDeloVariables; it references this assembly, not the other way round, so they are
+			// set by name when that assembly is present.
+			Type eosDeloVariables = Type.GetType("MELVILIA.AIS.EosDelo.EosDeloVariables, MELVILIA.AIS.EosDelo");
+			if (eosDeloVariables != null)
+			{
+				eosDeloVariables.GetProperty("DeloSrv").SetValue(null, res ? server : null);
+				eosDeloVariables.GetProperty("DeloDbs").SetValue(null, res ? owner : null);
+				eosDeloVariables.GetProperty("DeloDbMainVersion").SetValue(null, Convert.ToInt32(_systemVersion.Split('.')[0]));
+			}
 			return res;
+		}
+
+		/// <summary>
+		/// Compares SystemVersion with version part by part as numbers, so "9.5" is below "15.3".
+		/// </summary>
+		public static int CompareSystemVersion(string version)
+		{
+			string[] a = SystemVersion.Split('.'), b = version.Split('.');
+			for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+			{
+				int x = i < a.Length ? Convert.ToInt32(a[i]) : 0, y = i < b.Length ? Convert.ToInt32(b[i]) : 0;
+				if (x != y)
+					return x.CompareTo(y);
+			}
+			return 0;
 		}
 
 		public static void Disconnect()
@@ -75,9 +100,9 @@ namespace DeloProvider
 				: new LoggedUser(_headLink.UserInfo);
 			// These helpers run only after a successful open; when disconnected the version resets
 			// to "0.0".
-			_activeUserMainCard = connected ? BrirariaLogic.GetMainCard() : null;
-			_availableCards = connected ? BrirariaLogic.GetAvailableCards() : null;
-			_systemVersion = connected ? BrirariaLogic.GetSysVersion() : "0.0";
+			_activeUserMainCard = connected ? EosLogic.GetMainCard() : null;
+			_availableCards = connected ? EosLogic.GetAvailableCards() : null;
+			_systemVersion = connected ? EosLogic.GetSysVersion() : "0.0";
 		}
 	}
 }

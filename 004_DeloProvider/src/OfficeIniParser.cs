@@ -1,3 +1,4 @@
+using EdExtensions;
 using System;
 using System.IO;
 using System.Text;

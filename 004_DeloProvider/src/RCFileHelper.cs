@@ -81,10 +81,10 @@ namespace DeloProvider
 			{
 				try
 				{
-					// Unprepare runs for every slot even if UnloadFromRC failed partway; a slot
+					// UnPrepare runs for every slot even if UnloadFromRC failed partway; a slot
 					// still null throws and is swallowed, so later files are still released before
 					// the folder is deleted.
-					_files[i].Contents.Unprepare();
+					_files[i].Contents.UnPrepare();
 				}
 				catch { }
 			}

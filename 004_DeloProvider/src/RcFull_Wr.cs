@@ -34,7 +34,7 @@ namespace DeloProvider
             internal set
             {
                 _SignerFIO = value;
-                String[] words = _SignerFIO.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                String[] words = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 0)
                     this.SignerFaml = words[0];
                 if (words.Length > 1)
@@ -57,7 +57,7 @@ namespace DeloProvider
             internal set
             {
                 _SignerFIO = value;
-                String[] words = _SignerFIO.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                String[] words = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 0)
                     this.SignerFaml = words[0];
                 if (words.Length > 1)

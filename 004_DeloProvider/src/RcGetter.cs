@@ -1,4 +1,3 @@
-using ApiProvider;
 using System;
 
 namespace DeloProvider

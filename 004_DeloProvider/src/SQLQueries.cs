@@ -1,4 +1,3 @@
-using DeloProvider.ViewModels;
 using EdExtensions;
 using System;
 using System.Collections.Generic;
@@ -169,9 +168,8 @@ namespace DeloProvider
                 string _adr = Convert.ToString(row["citizen_addr"]);
                 string _email = Convert.ToString(row["e_mail"]);
                 string _phone = Convert.ToString(row["phone"]);
-                // isn_region is selected but not passed on. Note the argument order here: address
-                // comes before city.
-                var vm = new CitizenViewModel(isn, _fio, _post, _adr, _city, _email, _phone);
+                // isn_region is selected but not passed on.
+                var vm = new CitizenViewModel(isn, _fio, _post, _city, _adr, _email, _phone, null);
                 result.Add(vm);
             }
             return result.ToArray();
@@ -196,7 +194,7 @@ namespace DeloProvider
                 string _adr = Convert.ToString(row["citizen_addr"]);
                 string _email = Convert.ToString(row["e_mail"]);
                 string _phone = Convert.ToString(row["phone"]);
-                var vm = new CitizenViewModel(isn, _fio, _post, _adr, _city, _email, _phone);
+                var vm = new CitizenViewModel(isn, _fio, _post, _city, _adr, _email, _phone, null);
                 result.Add(vm);
             }
             return result.ToArray();
@@ -222,7 +220,7 @@ namespace DeloProvider
                 string _adr = Convert.ToString(row["citizen_addr"]);
                 string _email = Convert.ToString(row["e_mail"]);
                 string _phone = Convert.ToString(row["phone"]);
-                var vm = new CitizenViewModel(isn, _fio, _post, _adr, _city, _email, _phone);
+                var vm = new CitizenViewModel(isn, _fio, _post, _city, _adr, _email, _phone, null);
                 result.Add(vm);
             }
             return result.ToArray();
@@ -244,14 +242,15 @@ namespace DeloProvider
             var depName = targetNode.Name?.ToString();
             while (true)
             {
-                targetNode = deps.FirstOrDefault(x => x.Isn.Equals(targetNode.ParentIsn));
+                var parentIsn = targetNode.ParentIsn;
+                targetNode = deps.FirstOrDefault(x => x.Isn.Equals(parentIsn));
                 // A missing parent means a node points to an ISN that is not in DEPARTMENT. This
                 // throws instead of returning "0.", so a caller can tell broken data apart from a
                 // department that simply has no card-holder.
                 if (targetNode == null)
                 {
                     throw new Exception("Нарушена целостность БД СЭД: в таблице [DEPARTMENT] для должностного лица " + depName + " " +
-                        $"(ISN = {depIsn}) не найдено подразделение с ISN = {depIsn}.\r\n" +
+                        $"(ISN = {depIsn}) не найдено подразделение с ISN = {parentIsn}.\r\n" +
                         "Сообщите об ошибке администратору СЭД.");
                 }
                 // Walks up through the parents of the given department and stops at the first

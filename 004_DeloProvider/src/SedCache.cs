@@ -89,7 +89,7 @@ namespace DeloProvider
 		public static void UpdateCache(bool useSedSortForDocGroup)
 		{
 			// Only cards where the user may mark documents as sent are cached.
-			var sedAvailCards = HeadWrapper.AvailableCards.Where(x => x.Permissions.Contains(CardPermission.SedMarkSendActions));
+			var sedAvailCards = HeadWrapper.AvailableCards.Where(x => x.Permissions.Contains(CardPermission.W_DELO));
 
 			FillCardsCache(sedAvailCards);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using EApi;
-using EdExtensions.LinqExtensions;
 using ADODB;
 
 namespace DeloProvider

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ADODB;
 using Newtonsoft.Json;
-using ea = EdExtensions.ApplicationExtensions;
 
 namespace DeloProvider
 {

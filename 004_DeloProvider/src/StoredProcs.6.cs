@@ -1,6 +1,4 @@
 using System;
-using EdExtensions.Extensions;
-using EdExtensions.Interpolation;
 
 namespace DeloProvider
 {
@@ -13,7 +11,7 @@ namespace DeloProvider
         {
             // The date is formatted to text once here because it goes to the procedure as a
             // varchar parameter (aDate below), not as a date type.
-            var a = PG.FormatValue(aDate, ADODB.DataTypeEnum.adBigInt, "yyyyMMdd HH:mm:ss");
+            var a = PG.FormatValue(aDate, dateTimeMask: "yyyyMMdd HH:mm:ss");
 
 
 	        // The procedure receives the enum member's name, not its numeric value; a value with

@@ -2,7 +2,6 @@ using System.Linq;
 
 using ADODB;
 
-using DeloScripts;
 
 namespace DeloProvider
 {

@@ -230,7 +230,7 @@ namespace DeloProvider
             comm.Parameters.Append(PG.Get(comm, "aNothardcopy", DataTypeEnum.adInteger, 4, aNothardcopy, ParameterDirectionEnum.adParamInput));
             // The parameter is always appended, so positions stay aligned on every version. Before
             // 15.3 it carries DBNull instead of aCito.
-            comm.Parameters.Append(PG.Get(comm, "aCito", DataTypeEnum.adInteger, 4, string.Compare(HeadWrapper.SystemVersion, "15.3") >= 0 ? (object)aCito : Convert.DBNull, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get(comm, "aCito", DataTypeEnum.adInteger, 4, HeadWrapper.CompareSystemVersion("15.3") >= 0 ? (object)aCito : Convert.DBNull, ParameterDirectionEnum.adParamInput));
             comm.Parameters.Append(PG.Get(comm, "aIsnLinkingDoc", DataTypeEnum.adInteger, 4, aIsnLinkingDoc, ParameterDirectionEnum.adParamInput));
             comm.Parameters.Append(PG.Get(comm, "aIsnLinkingPrj", DataTypeEnum.adInteger, 4, aIsnLinkingPrj, ParameterDirectionEnum.adParamInput));
             comm.Parameters.Append(PG.Get(comm, "aIsnClLink", DataTypeEnum.adInteger, 4, aIsnClLink, ParameterDirectionEnum.adParamInput));
@@ -238,13 +238,12 @@ namespace DeloProvider
             comm.Parameters.Append(PG.Get(comm, "aVisas", DataTypeEnum.adVarChar, 8000, aVisas, ParameterDirectionEnum.adParamInput));//32000
             // Same rule as aCito: the slot is always present, and servers older than 15.3 receive
             // DBNull.
-            comm.Parameters.Append(PG.Get(comm, "aEDocument", DataTypeEnum.adSmallInt, 2, string.Compare(HeadWrapper.SystemVersion, "15.3") >= 0 ? (object)aEDocument : Convert.DBNull, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get(comm, "aEDocument", DataTypeEnum.adSmallInt, 2, HeadWrapper.CompareSystemVersion("15.3") >= 0 ? (object)aEDocument : Convert.DBNull, ParameterDirectionEnum.adParamInput));
             comm.Parameters.Append(PG.Get(comm, "aSends", DataTypeEnum.adVarChar, 8000, aSends, ParameterDirectionEnum.adParamInput));//32000
 
             #region длинные параметры
-            // The version check is a plain string comparison, character by character. For example,
-            // "14.5" compared with "13.1" is at least 0 because '4' sorts after '3'.
-            if (string.Compare(HeadWrapper.SystemVersion, "13.1") >= 0)
+            // The versions are compared as numbers, part by part, so "9.5" is below "13.1".
+            if (HeadWrapper.CompareSystemVersion("13.1") >= 0)
             {
                 // These three are added together from 13.1 on. They must stay ahead of aTelNum and
                 // aAccessMode to keep the order.
@@ -253,12 +252,12 @@ namespace DeloProvider
                 comm.Parameters.Append(PG.Get(comm, "aIsnLinkTranparentPare", DataTypeEnum.adSmallInt, 2, aIsnLinkTranparentPare, ParameterDirectionEnum.adParamInput));
             }
             // aTelNum needs 13.2 or later and follows the 13.1 group.
-            if (string.Compare(HeadWrapper.SystemVersion, "13.2") >= 0)
+            if (HeadWrapper.CompareSystemVersion("13.2") >= 0)
             {
                 comm.Parameters.Append(PG.Get(comm, "aTelNum", DataTypeEnum.adVarChar, 64, aTelNum, ParameterDirectionEnum.adParamInput));
             }
             // aAccessMode needs 14.5 or later and is the last parameter.
-            if (string.Compare(HeadWrapper.SystemVersion, "14.5") >= 0)
+            if (HeadWrapper.CompareSystemVersion("14.5") >= 0)
             {
                 comm.Parameters.Append(PG.Get(comm, "aAccessMode", DataTypeEnum.adSmallInt, 2, aAccessMode, ParameterDirectionEnum.adParamInput));
             }

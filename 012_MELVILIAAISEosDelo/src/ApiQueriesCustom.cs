@@ -12,7 +12,7 @@ namespace MELVILIA.AIS.EosDelo
         {
             // Only card indexes where the user holds the edit-nomenclature right are used; their
             // codes feed the department lookup.
-            var list = GetCardList(CardPermission.RightEditNomenclature);
+            var list = GetCardList(CardPermission.DEPOSIT);
             // Each code is wrapped in single quotes so the array can be joined into an SQL IN
             // list; an empty result passes an empty array on.
             var codes = list.Select(x => "'" + x.DCode + "'").ToArray();

@@ -21,7 +21,7 @@ namespace MELVILIA.AIS.EosDelo
             string connectionString;
             // Both branches log in as the database's web user; the SQL Server catalog name gets
             // the "_DB" suffix.
-            if (EosLogic.DatabaseType == DatabaseKind.Mssql)
+            if (EosLogic.DatabaseType == DatabaseKind.MSSQL)
                 connectionString = "Data Source=" + dbSrv + "; Initial Catalog=" + dbName + "_DB; User Id=" + dbName + "_web_user; Password=web_user; Provider=SqlOleDb";
             else
                 connectionString = "Provider=OraOLEDB.Oracle;Data Source=" + dbSrv + ";User Id=" + dbName + "_web_user;Password=web_user;DBA Privilege=SYSDBA;";

@@ -1,9 +1,6 @@
 using DeloProvider;
 
-using EsedExtensions;
-
 using SolteTia.CommonUI;
-using SolteTia.Constants;
 using SolteTia.Enums;
 using SolteTia.Extensions;
 
@@ -365,7 +362,7 @@ namespace MELVILIA.AIS.EosDelo
 			string topStr = " TOP 1 ";
 			string rownum1 = " and rownum = 1 ";
 
-			if (EosLogic.DatabaseType == DatabaseKind.Oracle)
+			if (EosLogic.DatabaseType == DatabaseKind.ORACLE)
 			{
 				topStr = "";
 			}
@@ -613,7 +610,7 @@ namespace MELVILIA.AIS.EosDelo
 			try
 			{
 				string queryRub = "";
-				if (EosLogic.DatabaseType == DatabaseKind.SqlServer)
+				if (EosLogic.DatabaseType == DatabaseKind.MSSQL)
 					queryRub = $"SELECT RUBRIC_CODE, DELETED FROM RUBRIC_CL WHERE RUBRIC_CODE LIKE '{prefix?.Replace("'", "''")}%'";
 				else
 					queryRub = $"SELECT RUBRIC_CODE, DELETED FROM RUBRIC_CL WHERE LOWER(RUBRIC_CODE) LIKE '{prefix?.Replace("'", "''")}%'";
@@ -638,15 +635,15 @@ namespace MELVILIA.AIS.EosDelo
 			string query = "";
 			switch (kind)
 			{
-				case RcType.Other:
+				case RcType.Входящий:
 					query = @"select CORRESP_SIGN as owner from REF_CORRESP " +
 					$"left join DOC_RC on DOC_RC.ISN_DOC = REF_CORRESP.ISN_DOC_INP where DOC_RC.ISN_DOC={isn}";
 					break;
-				case RcType.Incoming:
+				case RcType.Письмо:
 					query = @"select CITIZEN_SURNAME from CITIZEN left join REF_LETTER on REF_LETTER.ISN_CITIZEN = CITIZEN.ISN_CITIZEN " +
 					$"left join DOC_RC on DOC_RC.ISN_DOC = REF_LETTER.ISN_DOC_INP where DOC_RC.ISN_DOC={isn}";
 					break;
-				case RcType.Outcoming:
+				case RcType.Исходящий:
 					query = @"select SURNAME as owner from DEPARTMENT left join DOC_SIGN on DOC_SIGN.DUE_PERSON = DEPARTMENT.DUE " +
 					$"left join DOC_RC on DOC_RC.ISN_DOC = DOC_SIGN.ISN_DOC where DOC_RC.ISN_DOC={isn}";
 					break;
@@ -665,12 +662,12 @@ namespace MELVILIA.AIS.EosDelo
 			DateTime rez = new DateTime();
 
 			string query = "";
-			if (kind == RcType.Other)
+			if (kind == RcType.Входящий)
 			{
 				query = @" select CORRESP_DATE as approveTs, DOC_RC.DOC_DATE from REF_CORRESP" +
 				$" left join DOC_RC on DOC_RC.ISN_DOC = REF_CORRESP.ISN_DOC_INP where DOC_RC.ISN_DOC={isn}";
 			}
-			if (kind == RcType.Incoming || kind == RcType.Outcoming)
+			if (kind == RcType.Письмо || kind == RcType.Исходящий)
 				query = $"select DOC_DATE as approveTs from DOC_RC where ISN_DOC={isn}";
 
 			// For any other kind the query stays empty and is passed to the database as it is.

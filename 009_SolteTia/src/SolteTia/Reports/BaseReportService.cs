@@ -93,14 +93,9 @@ namespace SolteTia.Reports
         /// </summary>
         internal void FillTable(Table docTable, ITableRowsContainer container)
         {
-            // Resolved lazily inside the loop, so with no rows it stays null and the final Remove
-            // throws.
-            TableRow templateRow = null;
+            TableRow templateRow = docTable.ChildElements.LastOrDefault() as TableRow;
             foreach (RowData row in container.Rows)
             {
-                if (templateRow == null)
-                    templateRow = docTable.ChildElements.LastOrDefault() as TableRow;
-
                 OpenXmlElement lastRow = (OpenXmlElement)templateRow.CloneNode(true);
                 // Cell i receives value i; a row with more values than the template row has cells
                 // fails on the index.

@@ -113,7 +113,7 @@ namespace SolteTia.Reports
             InsertCell(row, 6, ReplaceHexadecimalSymbols("0"), CellValues.Number);
             InsertCell(row, 7, ReplaceHexadecimalSymbols("0"), CellValues.Number);
             InsertCell(row, 8, ReplaceHexadecimalSymbols(code), CellValues.String);
-            InsertCell(row, 9, ReplaceHexadecimalSymbols(codeNum), CellValues.Number);
+            InsertCell(row, 9, ReplaceHexadecimalSymbols(codeNum), CellValues.String);
         }
         /// <summary>
         /// Добавить строку в РК
@@ -157,7 +157,7 @@ namespace SolteTia.Reports
             Cell refCell = null;
             Cell cell = new Cell()
             {
-                CellReference = cell_num.ToString() + ":" + row.RowIndex.ToString(),
+                CellReference = ((char)('A' + cell_num - 1)).ToString() + row.RowIndex.ToString(),
             };
             row.InsertBefore(cell, refCell);
 
@@ -170,7 +170,7 @@ namespace SolteTia.Reports
         /// <param name="txt">Строка, в которой должны быть заменены скрытые символы</param>
         private string ReplaceHexadecimalSymbols(string txt)
         {
-            string r = "([\x00-\x08\x0B\x0C\x0E-\x1F\x26])";
+            string r = "([\x00-\x08\x0B\x0C\x0E-\x1F])";
             return Regex.Replace(txt, r, "NONPC", RegexOptions.Compiled);
         }
         /// <summary>

@@ -101,8 +101,8 @@ namespace SolteTia.Reports
            base64 = base64.Replace("----- BEGIN PKCS7 SIGNED -----", string.Empty);
            base64 = base64.Replace("----- END PKCS7 SIGNED -----", string.Empty);
            base64 = base64.Replace("\r\n", string.Empty);
-           // Bare "\r" is removed after "\r\n"; "\n" alone is not stripped here.
            base64 = base64.Replace("\r", string.Empty);
+           base64 = base64.Replace("\n", string.Empty);
 
            if (base64.IsBase64String())
            {

@@ -1,0 +1,9 @@
+namespace DeloProvider
+{
+    /// <summary>
+    /// Результат диалога регистрации РК.
+    /// </summary>
+    public sealed class RegDialogResult
+    {
+    }
+}

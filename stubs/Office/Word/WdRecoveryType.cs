@@ -1,0 +1,8 @@
+// Stand-in for Word's WdRecoveryType enumeration (COM automation, Microsoft.Office.Interop.Word), with only the members 009 uses.
+namespace Microsoft.Office.Interop.Word
+{
+    public enum WdRecoveryType
+    {
+        wdPasteDefault = 0
+    }
+}
