@@ -46,7 +46,7 @@ namespace MELVILIA.AIS.ISProcessor
             string sendDenyExceptionMsg, List<int> sentElmIds, out int? sentPackageId)
         {
             sentPackageId = null;
-            using (MELVILIAContext context = new MELVILIAContext())
+            using (MELVILIAContext context = new MELVILIAContext(0))
             {
                 // psxId and psoId can be in creator of packageRequest
                 WEB_SENT_PACKAGE sentPackage = new WEB_SENT_PACKAGE();

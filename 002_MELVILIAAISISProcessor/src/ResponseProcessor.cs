@@ -33,7 +33,7 @@ namespace MELVILIA.AIS.ISProcessor
 
         private static void ProcessResponseStandartInternal(abstractPackageResponse responsePackage, Guid requestId)
         {
-            using (MELVILIAContext context = new MELVILIAContext())
+            using (MELVILIAContext context = new MELVILIAContext(0))
             {
                 WEB_RECEIVED_PACKAGE recPack = new WEB_RECEIVED_PACKAGE();
 
@@ -46,7 +46,7 @@ namespace MELVILIA.AIS.ISProcessor
                 recPack.PackType = (PackageType) Enum.Parse(typeof(PackageType), responsePackage.type);
 
 
-                foreach (informationItem item in responsePackage.ListInformation)
+                foreach (informationItem item in responsePackage.ListInformation ?? new informationItem[0])
                 {
                     WEB_RECEIVED_PACKAGE_ELEMENT pe = new WEB_RECEIVED_PACKAGE_ELEMENT();
 
@@ -134,7 +134,7 @@ namespace MELVILIA.AIS.ISProcessor
         {
             recPackId = -1;
             bool retVal = true;
-            using (MELVILIAContext context = new MELVILIAContext())
+            using (MELVILIAContext context = new MELVILIAContext(0))
             {
                 WEB_RECEIVED_PACKAGE recPack = new WEB_RECEIVED_PACKAGE();
 

@@ -53,7 +53,7 @@ namespace MELVILIA.AIS.Database
         /// </summary>
         public static bool CheckCheckIn(CheckInTargetType targetType, int targetTypeId)
         {
-            using (var context = new MELVILIAContext())
+            using (var context = new MELVILIAContext(0))
             {
                 // Only the target type and id are matched. The operation type and user are
                 // ignored, so any lock on the object blocks every operation on it.
@@ -77,7 +77,7 @@ namespace MELVILIA.AIS.Database
         /// </summary>
         public static void CreateCheckIn(OperationType operationType, Int32 targetTypeId, CheckInTargetType targetType)
         {
-            using (var context = new MELVILIAContext())
+            using (var context = new MELVILIAContext(0))
             {
                 var checkIn = new CheckIn()
                 {
@@ -116,7 +116,7 @@ namespace MELVILIA.AIS.Database
         /// </summary>
         public static bool DeleteCheckIn(Int32 targetTypeId, CheckInTargetType targetType)
         {
-            using (var context = new MELVILIAContext())
+            using (var context = new MELVILIAContext(0))
             {
                 var checkIn = context.CheckIns.Where(x => x.TargetTypeID == targetTypeId && x.TargetType == targetType)
                                         .FirstOrDefault();
@@ -151,7 +151,7 @@ namespace MELVILIA.AIS.Database
         /// </summary>
         public static CheckIn GetCheckIn(Int32 targetTypeId, CheckInTargetType targetType)
         {
-            using (var context = new MELVILIAContext())
+            using (var context = new MELVILIAContext(0))
             {
                 var checkIn = context.CheckIns.Where(x => x.TargetTypeID == targetTypeId && x.TargetType == targetType)
                                             .FirstOrDefault();
@@ -180,7 +180,7 @@ namespace MELVILIA.AIS.Database
         /// </summary>
         public static string GetError(CheckInTargetType targetType, Int32 targetTypeId)
         {
-            using (var context = new MELVILIAContext())
+            using (var context = new MELVILIAContext(0))
             {
                 var checkIn = context.CheckIns.Where(x => x.TargetTypeID == targetTypeId && x.TargetType == targetType).FirstOrDefault();
                 if (checkIn != null)

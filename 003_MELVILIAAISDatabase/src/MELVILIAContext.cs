@@ -36,7 +36,7 @@ namespace MELVILIA.AIS.Database
         {          
             // The initializer is switched off, so EF never creates or migrates the schema. The
             // database must already hold tables that match these entities.
-            Database.SetInitializer<MELVILIAContext>(null);
+            System.Data.Entity.Database.SetInitializer<MELVILIAContext>(null);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace MELVILIA.AIS.Database
         public MELVILIAContext(int anyValue)
             : base(GeneralConstants.ActualConnStr)
         {
-            Database.SetInitializer<MELVILIAContext>(null);
+            System.Data.Entity.Database.SetInitializer<MELVILIAContext>(null);
         }
 
         public DbSet<MELVILIA_USER> MELVILIA_USERS { get; set; }
@@ -153,9 +153,8 @@ namespace MELVILIA.AIS.Database
         }
 
         /// <summary>
-        /// Added entries of Level1 types get creation stamps. Entries in any other state get change
-        /// stamps only if they are Level2. Types that derive only from Level1 never get change
-        /// stamps.
+        /// Added entries of Level1 types get creation stamps. Modified entries get change stamps
+        /// only if they are Level2. Types that derive only from Level1 never get change stamps.
         /// </summary>
         private void UpdateAuditableInfo(DbEntityEntry entry)
         {
@@ -164,7 +163,7 @@ namespace MELVILIA.AIS.Database
                 if (entry.Entity is BaseAuditableEntityLevel1 newEntity)
                     newEntity.FillCreationInfo(GeneralConstants.CurrentUserId);
             }
-            else
+            else if (entry.State == EntityState.Modified)
             {
                 if (entry.Entity is BaseAuditableEntityLevel2 editEntity)
                     editEntity.FillChangingInfo(GeneralConstants.CurrentUserId);

@@ -1,0 +1,17 @@
+namespace MELVILIA.AIS.WebService.IntegraService {
+    using System;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.0.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://archive-integration.example/projets/archive")]
+    public enum PackageType {
+        RegistrationPackels,
+        GetInventoryStatus,
+        SaveInventory,
+        InnerInventory,
+        InvTransferCompleted,
+        PackageManual,
+        ELECTRONIC_OBJECT,
+    }
+}

@@ -1,0 +1,13 @@
+namespace MELVILIA.AIS.WebService.IntegraService {
+    using System;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.0.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://archive-integration.example/projets/archive")]
+    public partial class inventoryStatus {
+        public long InventoryId { get; set; }
+        public string Status { get; set; }
+        public string Comment { get; set; }
+    }
+}

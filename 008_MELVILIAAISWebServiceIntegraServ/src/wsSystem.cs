@@ -1,0 +1,14 @@
+namespace MELVILIA.AIS.WebService.IntegraService {
+    using System;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.0.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://archive-integration.example/projets/archive")]
+    public partial class wsSystem {
+        public string sysid { get; set; }
+        public string sysname { get; set; }
+        public string sysversion { get; set; }
+        public string url { get; set; }
+    }
+}
