@@ -22,7 +22,7 @@ namespace CryptProvider.Avest
         /// chosen.
         /// </summary>
         [DllImport("avcm.dll", EntryPoint = "AvCmGetCertAttr_Custom", CallingConvention = CallingConvention.Cdecl)]
-        private static extern AvCmResult AvCmGetCertAttr([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] int attr_param, [In, Out] ref byte[] buff, [In, Out] ref long buffSize, [In] AvFlags flags);
+        private static extern AvCmResult AvCmGetCertAttr([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] int attr_param, [In, Out] ref IntPtr buff, [In, Out] ref long buffSize, [In] AvFlags flags);
 
         [DllImport("avcm.dll", EntryPoint = "AvCmGetCertAttr_Custom", CallingConvention = CallingConvention.Cdecl)]
         private static extern AvCmResult AvCmGetCertAttr2([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] string attr_param, [In, Out] ref IntPtr buff, [In, Out] ref long buffSize, [In] AvFlags flags);
@@ -111,7 +111,7 @@ namespace CryptProvider.Avest
                 var cert = new X509Certificate2(blob);
                 // Certificates signed with any other algorithm are skipped, but the cursor must
                 // still advance or the loop would never end.
-                if (cert.SignatureAlgorithm.Value != "1.2.112.0.2.0.34.101.45.12")
+                if (AvSomeFuncs.SignatureAlgorithmOid(blob) != "1.2.112.0.2.0.34.101.45.12")
                 {
                     result = Avcm.AvCmEnumGet(certEnumHandle, ref certHandle, AvCmEnumGetFlags.AVCMF_NEXT);
                     continue;
@@ -138,14 +138,14 @@ namespace CryptProvider.Avest
                     var notAfter = GetCertValueAsDt(atrCertHandle, AvAttrKind.AVCM_NOT_AFTER, null, AvFlags.AVCMF_ALLOC);
                     var atrCert = new AtrCert(dataInBlob, serial, baseSerial, notBefore, notAfter);
 
-                    // The native call replaces this empty array; only its first byte is read as
+                    // The native call returns the buffer; only its first byte is read as
                     // the count, so at most 255 attributes are read.
-                    var cntBuff = new byte[0];
+                    var cntBuff = IntPtr.Zero;
                     long lenBuff = 0;
                     // The result code is not checked, so if the call fails the count is read from
                     // whatever the buffer holds.
                     AvCmGetCertAttr(atrCertHandle, AvAttrKind.AVCM_ATTR_COUNT, 0, ref cntBuff, ref lenBuff, AvFlags.AVCMF_ALLOC | AvFlags.AVCMF_AS_STRING);
-                    var count = cntBuff[0];
+                    var count = Marshal.ReadByte(cntBuff);
                     for (var index = 0; index < count; index++)
                     {
                         var oidIndex = index;

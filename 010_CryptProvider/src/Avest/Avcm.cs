@@ -176,7 +176,8 @@ namespace CryptProvider.Avest
         /// With this flag the library allocates the output buffer and returns it through buffHandle
         /// instead of filling a buffer the caller supplies.
         /// </summary>
-        AVCMF_ALLOC = 0x1000000
+        AVCMF_ALLOC = 0x1000000,
+        AVCMF_AS_STRING = 0x2000000
     }
 
     public static class Avcm

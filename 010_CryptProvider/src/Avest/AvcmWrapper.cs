@@ -8,10 +8,10 @@ namespace CryptProvider.Avest
     public static class AvcmWrapper
     {
         /// <summary>
-        /// Set only after a successful silent login and never cleared here, so Logout and the WI
-        /// checks reuse the last good handle.
+        /// Set after a successful silent login or by AvConnector.HC and never cleared here, so Logout
+        /// and the WI checks reuse the last good handle.
         /// </summary>
-        private static IntPtr _userPtr = IntPtr.Zero;
+        internal static IntPtr _userPtr = IntPtr.Zero;
         public static bool IsAvestReady(out AvCmResultModel acResultModel)
         {
             try
@@ -132,7 +132,7 @@ namespace CryptProvider.Avest
             return resultModel;
         }
 
-        [Obsolete("Use EdsVerifier")]
+        [Obsolete("Use AvVerifier")]
         public static AvCmResultModel VerifySignWI(string datFilePath, string sigFilePath, AvCmVerifySignFlag verifyFlags = AvCmVerifySignFlag.DEFAULT)
         {
             AvCmResultModel resultModel;
@@ -152,7 +152,7 @@ namespace CryptProvider.Avest
             return resultModel;
         }
 
-        [Obsolete("Use EdsVerifier")]
+        [Obsolete("Use AvVerifier")]
         public static async Task<AvCmResultModel> VerifySignAsync(string datFilePath, string sigFilePath, AvCmVerifySignFlag verifyFlags = AvCmVerifySignFlag.DEFAULT)
         {
             // Runs the blocking native call on a pool thread so the caller is not held up.
@@ -176,7 +176,7 @@ namespace CryptProvider.Avest
             });
         }
 
-        [Obsolete("Use EdsVerifier")]
+        [Obsolete("Use AvVerifier")]
         public static AvCmResultModel VerifySignSilent(string datFilePath, string sigFilePath, AvCmVerifySignFlag verifyFlags = AvCmVerifySignFlag.DEFAULT)
         {
             AvCmResultModel resultModel;

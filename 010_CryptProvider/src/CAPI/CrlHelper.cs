@@ -33,6 +33,7 @@ namespace CryptProvider.CAPI
 
           if (ptr == IntPtr.Zero)
             break;
+          crlPrev = ptr;
 
           var cntx = Marshal.PtrToStructure<CRL_CONTEXT>(ptr);
           var info = Marshal.PtrToStructure<CRL_INFO>(cntx.pCrlInfo);
@@ -61,9 +62,8 @@ namespace CryptProvider.CAPI
               var bl = pext.Value;
               string str = BlobToStr(bl, pext.pszObjId);
               revokeList.Extensions.Add(pext.pszObjId, str);
-              // Steps through the native array by struct size. The cast to int truncates 64-bit
-              // pointers, so this pointer math is only sound in a 32-bit process.
-              intPtr = (IntPtr)((int)intPtr + Marshal.SizeOf(typeof(CERT_EXTENSION)));
+              // Steps through the native array by struct size.
+              intPtr = (IntPtr)((long)intPtr + Marshal.SizeOf(typeof(CERT_EXTENSION)));
             }
             #endregion
 
@@ -77,9 +77,6 @@ namespace CryptProvider.CAPI
               }
             }
           }
-          // Advance only on success; if the body throws, crlPrev stays the same and the same CRL
-          // is fetched again.
-          crlPrev = ptr;
         }
         catch
         {

@@ -178,9 +178,9 @@ namespace CryptProvider.CAPI
         if (code == 0) return null;
 
         var sb = new System.Text.StringBuilder(256);
-        // Passing ALLOCATE_BUFFER while also supplying a StringBuilder does not match the declared
-        // signature; any exception is caught below and its message returned.
-        Kernel32_dll.FormatMessage((FormatMessageFlag)(FormatMessageFlag.FORMAT_MESSAGE_ALLOCATE_BUFFER | FormatMessageFlag.FORMAT_MESSAGE_FROM_SYSTEM | FormatMessageFlag.FORMAT_MESSAGE_IGNORE_INSERTS), IntPtr.Zero, code, 0, out sb, sb.Capacity, IntPtr.Zero);
+        // With ALLOCATE_BUFFER the text comes back through the out StringBuilder; any exception is
+        // caught below and its message returned.
+        Kernel32_dll.FormatMessage((FormatMessageFlag)(FormatMessageFlag.ALLOCATE_BUFFER | FormatMessageFlag.FROM_SYSTEM | FormatMessageFlag.IGNORE_INSERTS), IntPtr.Zero, code, 0, out sb, sb.Capacity, IntPtr.Zero);
         return sb.ToString().Trim();
       }
       catch (Exception ex) { return ex.Message; }

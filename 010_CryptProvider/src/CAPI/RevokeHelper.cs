@@ -36,6 +36,7 @@ namespace CryptProvider.CAPI
 
           if (ptr == IntPtr.Zero)
             break;
+          crlPrev = ptr;
 
           var cntx = Marshal.PtrToStructure<CRL_CONTEXT>(ptr);
           var info = Marshal.PtrToStructure<CRL_INFO>(cntx.pCrlInfo);
@@ -62,8 +63,7 @@ namespace CryptProvider.CAPI
               var bl = pext.Value;
               string str = BlobToStr(bl, pext.pszObjId);
               revokeList.Extensions.Add(pext.pszObjId, str);
-              // Pointer arithmetic through an int cast, valid only in a 32-bit process.
-              intPtr = (IntPtr)((int)intPtr + Marshal.SizeOf(typeof(CERT_EXTENSION)));
+              intPtr = (IntPtr)((long)intPtr + Marshal.SizeOf(typeof(CERT_EXTENSION)));
             }
             // Must run after the extension loop; the tooltip is not updated when Extensions
             // changes later.
@@ -84,7 +84,7 @@ namespace CryptProvider.CAPI
                 // Bytes are prepended because CryptoAPI stores the serial little-endian. For
                 // example, bytes 01 0A give "0A01", the usual big-endian hex.
                 a2 = num.ToString("X").PadLeft(2, '0') + a2;
-                dat = (IntPtr)((int)dat + Marshal.SizeOf(typeof(byte)));
+                dat = (IntPtr)((long)dat + Marshal.SizeOf(typeof(byte)));
               }
               // Joins the FILETIME halves; the low part is cast to UInt32 so sign extension does
               // not corrupt the high bits.
@@ -102,7 +102,7 @@ namespace CryptProvider.CAPI
               }
               RevokedCertificate cert = new RevokedCertificate(revokeList.Id, a2, RevokeDate, code);
               revokeList.Certs.Add(cert);
-              crlEntry = (IntPtr)((int)crlEntry + Marshal.SizeOf(typeof(CRL_ENTRY)));
+              crlEntry = (IntPtr)((long)crlEntry + Marshal.SizeOf(typeof(CRL_ENTRY)));
 
             }
             #endregion
@@ -110,8 +110,6 @@ namespace CryptProvider.CAPI
             i++;
             soses.Add(revokeList);
           }
-          // If the body threw, crlPrev is not advanced and the same CRL is read again.
-          crlPrev = ptr;
         }
         catch { Marshal.GetLastWin32Error(); }
       }
