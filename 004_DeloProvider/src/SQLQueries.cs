@@ -48,11 +48,9 @@ namespace DeloProvider
                     // leaves db empty.
                     if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
                     {
-                        System.Data.OleDb.OleDbDataAdapter adapter = new System.Data.OleDb.OleDbDataAdapter();
-                        // The OleDbDataAdapter.Fill(DataTable, object) overload reads the ADODB
-                        // recordset into db. The recordset is closed afterwards, because Fill does
-                        // not close it itself.
-                        adapter.Fill(db, GetRecordset);
+                        // The recordset copies its rows into db (there is no OleDb here). The
+                        // recordset is closed afterwards, because Fill does not close it itself.
+                        GetRecordset.Fill(db);
                         GetRecordset.Close();
                     }
                     result = db;
@@ -79,8 +77,7 @@ namespace DeloProvider
                 dynamic GetRecordset = head.GetRecordset(query);
                 if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
                 {
-                    System.Data.OleDb.OleDbDataAdapter adapter = new System.Data.OleDb.OleDbDataAdapter();
-                    adapter.Fill(db, GetRecordset);
+                    GetRecordset.Fill(db);
                     GetRecordset.Close();
                 }
                 result = db;

@@ -613,7 +613,7 @@ namespace MELVILIA.AIS.EosDelo
 				if (EosLogic.DatabaseType == DatabaseKind.MSSQL)
 					queryRub = $"SELECT RUBRIC_CODE, DELETED FROM RUBRIC_CL WHERE RUBRIC_CODE LIKE '{prefix?.Replace("'", "''")}%'";
 				else
-					queryRub = $"SELECT RUBRIC_CODE, DELETED FROM RUBRIC_CL WHERE LOWER(RUBRIC_CODE) LIKE '{prefix?.Replace("'", "''")}%'";
+					queryRub = $"SELECT RUBRIC_CODE, DELETED FROM RUBRIC_CL WHERE LOWER(RUBRIC_CODE) LIKE '{prefix?.ToLower().Replace("'", "''")}%'";
 
 				DataTable dt = SqlQueries.ExecQuery(queryRub);
 				//заполняем коллекцию
@@ -694,11 +694,11 @@ namespace MELVILIA.AIS.EosDelo
 			{
 				return rez.ToArray();
 			}
-			// Only the first row's ORDERNUM is returned, and only if the provider gives it as int.
-			// Otherwise the array is empty.
-			if (dt.Rows[0][0] is int hqq)
+			// Each row's ORDERNUM is returned when the provider gives it as int.
+			foreach (DataRow dr in dt.Rows)
 			{
-				rez.Add(hqq);
+				if (dr[0] is int hqq)
+					rez.Add(hqq);
 			}
 			return rez.ToArray();
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using DeloProvider;
 using DocumentFormat.OpenXml.Packaging;
@@ -204,9 +203,9 @@ namespace BackEnd.Tests
         [Fact]
         public void CreateForRC_StopsAtTheMacroThatCannotBeHad()
         {
-            // Until the EDMS stand-in opens sessions, an unopened Head stands for the connection the caller would have made.
-            var headField = typeof(HeadWrapper).GetField("_headLink", BindingFlags.NonPublic | BindingFlags.Static);
-            headField.SetValue(null, new EApi.Head());
+            // The caller's session on the EDMS stand-in, logged in with office.ini.
+            DeloSetup.Reset();
+            Assert.True(HeadWrapper.Connect(true, null, null, DeloSetup.User, DeloSetup.Password));
             try
             {
                 string dir = NewDir();
@@ -220,7 +219,7 @@ namespace BackEnd.Tests
             }
             finally
             {
-                headField.SetValue(null, null);
+                HeadWrapper.Disconnect();
             }
         }
     }

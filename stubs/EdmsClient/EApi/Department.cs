@@ -7,5 +7,6 @@ namespace EApi
         public string DCode { get; set; }
         public string Name { get; set; }
         public string Surname { get; set; }
+        public bool IsNode { get; set; }
     }
 }
