@@ -155,9 +155,9 @@ namespace DeloProvider
                     {
                         Int32 DEFAULT_COPY_BUFFER_SIZE = 16384;
                         byte[] buffer = new byte[DEFAULT_COPY_BUFFER_SIZE];
-                        if (response.Content is StreamContent)
+                        if (response.Content != null)
                         {
-                            StreamContent customStreamContent = new StreamContent(await ((StreamContent)response.Content).ReadAsStreamAsync(), DEFAULT_COPY_BUFFER_SIZE);
+                            StreamContent customStreamContent = new StreamContent(await response.Content.ReadAsStreamAsync(), DEFAULT_COPY_BUFFER_SIZE);
                             Stream responseStream = await customStreamContent.ReadAsStreamAsync();
                             using (FileStream targetFS = new FileStream(filepathToSave, FileMode.Create, FileAccess.Write, FileShare.None))
                             {

@@ -38,7 +38,7 @@ namespace DeloProvider {
           file.isnRefFile,
           file.description,
           file.insDate,
-          Path.GetExtension(file.name),
+          Path.GetExtension((string)file.name),
           file.filesize);
 
         // Exactly one marker per file, always "graf", whatever signatures the file really has.

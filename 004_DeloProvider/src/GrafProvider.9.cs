@@ -43,6 +43,7 @@ namespace DeloProvider
                     string surnamePatron = s.data.getCurrentUserCl.surnamePatron;
                     string note = s.data.getCurrentUserCl.note;
                     gDepartment mainCabinet = null;
+                    var cards = new List<CardFullModel>();
                     for (int i = 0; i < s.data.getCurrentUserCl.userCardsCr.items.Count; i++)
                     {
                         var item = s.data.getCurrentUserCl.userCardsCr.items[i];
@@ -53,6 +54,7 @@ namespace DeloProvider
                         // below would fail.
                         if (item.homeCard == "1")
                             mainCabinet = department;
+                        cards.Add(new CardFullModel(item.homeCard == "1", cardModel));
                         // The indexer below assumes the parsed dictionary always contains
                         // _11_Отметка_отправки; a missing key would throw.
                         Dictionary<FuncList, bool> permissionsG = ParseFuncList(Convert.ToString(item.funclist));
@@ -62,6 +64,7 @@ namespace DeloProvider
                             cardNames.Add(department.CardName);
                     }
 
+                    _AvailableCards = cards.ToArray();
                     // Runs after all cards have been read.
                     await GetIsnOfMainCabinetOfMainCardOfCurrentUser();
                     SetConnectedAs(isnLclassif, surnamePatron, classifName);
