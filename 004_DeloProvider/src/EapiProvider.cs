@@ -79,6 +79,8 @@ namespace DeloProvider
         private async Task UpdateCacheAsync()
         {
             IsnOfMainCabinetOfMainCardOfCurrentUser = await GetIsnOfMainCabinetOfMainCardOfCurrentUserAsync();
+            SedCache.UpdateCache(SortDocGroupsBySedWeight);
+            _AvailableCards = SedCache.Cards.ToArray();
         }
 
         //Загрузка основного дела основной карточки текущего пользователя

@@ -221,6 +221,12 @@ namespace BackEnd.Tests
             var error = await Assert.ThrowsAsync<Exception>(() => other.LoginAsync("True", null, null, DeloSetup.User, "wrong"));
             Assert.Contains("Access denied", error.Message);
             Assert.Null(HeadWrapper.ActiveUser);
+            // The provider's cards come with the document groups the user may register in.
+            DeloSetup.Sql("INSERT INTO DOCGROUP_CL (ISN_NODE, ISN_HIGH_NODE, DUE, IS_NODE, CLASSIF_NAME, RC_TYPE) VALUES (201, NULL, '0.1.', 1, 'Входящие', 1);" +
+                "INSERT INTO USER_CARD_DOCGROUP VALUES (1, '0.1.', '0.1.', 1, 1)");
+            await other.LoginAsync("True", null, null, DeloSetup.User, DeloSetup.Password);
+            var card = Assert.Single(other.AvailableCards, c => c.Card.DCode == "0.1.");
+            Assert.Equal(new[] { "Входящие" }, card.DocGroups.Select(d => d.Name));
         }
 
         [Fact]

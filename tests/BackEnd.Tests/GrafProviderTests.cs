@@ -33,7 +33,11 @@ namespace BackEnd.Tests
             Directory.CreateDirectory(dir);
             string pem = Path.Combine(Path.GetTempPath(), "delowebapi-" + port);
             // A subject of its own, so Mono's trust store (files named by the subject's hash) takes each run's certificate.
-            Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=127.0.0.1/O=run{port} -addext subjectAltName=IP:127.0.0.1 -keyout {pem}.key -out {pem}.pem");
+            // Mono's https listener drops every connection when the key's private exponent is shorter than its modulus:
+            // such keys are made again.
+            do Run("openssl", $"genrsa -out {pem}.key 2048");
+            while (PrivateExponentBytes(pem + ".key") < 256);
+            Run("openssl", $"req -x509 -key {pem}.key -days 2 -subj /CN=127.0.0.1/O=run{port} -addext subjectAltName=IP:127.0.0.1 -out {pem}.pem");
             Run("openssl", $"x509 -in {pem}.pem -outform DER -out {dir}/{port}.cer");
             Run("openssl", $"rsa -in {pem}.key -outform PVK -pvk-none -out {dir}/{port}.pvk");
             Run("cert-sync", $"--quiet --user {pem}.pem");
@@ -70,6 +74,14 @@ INSERT INTO RUBRIC_CL (ISN_NODE, ISN_HIGH_NODE, DUE, IS_NODE, CLASSIF_NAME) VALU
 INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
 
         public string Address { get; }
+
+        private static int PrivateExponentBytes(string key)
+        {
+            string text = Run("openssl", $"rsa -in {key} -noout -text");
+            int from = text.IndexOf("privateExponent:") + 16, to = text.IndexOf("prime1:");
+            string hex = new string(text.Substring(from, to - from).Where(Uri.IsHexDigit).ToArray());
+            return (hex.StartsWith("00") ? hex.Length - 2 : hex.Length) / 2;
+        }
 
         private static string Run(string file, string args)
         {
