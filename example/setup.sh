@@ -4,8 +4,7 @@
 # $AVCM_STORE (default /tmp/backend-example/avcm).
 set -euo pipefail
 cd "$(dirname "$0")/.."
-bash .ci/mariadb.sh
-bash .ci/delo.sh
+bash .ci/delowebapi.sh
 mariadb -u root delo < example/sample-delo.sql
 
 store="${AVCM_STORE:-/tmp/backend-example/avcm}"
