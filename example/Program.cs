@@ -73,6 +73,10 @@ namespace Example
             IDeloProvider provider = DeloProviderMgr.GetProvider(DeloApiKind.EAPI);
             await provider.LoginAsync("True", null, null, settings["DeloUser"], settings["DeloPassword"]);
             Console.WriteLine($"Вход в СЭД: {HeadWrapper.ActiveUser.Name}, картотека {HeadWrapper.ActiveUserMainCard.Name}");
+            // Параметры СЭД для запросов 012, как их задает клиентская часть после входа.
+            EosDeloVariables.DeloSrv = settings["DeloServer"];
+            EosDeloVariables.DeloDbs = settings["DeloOwner"];
+            EosDeloVariables.DeloDbMainVersion = int.Parse(HeadWrapper.SystemVersion.Split('.')[0]);
 
             // 3. Документы дела и внутренняя опись по ним.
             var docs = SqlQueriesCustom.GetDocRCsByNomenclISN(int.Parse(settings["NomenclIsn"]));

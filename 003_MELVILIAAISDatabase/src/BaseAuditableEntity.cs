@@ -23,7 +23,7 @@ namespace MELVILIA.AIS.Database
     }
 
     /// <summary>
-    /// Change stamps stay null until the context stamps a save of a non-Added entry.
+    /// Change stamps stay null until the context saves the entry as Modified.
     /// </summary>
     public abstract class BaseAuditableEntityLevel2 : BaseAuditableEntityLevel1
     {

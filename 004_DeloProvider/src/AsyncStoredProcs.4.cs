@@ -75,9 +75,8 @@ namespace DeloProvider
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnNomenc", DataTypeEnum.adInteger, 4, aIsnNomenc, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aNothardcopy", DataTypeEnum.adInteger, 4, aNothardcopy, ParameterDirectionEnum.adParamInput));
                 // aCito is always appended so the parameter list keeps the same positions, but
-                // servers older than 15.3 get DBNull instead of the caller's value; the comparison
-                // is ordinal on strings, so "15.3" sorts above "15.10" and a two-digit minor
-                // version would compare wrongly.
+                // servers older than 15.3 get DBNull instead of the caller's value; the versions
+                // are compared as numbers, part by part, so "15.10" is above "15.3".
                 cmd.Parameters.Append(PG.Get(cmd, "aCito", DataTypeEnum.adInteger, 4, HeadWrapper.CompareSystemVersion("15.3") >= 0 ? (object)aCito : Convert.DBNull, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkingDoc", DataTypeEnum.adInteger, 4, aIsnLinkingDoc, ParameterDirectionEnum.adParamInput));
                 cmd.Parameters.Append(PG.Get(cmd, "aIsnLinkingPrj", DataTypeEnum.adInteger, 4, aIsnLinkingPrj, ParameterDirectionEnum.adParamInput));

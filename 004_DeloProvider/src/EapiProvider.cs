@@ -45,7 +45,7 @@ namespace DeloProvider
                     AuthKind = AuthKindEnum.EapiDomain;
                 }
             }
-            bool connected = HeadWrapper.Connect(useOfficeIni, server, owner, user, pass);
+            bool connected = HeadWrapper.Connect(Convert.ToBoolean(values[0]), values[1], values[2], values[3], values[4]);
             if (connected)
             {
                 // The cache is filled before SetConnectedAs, so if no home cabinet is found the

@@ -166,12 +166,16 @@ namespace DeloProvider
 				Contents = data.content,
 			};
 
-			// Additional properties are added only when the caller asks for them. By default
-			// AddProps is left as DpFlatRc creates it.
+			// Additional properties are added only when the caller asks for them: each registered
+			// API name with the card's value. By default AddProps is left as DpFlatRc creates it.
 			if (fillAddProps)
 			{
-				const string query2 = @"{""addPropertyName"": ""Address"", ""kind"": ""numeric"", ""value"": ""6794851994134151371"" }";
-				result.AddProps.Add("Еще один доп свойство", query2);
+				var names = await CoreHost.ExecuteAsync(new QueryContainer("{arDescriptsPg(first:1000){items{apiName}}}"));
+				foreach (var item in names.Obj.data.arDescriptsPg.items)
+				{
+					string apiName = Convert.ToString(item.apiName);
+					result.AddProps.Add(apiName, await GetRcArValueAsync(rcIsn, apiName));
+				}
 			}
 
 			return result;
@@ -235,7 +239,8 @@ namespace DeloProvider
 			var result = new List<CitizenViewModel>();
 			foreach (var item in data)
 			{
-				var citizen = new CitizenViewModel((int)item.isn, string.Join(" ", item.identity.lname, item.identity.fname, item.identity.mname), null, null, null,
+				var fio = new[] { (string)item.identity.lname, (string)item.identity.fname, (string)item.identity.mname }.Where(s => !string.IsNullOrEmpty(s));
+				var citizen = new CitizenViewModel((int)item.isn, string.Join(" ", fio), null, null, null,
 					Convert.ToString(item.email), Convert.ToString(item.phones), null);
 
 				result.Add(citizen);

@@ -55,16 +55,6 @@ namespace DeloProvider
 			// Refresh cached session data even on failure, so a failed connect clears the previous
 			// user and cards.
 			UpdateSessionInfo(res);
-			// 012 (MELVILIA.AIS.EosDelo) reads the session's server, owner and main version from its
-			// EosDeloVariables; it references this assembly, not the other way round, so they are
-			// set by name when that assembly is present.
-			Type eosDeloVariables = Type.GetType("MELVILIA.AIS.EosDelo.EosDeloVariables, MELVILIA.AIS.EosDelo");
-			if (eosDeloVariables != null)
-			{
-				eosDeloVariables.GetProperty("DeloSrv").SetValue(null, res ? server : null);
-				eosDeloVariables.GetProperty("DeloDbs").SetValue(null, res ? owner : null);
-				eosDeloVariables.GetProperty("DeloDbMainVersion").SetValue(null, Convert.ToInt32(_systemVersion.Split('.')[0]));
-			}
 			return res;
 		}
 

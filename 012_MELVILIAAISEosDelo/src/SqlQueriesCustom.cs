@@ -371,11 +371,11 @@ namespace MELVILIA.AIS.EosDelo
 				rownum1 = "";
 			}
 
-			// When the additional property is not registered in the database, the value is read
-			// from AR_RC_VALUE as a subquery instead.
-			if (!AddPropsUtils.IsDpExistsInDb("NumInKeep"))
+			// When the additional property is registered in the database, its value is read
+			// from AR_RC_VALUE as a subquery.
+			if (AddPropsUtils.IsDpExistsInDb("NumInKeep"))
 				NumInKeepString = " (SELECT numInKeep FROM AR_RC_VALUE WHERE ISN_RC = JOR.ISN_DOC) ";
-			if (!AddPropsUtils.IsDpExistsInDb("NoteInInven"))
+			if (AddPropsUtils.IsDpExistsInDb("NoteInInven"))
 				InInvAnnotationString = " (SELECT noteInInven FROM AR_RC_VALUE WHERE ISN_RC = JOR.ISN_DOC) ";
 
 

@@ -73,7 +73,6 @@ static unsigned ok(char **err) { if (err) *err = NULL; return R_OK; }
 static void hex(const unsigned char *p, int n, char *out, int max)
 {
     int i = 0;
-    while (n > 1 && *p == 0) { p++; n--; }   /* the sign byte of a DER integer */
     for (; n-- > 0 && i + 3 < max; p++) i += sprintf(out + i, "%02X", *p);
     out[i] = 0;
 }
@@ -242,8 +241,13 @@ static obj *load_cert(unsigned char *buf, long len)
     obj *o = calloc(1, sizeof *o);
     o->x = x; o->key = k;
     o->len = i2d_X509(x, &o->der);
-    const ASN1_INTEGER *s = X509_get0_serialNumber(x);
-    hex(s->data, s->length, o->serial, sizeof o->serial);
+    /* the serial's DER contents, sign byte and all, as the attribute certificates and .NET give it */
+    unsigned char *d = NULL; const unsigned char *q; int tag; long n;
+    int dl = i2d_ASN1_INTEGER(X509_get0_serialNumber(x), &d);
+    q = d;
+    const unsigned char *v = tlv(&q, d + dl, &tag, &n);
+    hex(v, n, o->serial, sizeof o->serial);
+    OPENSSL_free(d);
     struct tm tm;
     ASN1_TIME_to_tm(X509_get0_notBefore(x), &tm); o->nb = timegm(&tm);
     ASN1_TIME_to_tm(X509_get0_notAfter(x), &tm); o->na = timegm(&tm);

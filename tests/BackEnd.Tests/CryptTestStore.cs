@@ -8,13 +8,14 @@ namespace BackEnd.Tests
     /// <summary>
     /// Makes the crypto stand-ins' stores with openssl at test time, in a temporary folder:
     /// avcm/ (AVCM_STORE): the CA certificate, the user's certificate with its key and signature OID set to
-    /// BIGN's (1.2.112.0.2.0.34.101.45.12, the one AvCertificates keeps; bign itself is not served), and an
-    /// attribute certificate for it; capi/ (CRYPT32_STORE), store "ca": the CRLs of two C=BY CAs, the first
-    /// with the national CA's key id that CrlHelper looks for.
+    /// BIGN's (1.2.112.0.2.0.34.101.45.12, the one AvCertificates keeps; bign itself is not served), a serial with
+    /// the high bit set and a key id that begin with a 00 byte, and an attribute certificate for it; capi/
+    /// (CRYPT32_STORE), store "ca": the CRLs of two C=BY CAs, the first with the national CA's key id that CrlHelper
+    /// looks for.
     /// </summary>
     public sealed class CryptTestStore : IDisposable
     {
-        public const string UserSerial = "1A2B3C4D", AcSerial = "5E6F", CaKeyId = "a555b2516310e253dfc62a975bcb9be678782dd5";
+        public const string UserSerial = "00C3D2E1F0", AcSerial = "5E6F", CaKeyId = "a555b2516310e253dfc62a975bcb9be678782dd5";
         public static readonly string[] Ca1Revoked = { "0A0B", "0C0D" };
         public readonly string Dir;
 
@@ -34,7 +35,7 @@ subjectKeyIdentifier={keyId}
 basicConstraints=critical,CA:TRUE
 subjectKeyIdentifier=hash
 [user]
-subjectKeyIdentifier=hash
+subjectKeyIdentifier=00:5A:6B:7C:8D:9E:AF:B0:C1:D2:E3:F4:05:16:27:38:49:5A:6B:7C
 authorityKeyIdentifier=keyid
 [ca1db]
 database=index1.txt

@@ -331,6 +331,13 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { 600 }, (await dp.SearchCitizensAsync("ИВАНОВ")).Select(c => c.Isn));
             Assert.Empty(await dp.SearchCitizensAsync("ПЕТРОВ"));
             Assert.Equal("Почта", (await dp.SelectClassifAsync<DpDelivery>()).Name);
+#pragma warning disable CS0612, CS0618
+            string[] Search(SearchKind kind, string value) =>
+                ApiQueries.GetVocabularyItems<EApi.Delivery>(VocabularyKind.Delivery, kind, SearchVocabularyValue.NAME, value).Select(d => d.Name).ToArray();
+            Assert.Equal(new[] { "Почта" }, Search(SearchKind.Begin, "поч"));
+            Assert.Equal(new[] { "Курьер" }, Search(SearchKind.Like, "урь"));
+            Assert.Empty(Search(SearchKind.Equal, "Курье"));
+#pragma warning restore CS0612, CS0618
             var link = await dp.SelectClassifAsync<DpLink>();
             Assert.Equal(("Ответ на", "Ответом является"), (link.Name, link.BackLink.Name));
             Assert.Equal("ООО Ромашка", (await dp.SelectClassifAsync<DpOrganiz>(ItemTypeKind.Leaf)).Name);

@@ -58,14 +58,20 @@ namespace BackEnd.Tests
             Assert.Null(error);
             Assert.Null(ApiQueriesCustom.GetRcSafe(1003, out error));
             Assert.Equal("Документ не найден в СЭД", error);
-            Assert.Equal(15, EosDeloVariables.DeloDbMainVersion);
             Assert.Equal(EosDeloConstants.FOLDER_NAME_DICTIONARY, Path.GetFileName(EosDeloSettings.DictionaryRootFolder));
+        }
+
+        /// <summary>Logs in with the cards, then sets what 012 reads, as the front end does after its login.</summary>
+        private static async Task LoginAsync()
+        {
+            await DeloProviderTests.LoginWithCardsAsync();
+            EosDeloVariables.DeloDbMainVersion = int.Parse(HeadWrapper.SystemVersion.Split('.')[0]);
         }
 
         [Fact]
         public async Task SqlQueriesCustom_DepartmentsAndNomenclature()
         {
-            await DeloProviderTests.LoginWithCardsAsync();
+            await LoginAsync();
             DeloSetup.Sql("UPDATE DEPARTMENT SET DEPARTMENT_INDEX = '01', DUE_LINK_ORGANIZ = '0.5.' WHERE ISN_NODE = 101");
             var deps = SqlQueriesCustom.GetDepartments(true);
             Assert.Equal(new[] { "Канцелярия", "Отдел кадров" }, deps.Select(d => d.CLASSIF_NAME));
@@ -83,9 +89,9 @@ namespace BackEnd.Tests
         [Fact]
         public async Task SqlQueriesCustom_CaseDocumentsAndLookups()
         {
-            await DeloProviderTests.LoginWithCardsAsync();
-            // Read from AR_RC_VALUE when the attributes are not registered.
-            DeloSetup.Sql("DELETE FROM AR_DESCRIPT; INSERT INTO AR_RC_VALUE VALUES (1001, 4, 'подлинник');" +
+            await LoginAsync();
+            // Read from AR_RC_VALUE, since the attributes are registered.
+            DeloSetup.Sql("INSERT INTO AR_RC_VALUE VALUES (1001, 4, 'подлинник');" +
                 "INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE, ANNOTAT) VALUES (1004, 2, '4/24', '2024-05-06', 'Жалоба');" +
                 "INSERT INTO JOURNAL (ISN_DOC, KIND_DOC, ISN_NOMENC, OWNER_FLAG) VALUES (1004, 2, 700, 1); INSERT INTO REF_LETTER VALUES (1004, 1, 602);" +
                 "INSERT INTO REF_LINK (ISN_REF_DOC, ISN_LINKED_DOC) VALUES (1001, 1002)");

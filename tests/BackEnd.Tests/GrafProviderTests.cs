@@ -58,7 +58,7 @@ namespace BackEnd.Tests
 INSERT INTO DOCGROUP_CL (ISN_NODE, ISN_HIGH_NODE, DUE, IS_NODE, CLASSIF_NAME, SHABLON, RC_TYPE) VALUES (9100, 0, '0.9100.', 1, 'Входящие', '{2}', 1);
 INSERT INTO DOC_DEFAULT_VALUE VALUES ('docwho_m', 9100, '1'), ('ISN_CARD_REG_FORWARD_W', 9100, '0');
 INSERT INTO AR_DESCRIPT VALUES (9100, 'numInKeep', 'Номер в деле'), (9101, 'noteInInven', 'Примечание в описи');
-INSERT INTO AR_DOCGROUP VALUES (9100, 9100);
+INSERT INTO AR_DOCGROUP VALUES (9100, 9100); INSERT INTO AR_RC_VALUE (ISN_RC, numInKeep, noteInInven) VALUES (9101, 3, 'подлинник');
 INSERT INTO DOC_RC (ISN_DOC, KIND_DOC, FREE_NUM, DOC_DATE, ANNOTAT) VALUES (9101, 1, 'Вх-1', '2024-05-06', 'О поставке'), (9102, 3, 'Исх-2', '2024-05-07', 'Ответ');
 INSERT INTO LINK_CL VALUES (9100, 'В ответ на', 9101, 0), (9101, 'Ответ', 9100, 0);
 INSERT INTO DELIVERY_CL VALUES (9100, 'Почта', 0); INSERT INTO REGION_CL VALUES (9100, '0.1.', 'Минская', '5000');
@@ -66,10 +66,10 @@ INSERT INTO ORGANIZ_CL (ISN_NODE, DUE, IS_NODE, ISN_HIGH_NODE, CLASSIF_NAME, FUL
 INSERT INTO CONTACT (ISN_CONTACT, ISN_ORGANIZ, ORDERNUM, SURNAME, DUTY, PHONE) VALUES (9100, 9100, 1, 'Сидоров', 'директор', '+375');
 INSERT INTO REF_SEND (ISN_REF_SEND, ISN_REF_DOC, SEND_PERSON, ISN_DELIVERY, SEND_DATE, ISN_CONTACT, DUE_ORGANIZ, REG_N) VALUES (9100, 9102, 'Петров', 9100, '2024-05-07', 9100, '0.9100.', 'Р-7');
 INSERT INTO REF_CORRESP (ISN_REF_CORRESP, ISN_DOC_INP, ORDERNUM, CORRESP_KIND, DUE_ORGANIZ, ISN_CONTACT, CORRESP_SIGN, CORRESP_DATE) VALUES (9100, 9101, 1, 2, '0.9100.', 9100, 'Сидоров С.С.', '2024-05-01');
-INSERT INTO CITIZEN (ISN_CITIZEN, CITIZEN_SURNAME, E_MAIL, ISN_REGION) VALUES (9100, 'Козлов Андрей Петрович', 'koz@mail.by', 9100);
+INSERT INTO CITIZEN (ISN_CITIZEN, CITIZEN_SURNAME, E_MAIL, ISN_REGION) VALUES (9100, 'Козлов Андрей Петрович', 'koz@mail.by', 9100), (9101, 'Семенов Пётр', NULL, NULL);
 INSERT INTO REF_LETTER VALUES (9101, 1, 9100);
 INSERT INTO NOMENKL_CL (ISN_LCLASSIF, CLASSIF_NAME, YEAR_NUMBER, DUE, NOM_NUMBER, SECURITY, E_DOCUMENT) VALUES (9100, 'Приказы', 2024, '0.2.', '01-01', '', 1);
-INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, ISN_NOMENC, OWNER_FLAG, NOTE) VALUES (9100, 9101, 1, 9100, 1, 'В дело 01-01');
+INSERT INTO JOURNAL (ISN_JOURNAL, ISN_DOC, KIND_DOC, ISN_NOMENC, OWNER_FLAG, NOTE, KIND_JOURNAL) VALUES (9100, 9101, 1, 9100, 1, 'В дело 01-01', 2);
 INSERT INTO RUBRIC_CL (ISN_NODE, ISN_HIGH_NODE, DUE, IS_NODE, CLASSIF_NAME) VALUES (9100, 0, '0.9100.', 0, 'Жалобы');
 INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
 
@@ -249,10 +249,14 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
         {
             var provider = await LoginAsync();
             Assert.Equal("Сидоров С.С.", (await provider.GetCoverDocsAsync(9101)).Single().Signer);
-            Assert.Equal("В дело 01-01", (await provider.GetJournalsAsync(9101)).Single().Notes);
+            var journal = (await provider.GetJournalsAsync(9101)).Single();
+            Assert.Equal((JournalKind.запись_о_передаче_документа, "В дело 01-01"), (journal.Kind, journal.Notes));
             Assert.Equal("Жалобы", (await provider.GetRubricsAsync(9101)).Single().Name);
             var flat = await provider.GetFlatRcAsync(9101);
             Assert.Equal(("Вх-1", new DateTime(2024, 5, 6), "О поставке"), (flat.RegNumber, flat.RegDate, flat.Contents));
+            Assert.Empty(flat.AddProps);
+            var props = (await provider.GetFlatRcAsync(9101, true)).AddProps;
+            Assert.Equal(new[] { ("numInKeep", "3"), ("noteInInven", "подлинник") }, props.Select(p => (p.Key, (string)p.Value)));
             var author = (await provider.GetRcAuthorsAsync(9101)).Single();
             Assert.Equal(("Козлов", "Андрей", "Минская"), (author.SignerFaml, author.SignerName, author.Region));
             var corr = (await provider.GetRcCorrespsAsync(9101)).Single();
@@ -277,6 +281,7 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
             var found = (await provider.SearchCitizensAsync("Козлов А")).Single();
             Assert.Equal((9100, "Козлов Андрей Петрович", "koz@mail.by"), (found.Isn, found.Fio, found.Email));
             Assert.Empty(await provider.SearchCitizensAsync("Андрей"));
+            Assert.Equal("Семенов Пётр", (await provider.SearchCitizensAsync("Семенов")).Single().Fio);
         }
 
         [Fact]

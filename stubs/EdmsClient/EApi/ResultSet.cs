@@ -1,10 +1,13 @@
 // Stands in for the EDMS client library's COM type EApi.ResultSet (the rows a criterion selects, and raw SQL as a recordset); a plain class created with new, there is no COM here.
 // A "Table" criterion with Rc.ISN selects that card; a "Vocabulary" criterion selects the entries of the
-// vocabulary it names. There is no picking window here: Select "One" gives every entry and the caller takes the first.
+// vocabulary it names, kept when the field SearchValue names (SearchVocabularyValue: NAME, NOTE, ...) compares with
+// its value as SearchMode says (Like: contains, Begin: starts with, Equal; case ignored). There is no picking
+// window here: Select "One" gives every entry and the caller takes the first.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace EApi
 {
@@ -30,6 +33,20 @@ namespace EApi
                 return;
             }
             _items.AddRange(RcLoader.Vocabulary(Head, criterion.Vocabulary, criterion.Deleted == "No", criterion.ItemType, null, criterion.Base));
+            foreach (var search in criterion.SearchValue)
+                _items.RemoveAll(item => !Matches(item.GetType().GetProperty(search.Key, BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance)?.GetValue(item) as string,
+                    criterion.SearchMode, search.Value));
+        }
+
+        private static bool Matches(string field, string mode, string value)
+        {
+            switch (mode)
+            {
+                case "Like": return field?.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+                case "Begin": return field?.StartsWith(value, StringComparison.OrdinalIgnoreCase) == true;
+                case "Equal": return string.Equals(field, value, StringComparison.OrdinalIgnoreCase);
+                default: throw new NotSupportedException($"Режим поиска {mode} не поддерживается.");
+            }
         }
 
         public object GetRecordset(string sql) => new ADODB.Recordset(Head.Query(sql));
