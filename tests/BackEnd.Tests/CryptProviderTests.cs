@@ -19,6 +19,7 @@ namespace BackEnd.Tests
         public CryptProviderTests(CryptTestStore store)
         {
             _store = store;
+            WindowsFormsSynchronizationContext.AutoInstall = false; // as in DeloProviderTests
         }
 
         private string DataFile(string text)

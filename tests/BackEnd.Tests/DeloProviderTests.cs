@@ -12,6 +12,13 @@ namespace BackEnd.Tests
     [Collection("Delo")]
     public class DeloProviderTests
     {
+        public DeloProviderTests()
+        {
+            // Under Mono a dialog leaves a WinForms SynchronizationContext on the pool thread that showed it; an await
+            // that later runs there posts to a message loop that has ended, and the test hangs. The dialogs install none.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
+
         private const string DeloKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\EOS\Delo";
 
         private static string WriteOfficeIni(string dir)
@@ -363,20 +370,14 @@ namespace BackEnd.Tests
         public async Task SelectNomencl_ShowsTheDepartmentsCases()
         {
             IDeloProvider dp = await LoginWithCardsAsync();
-            Task<NomenclModel> selecting = dp.SelectNomenclAsync();
-            NomenklSelectorDialog dialog = null;
-            for (int i = 0; i < 100 && dialog == null; i++)
-            {
-                await Task.Delay(100);
-                dialog = Application.OpenForms.OfType<NomenklSelectorDialog>().FirstOrDefault(f => f.Visible);
-            }
-            dialog.Invoke((Action)(() =>
+            // The dialog may come up before SelectNomenclAsync returns (its queries can finish at once), so it is worked
+            // from a timer.
+            NomenclModel picked = await DeloSetup.WithDialog(() => dp.SelectNomenclAsync(), dialog =>
             {
                 TreeView tree = dialog.Controls.OfType<TreeView>().Single();
                 tree.SelectedNode = FirstTagged(tree.Nodes);
                 ((Button)dialog.AcceptButton).PerformClick();
-            }));
-            NomenclModel picked = await selecting;
+            });
             Assert.Equal(("01-01", 700), (picked.NOM_NUMBER, picked.ISN_LCLASSIF));
         }
 

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using DeloProvider;
 using Microsoft.Win32;
 using MySqlConnector;
@@ -90,6 +92,31 @@ namespace BackEnd.Tests
             IDeloProvider provider = DeloProviderMgr.GetProvider(DeloApiKind.EAPI);
             await provider.LoginAsync(new[] { "True", null, null, User, Password });
             return provider;
+        }
+
+        /// <summary>Runs the call; once a dialog is up, act works it (from the dialog's own thread) as a user would.</summary>
+        public static async Task<T> WithDialog<T>(Func<Task<T>> call, Action<Form> act)
+        {
+            int ticks = 0;
+            Exception error = null;
+            using (new System.Threading.Timer(_ =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                // A dialog that act leaves open is closed a few seconds later, so the test fails instead of hanging.
+                int tick = Interlocked.Increment(ref ticks);
+                if (tick == 1 || tick > 20)
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        try { if (tick == 1) act(form); else form.Close(); }
+                        catch (Exception ex) { error = ex; form.Close(); }
+                    }));
+            }, null, 300, 300))
+            {
+                T result = await call();
+                return error == null ? result : throw error;
+            }
         }
     }
 }

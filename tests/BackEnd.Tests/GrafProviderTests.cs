@@ -115,6 +115,7 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
         public GrafProviderTests(DeloWebApiFixture api)
         {
             _api = api;
+            WindowsFormsSynchronizationContext.AutoInstall = false; // as in DeloProviderTests
         }
 
         private async Task<IDeloProvider> LoginAsync()
@@ -122,31 +123,6 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
             var provider = DeloProviderMgr.GetProvider(DeloApiKind.Graf);
             await provider.LoginAsync(_api.Address, DeloSetup.User, DeloSetup.Password);
             return provider;
-        }
-
-        /// <summary>Runs the call; once a dialog is up, act works it (from the dialog's own thread) as a user would.</summary>
-        private static async Task<T> WithDialog<T>(Func<Task<T>> call, Action<Form> act)
-        {
-            int ticks = 0;
-            Exception error = null;
-            using (new System.Threading.Timer(_ =>
-            {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
-                if (form == null)
-                    return;
-                // A dialog that act leaves open is closed a few seconds later, so the test fails instead of hanging.
-                int tick = Interlocked.Increment(ref ticks);
-                if (tick == 1 || tick > 20)
-                    form.BeginInvoke(new Action(() =>
-                    {
-                        try { if (tick == 1) act(form); else form.Close(); }
-                        catch (Exception ex) { error = ex; form.Close(); }
-                    }));
-            }, null, 300, 300))
-            {
-                T result = await call();
-                return error == null ? result : throw error;
-            }
         }
 
         [Fact]
@@ -288,14 +264,14 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
         public async Task SelectClassif_ListAndTreeDialogs()
         {
             var provider = await LoginAsync();
-            var delivery = await WithDialog(() => provider.SelectClassifAsync<DpDelivery>(), form =>
+            var delivery = await DeloSetup.WithDialog(() => provider.SelectClassifAsync<DpDelivery>(), form =>
             {
                 var list = form.Controls.OfType<ListBox>().Single();
                 list.SelectedItem = list.Items.Cast<DpDelivery>().Single(d => d.Isn == 9100);
                 ((Button)form.AcceptButton).PerformClick();
             });
             Assert.Equal("Почта", delivery.Name);
-            var group = await WithDialog(() => provider.SelectClassifAsync<DpDocGroup>(ItemTypeKind.Leaf), form =>
+            var group = await DeloSetup.WithDialog(() => provider.SelectClassifAsync<DpDocGroup>(ItemTypeKind.Leaf), form =>
             {
                 var tree = form.Controls.OfType<TreeView>().Single();
                 tree.SelectedNode = Flatten(tree.Nodes).Single(n => ((IClassifList)n.Tag)?.Isn == 9100);
@@ -308,7 +284,7 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
         public async Task SelectNomencl_ReturnsTheChosenCase()
         {
             var provider = await LoginAsync();
-            var nomencl = await WithDialog(() => provider.SelectNomenclAsync(), form =>
+            var nomencl = await DeloSetup.WithDialog(() => provider.SelectNomenclAsync(), form =>
             {
                 var tree = form.Controls.OfType<TreeView>().Single();
                 tree.SelectedNode = Flatten(tree.Nodes).Single(n => (n.Tag as NomenclModel)?.ISN_LCLASSIF == 9100);
