@@ -30,11 +30,11 @@ namespace MELVILIA.AIS.ISProcessor
             string sysId, string orgName, string unp, string unpf, out string rqTs, out string rqId)
         {
             packageRegSystemRequest requestPackage = Create_packageRegSystemRequest(sysId, orgName, unp, unpf);
-            // These out values are read before SendRequest, which resets dateoftransmission, so
-            // rqTs can differ from the stored transmission time.
-            rqTs = requestPackage.dateoftransmission;
+            // rqTs is read after SendRequest, which sets dateoftransmission to the time sent and
+            // stored.
             rqId = requestPackage.idpackage;
             packageRegSystemResponse responsePackage = SendRequest(ref requestPackage, _srvClient.RegistrationOrganization, null, null, null, null);
+            rqTs = requestPackage.dateoftransmission;
             return responsePackage;
         }
 

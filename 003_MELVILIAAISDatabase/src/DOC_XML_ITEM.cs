@@ -14,12 +14,12 @@ namespace MELVILIA.AIS.Database
     {
         #region ссылочная часть
         /// <summary>
-        /// The language list starts empty so items can be added without a null check; DocFiles is
-        /// not set up here.
+        /// The language and file lists start empty so items can be added without a null check.
         /// </summary>
         public DOC_XML_ITEM()
         {
             DocLang = new List<DOC_LANGUAGE>();
+            DocFiles = new List<DOC_FILE>();
         }
 
         /// <summary>
@@ -163,8 +163,6 @@ namespace MELVILIA.AIS.Database
                 int _countMainFile = 0;
                 int _countChildFile = 0;
 
-                // Throws when DocFiles has not been loaded or set, since the constructor does not
-                // create it.
                 foreach (var _item in this.DocFiles)
                 {
                     if (_item.FileKind == DocFileKind.Файл_Документа)

@@ -51,7 +51,7 @@ namespace DeloProvider
                 _SignerFIO = value;
                 // Splits on spaces and drops empty pieces, so repeated spaces do not shift the
                 // parts. For example, "Иванов  Иван Иванович" gives SignerFaml "Иванов" and
-                // SignerName "Иван"; only the second word is kept, and the patronymic is dropped.
+                // SignerName "Иван Иванович": the name and the patronymic.
                 var fio = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if(fio.Length >= 1)
@@ -60,7 +60,7 @@ namespace DeloProvider
                 // With a single word, only the surname is set and SignerName keeps its earlier
                 // value. A blank string changes neither field.
                 if(fio.Length > 1)
-                    SignerName = fio[1];
+                    SignerName = string.Join(" ", fio, 1, fio.Length - 1);
             }
         }
         /// <summary>

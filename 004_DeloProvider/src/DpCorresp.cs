@@ -22,16 +22,15 @@ namespace DeloProvider
             internal set
             {
                 _SignerFIO = value;
-                // Same splitting as in DpAuthor: the first word becomes the surname and the second
-                // word the name. Any further words are ignored, and a blank value leaves both
-                // fields unchanged.
+                // Same splitting as in DpAuthor: the first word becomes the surname and the rest
+                // the name and patronymic. A blank value leaves both fields unchanged.
                 var fio = (_SignerFIO ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if (fio.Length >= 1)
                     SignerFaml = fio[0];
 
                 if (fio.Length > 1)
-                    SignerName = fio[1];
+                    SignerName = string.Join(" ", fio, 1, fio.Length - 1);
             }
         }
         /// <summary>

@@ -26,8 +26,12 @@ namespace DeloProvider
 				catch { }
 				dpLink.LinkIsn = Convert.ToInt32(_link.TypeLink.Isn);
 				dpLink.LinkName = Convert.ToString(_link.TypeLink.Name);
-				dpLink.BackLinkIsn = Convert.ToInt32(_link.TypeLink.BackLink.Isn);
-				dpLink.BackLinkName = Convert.ToString(_link.TypeLink.BackLink.Name);
+				// A link type with no back link leaves BackLinkIsn and BackLinkName null.
+				if (_link.TypeLink.BackLink != null)
+				{
+					dpLink.BackLinkIsn = Convert.ToInt32(_link.TypeLink.BackLink.Isn);
+					dpLink.BackLinkName = Convert.ToString(_link.TypeLink.BackLink.Name);
+				}
 				DpLinks[i] = dpLink;
 			}
 			return DpLinks;

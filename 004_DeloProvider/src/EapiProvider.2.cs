@@ -23,7 +23,7 @@ namespace DeloProvider
 
             if (fCnt > 0)
             {
-                for (byte i = 0; i < fCnt; i++)
+                for (int i = 0; i < fCnt; i++)
                 {
                     Files sourceFile = rc.Files[i];
                     result[i] = new RcFileInfo(sourceFile.Isn, sourceFile.Descript, sourceFile.Date_CR, sourceFile.Ext, sourceFile.Size);
@@ -34,7 +34,7 @@ namespace DeloProvider
 
                     result[i].Sigs = new RkFileSign[sCnt];
 
-                    for (byte j = 0; j < sCnt; j++)
+                    for (int j = 0; j < sCnt; j++)
                     {
                         FileEDS sourceSign = sourceFile.EDS[j];
                         string signer = Convert.ToString(sourceSign.Certificate_Owner);

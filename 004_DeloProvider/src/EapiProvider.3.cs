@@ -107,13 +107,15 @@ namespace DeloProvider
                 dep.NomenclList.AddRange(noms.Where(x => x.DUE == dep.DUE));
             }
 
-            NomenklSelectorDialog w = new NomenklSelectorDialog(deps);
-            DialogResult wResult = w.ShowDialog();
+            using (NomenklSelectorDialog w = new NomenklSelectorDialog(deps))
+            {
+                DialogResult wResult = w.ShowDialog();
 
-            // Null means the user closed or cancelled the dialog without a selection.
-            if (wResult == DialogResult.OK)
-                return w.SelectedNomenclature;
-            return null;
+                // Null means the user closed or cancelled the dialog without a selection.
+                if (wResult == DialogResult.OK)
+                    return w.SelectedNomenclature;
+                return null;
+            }
         }
 
         public async Task AddRefLinkAsync(int mainRcIsn, int linkedRcIsn, int linkIsn)

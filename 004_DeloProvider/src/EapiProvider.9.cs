@@ -12,9 +12,9 @@ namespace DeloProvider
     {
         public async Task<CitizenViewModel[]> SearchCitizensAsync (string classifNameSearch)
         {
-            // Single quotes are doubled so the surname stays one SQL string literal. The pattern
-            // needs a space after the term, so "Ivan" matches "Ivanov Petr" through "Ivanov P" but
-            // not a bare "Ivanov" at the end. A null term gives '% %'.
+            // Single quotes are doubled so the surname stays one SQL string literal. The term may
+            // stand anywhere in the name, so "Ivan" matches "Ivanov Petr" and a bare "Ivanov". A
+            // null term gives '%%'.
             string query = 
 
             "select CITIZEN.*, " +
@@ -25,7 +25,7 @@ namespace DeloProvider
 
 
 
-            "where CITIZEN.CITIZEN_SURNAME_SEARCH like '%" + classifNameSearch?.Replace("'", "''") + " %' " +
+            "where CITIZEN.CITIZEN_SURNAME_SEARCH like '%" + classifNameSearch?.Replace("'", "''") + "%' " +
             "and CITIZEN.DELETED=0";
             
             DataTable dt = await SqlQueries.ExecQueryAsync(query, "SearchCitizensAsync");

@@ -108,9 +108,9 @@ namespace DeloProvider
                         }
                     }
                 }
-                catch
+                catch (Exception exp)
                 {
-
+                    Logger.WriteMessage("Corresps: " + exp.Message, "GetEdRcOut");
                 }
                 // The document group is read outside any try, so an error here reaches the outer
                 // catch and makes the whole method return null.

@@ -99,10 +99,12 @@ namespace DeloProvider
                 dep.NomenclList.AddRange(noms.Where(x => x.DUE == dep.DUE));
             }
             #endregion
-            NomenklSelectorDialog w = new NomenklSelectorDialog(deps);
-            if (w.ShowDialog() == DialogResult.OK)
-                return w.SelectedNomenclature;
-            return null;
+            using (NomenklSelectorDialog w = new NomenklSelectorDialog(deps))
+            {
+                if (w.ShowDialog() == DialogResult.OK)
+                    return w.SelectedNomenclature;
+                return null;
+            }
         }
     }
 }

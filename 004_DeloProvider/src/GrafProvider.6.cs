@@ -135,14 +135,14 @@ namespace DeloProvider
 			// The card search request is created before fhGetSearch is called. Reversing the two
 			// calls would read a search that has not been set up for this document.
 			var searchDrequestQuery = @"mutation{createDocSearchDrequest(input:{clientMutationId:""id"",data:{fhContainerType:""card"",fhTypeRef:""standard"",isnDoc:" + rcIsn +
-									   @",})
+									   @",}})
 			{success, clientMutationId, message, messageCode, systemMessage}}";
 
 			var searchDrequestQueryc = new QueryContainer(searchDrequestQuery);
 			// Only the call itself is awaited here; this response is not read.
 			await CoreHost.ExecuteAsync(searchDrequestQueryc);
 
-			const string fsQuery = @"{fhGetSearch(input:{clientMutationId:""id"",data:{fhResultsType:""data""})
+			const string fsQuery = @"mutation{fhGetSearch(input:{clientMutationId:""id"",data:{fhResultsType:""data""}})
 			{data{ isnDoc}}}";
 
 			var fhGetSearchQueryc = new QueryContainer(fsQuery);

@@ -50,8 +50,8 @@ namespace DeloProvider
                         var department = await Queriesd.GetDepartmentAsync(item.due);
                         CardModel cardModel = new CardModel(department.Isn, department.Due, department.CardName);
                         // The home card is flagged by the string "1". With several such cards the
-                        // last one wins, and with none mainCabinet stays null, so the message call
-                        // below would fail.
+                        // last one wins, and with none mainCabinet stays null and the message
+                        // names no main card.
                         if (item.homeCard == "1")
                             mainCabinet = department;
                         cards.Add(new CardFullModel(item.homeCard == "1", cardModel));
@@ -68,7 +68,7 @@ namespace DeloProvider
                     // Runs after all cards have been read.
                     await GetIsnOfMainCabinetOfMainCardOfCurrentUser();
                     SetConnectedAs(isnLclassif, surnamePatron, classifName);
-                    ShowSuccessConnectionMessage("Авторизация GraphQL", classifName, surnamePatron, note, mainCabinet.CardName, cardNames);
+                    ShowSuccessConnectionMessage("Авторизация GraphQL", classifName, surnamePatron, note, mainCabinet?.CardName, cardNames);
                 }
 
                 #endregion

@@ -49,9 +49,10 @@ namespace DeloProvider
                     if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
                     {
                         // The recordset copies its rows into db (there is no OleDb here). The
-                        // recordset is closed afterwards, because Fill does not close it itself.
-                        GetRecordset.Fill(db);
-                        GetRecordset.Close();
+                        // recordset is closed afterwards, even when Fill throws, because Fill does
+                        // not close it itself.
+                        try { GetRecordset.Fill(db); }
+                        finally { GetRecordset.Close(); }
                     }
                     result = db;
                 }
@@ -77,8 +78,8 @@ namespace DeloProvider
                 dynamic GetRecordset = head.GetRecordset(query);
                 if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
                 {
-                    GetRecordset.Fill(db);
-                    GetRecordset.Close();
+                    try { GetRecordset.Fill(db); }
+                    finally { GetRecordset.Close(); }
                 }
                 result = db;
             }
@@ -237,6 +238,9 @@ namespace DeloProvider
             if (targetNode == null)
                 return errorStr;
             var depName = targetNode.Name?.ToString();
+            // A department with no parent, such as the root, has nothing to walk up to.
+            if (targetNode.ParentIsn == null || targetNode.ParentIsn == 0)
+                return errorStr;
             while (true)
             {
                 var parentIsn = targetNode.ParentIsn;

@@ -118,6 +118,9 @@ namespace DeloProvider
 			// Single quotes are doubled so each code stays a valid SQL string literal inside the
 			// IN list.
 			string cards = string.Join(",", cardsDues.Select(x => "'" + x?.Replace("'", "''") + "'"));
+			// An empty IN list would be invalid SQL, so with no cards the list stays empty.
+			if (string.IsNullOrEmpty(cards))
+				return;
 
 			string query = "select " +
 				"  user_lists.name as lst, " +

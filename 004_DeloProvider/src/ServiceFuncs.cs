@@ -26,9 +26,8 @@ namespace DeloProvider
 
         public static string GetOrgNameWithoutNonActivePrefix(string orgName)
         {
-            // The character class matches any run of those letters inside parentheses, not only
-            // the exact word, so "(текст)" made of other letters survives but "(нет)" is removed.
-            string cleanOrgName = Regex.Replace(orgName, @"\([неактивен]*\)", "",
+            // Only the exact word "(неактивен)" is removed, in any letter case.
+            string cleanOrgName = Regex.Replace(orgName, @"\(неактивен\)", "",
                 RegexOptions.IgnoreCase | RegexOptions.Singleline);
             return cleanOrgName.Trim();
         }

@@ -15,8 +15,8 @@ namespace SolteTia.XPackets
             error = string.Empty;
 
             XmlSchemaSet schemas = new XmlSchemaSet();
-            // Empty target namespace: the schema's own targetNamespace is used.
-            schemas.Add("", pathToXsd);
+            // No target namespace given: the schema's own targetNamespace is used.
+            schemas.Add(null, pathToXsd);
 
             using (XmlReader reader = XmlReader.Create(pathToXml))
             {

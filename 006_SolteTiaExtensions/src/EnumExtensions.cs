@@ -11,9 +11,9 @@ namespace SolteTia.Extensions
         {
             if (value == null) return null;
             // Looks up the enum member by its name; a flags combination or undefined value has no
-            // such field, so fi is null.
+            // such field, so fi is null and the name is used.
             var fi = value.GetType().GetField(value.ToString());
-            var attr = fi.GetCustomAttribute<StorageCodeAttribute>(false);
+            var attr = fi?.GetCustomAttribute<StorageCodeAttribute>(false);
             // Members without StorageCodeAttribute fall back to their enum name.
             return attr?.ShortName ?? value.ToString();
         }

@@ -35,14 +35,20 @@ namespace SolteTia.Extensions
         public static void InitListViews(this UserControl uc, List<ListView> views, EventHandler action)
         {
             InitListViewsInternal(views, action);
+            // The handlers are released while the control is unloaded and added again when it is
+            // loaded.
+            uc.Unloaded += (s, e) => InitListViewsInternal(views, action, false);
+            uc.Loaded += (s, e) => InitListViewsInternal(views, action);
         }
 
         public static void InitListViews(this Window window, List<ListView> views, EventHandler action)
         {
             InitListViewsInternal(views, action);
+            // The handlers are released when the window closes.
+            window.Closed += (s, e) => InitListViewsInternal(views, action, false);
         }
 
-        private static void InitListViewsInternal(List<ListView> views, EventHandler action)
+        private static void InitListViewsInternal(List<ListView> views, EventHandler action, bool add = true)
         {
             foreach (var lv in views)
             {
@@ -54,9 +60,11 @@ namespace SolteTia.Extensions
                 var gridView = (GridView) lv.View;
                 foreach (var column in gridView.Columns)
                 {
-                    // Handlers are added on every call and never removed, so repeat calls fire
-                    // action more than once per width change.
-                    pd.AddValueChanged(column.Header, action);
+                    // The handler is removed before it is added, so repeat calls fire action once
+                    // per width change.
+                    pd.RemoveValueChanged(column.Header, action);
+                    if (add)
+                        pd.AddValueChanged(column.Header, action);
                 }
             }
         }

@@ -35,10 +35,8 @@ namespace CryptProvider
             Pkcs9SigningTime signingTime = attribute.Values[0] as Pkcs9SigningTime;
             if(signingTime != null)
             {
-              result = signingTime.SigningTime.ToLocalTime();
-              // Leaves only the attribute loop; later signers are still scanned, so a later
-              // signer's signing time overwrites an earlier one.
-              break;
+              // The first signer's signing time is the result.
+              return signingTime.SigningTime.ToLocalTime();
             }
           }
         }

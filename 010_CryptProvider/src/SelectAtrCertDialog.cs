@@ -168,6 +168,7 @@ namespace CryptProvider
       // 
       this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
       this.button1.DialogResult = System.Windows.Forms.DialogResult.OK;
+      this.button1.Enabled = false;
       this.button1.Location = new System.Drawing.Point(280, 448);
       this.button1.Name = "button1";
       this.button1.Size = new System.Drawing.Size(72, 24);

@@ -2,16 +2,17 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace EdExtensions
 {
     public static class Exts_General
     {
-        static readonly Dictionary<Enum, string> _descriptionCache;
+        static readonly ConcurrentDictionary<Enum, string> _descriptionCache;
 
         static Exts_General()
         {
-            _descriptionCache = new Dictionary<Enum, string>();
+            _descriptionCache = new ConcurrentDictionary<Enum, string>();
         }
 
         /// <summary>
@@ -38,9 +39,9 @@ namespace EdExtensions
             var attribute = fieldInfo?.GetCustomAttribute<DescriptionAttribute>(false);
             str = attribute?.Description ?? value.ToString();
 
-            // Add throws if another thread cached the same value first, since the dictionary is
-            // shared and unlocked.
-            _descriptionCache.Add(value, str ?? value.ToString());
+            // The cache is shared between threads; when another thread cached the same value
+            // first, its entry is kept.
+            _descriptionCache.TryAdd(value, str ?? value.ToString());
 
             return str;
         }

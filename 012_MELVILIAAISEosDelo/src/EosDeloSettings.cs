@@ -28,6 +28,11 @@ namespace MELVILIA.AIS.EosDelo
         }
         public static string NSIIdentifier = string.Empty;
 
+        /// <summary>
+        /// Password of the EDMS database's web user, with which OleQueriesCustom changes a case's state.
+        /// </summary>
+        public static string WebUserPassword = "web_user";
+
         private static string _dictionaryRootFolder;
 
     }

@@ -19,12 +19,12 @@ namespace MELVILIA.AIS.EosDelo
             var dbSrv = EosDeloVariables.DeloSrv;
             var dbName = EosDeloVariables.DeloDbs;
             string connectionString;
-            // Both branches log in as the database's web user; the SQL Server catalog name gets
-            // the "_DB" suffix.
+            // Both branches log in as the database's web user with the password of
+            // EosDeloSettings.WebUserPassword; the SQL Server catalog name gets the "_DB" suffix.
             if (EosLogic.DatabaseType == DatabaseKind.MSSQL)
-                connectionString = "Data Source=" + dbSrv + "; Initial Catalog=" + dbName + "_DB; User Id=" + dbName + "_web_user; Password=web_user; Provider=SqlOleDb";
+                connectionString = "Data Source=" + dbSrv + "; Initial Catalog=" + dbName + "_DB; User Id=" + dbName + "_web_user; Password=" + EosDeloSettings.WebUserPassword + "; Provider=SqlOleDb";
             else
-                connectionString = "Provider=OraOLEDB.Oracle;Data Source=" + dbSrv + ";User Id=" + dbName + "_web_user;Password=web_user;DBA Privilege=SYSDBA;";
+                connectionString = "Provider=OraOLEDB.Oracle;Data Source=" + dbSrv + ";User Id=" + dbName + "_web_user;Password=" + EosDeloSettings.WebUserPassword + ";";
             using (var connection = new OleDbConnection(connectionString))
             {
                 connection.Open();
@@ -43,9 +43,11 @@ namespace MELVILIA.AIS.EosDelo
                 if (!isClosed && newState == DeloState.Закрыто)
                 {
 
-                    // Closing also sets the archive flag and records the active user as closer.
-                    sql = $"update nomenkl_cl set closed=1, arch_flag={1}, close_who={HeadWrapper.ActiveUser.Isn} where isn_lclassif={deloIsn}";
+                    // Closing also sets the archive flag and records the active user as closer
+                    // and today as the close date.
+                    sql = $"update nomenkl_cl set closed=1, arch_flag={1}, close_who={HeadWrapper.ActiveUser.Isn}, close_date=? where isn_lclassif={deloIsn}";
                     command = new OleDbCommand(sql, connection);
+                    command.Parameters.AddWithValue("@closeDate", DateTime.Today);
                     command.ExecuteNonQuery();
                 }
 

@@ -206,7 +206,7 @@ namespace MELVILIA.AIS.EosDelo
 
         /// <summary>
         /// Searches only top-level items and their direct children, so deeper departments are never
-        /// reselected.
+        /// reselected. A top-level item is compared whether or not it has children.
         /// </summary>
         private void SelectDepartment(string depDue)
         {
@@ -221,12 +221,10 @@ namespace MELVILIA.AIS.EosDelo
                         }
                     }
                 }
-                else {
-                    if (depDue == baseDep.Due &&
-                        CheckStartDate(baseDep, SelectedYear)) {
-                        baseDep.Selected = true;
-                        return;
-                    }
+                if (depDue == baseDep.Due &&
+                    CheckStartDate(baseDep, SelectedYear)) {
+                    baseDep.Selected = true;
+                    return;
                 }
             }
         }
@@ -256,9 +254,7 @@ namespace MELVILIA.AIS.EosDelo
                         dep.Selected = false;
                     }
                 }
-                else {
-                    mainDep.Selected = false;
-                }
+                mainDep.Selected = false;
             }
         }
     }

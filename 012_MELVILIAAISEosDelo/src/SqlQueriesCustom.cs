@@ -183,11 +183,11 @@ namespace MELVILIA.AIS.EosDelo
 						" AND ISN_NODE in (" + higherNodes + ")";
 					DataTable dt2 = SqlQueries.ExecQuery(query);
 					// If none of the requested parents come back, for example because the parent
-					// is a node row with IS_NODE = 1, the whole result is dropped, including the
-					// departments already found.
+					// is a node row with IS_NODE = 1, the climb stops and the departments already
+					// found are kept.
 					if (dt2.Rows.Count == 0)
 					{
-						return new List<DepartmentModel>();
+						break;
 					}
 					List<DepartmentModel> resultList2 = RecordsetToDepList(dt2, loadNomencl);
 					resultList.AddRange(resultList2);
@@ -677,10 +677,9 @@ namespace MELVILIA.AIS.EosDelo
 			if (dt.Rows.Count > 0)
 			{
 				// For Other, CORRESP_DATE comes first and DOC_DATE is the fallback. Index 1 is
-				// reached only when column 0 is not a DateTime. For the other kinds the query has
-				// a single column, so a non-date value there makes index 1 throw.
+				// read only when column 0 is not a DateTime and the query has a second column.
 				if (dt.Rows[0][0] is DateTime dt1) rez = dt1;
-				else if (dt.Rows[0][1] is DateTime dt2) rez = dt2;
+				else if (dt.Columns.Count > 1 && dt.Rows[0][1] is DateTime dt2) rez = dt2;
 			}
 			return rez;
 		}
@@ -688,17 +687,16 @@ namespace MELVILIA.AIS.EosDelo
 		public static int[] GetOrderedFilesIsns(int isn)
 		{
 			List<int> rez = new List<int>();
-			string query = $@"select ORDERNUM from REF_FILE where ISN_REF_DOC={isn}";
+			string query = $@"select ISN_REF_FILE from REF_FILE where ISN_REF_DOC={isn} order by ORDERNUM";
 			DataTable dt = SqlQueries.ExecQuery(query);
 			if (dt.Rows.Count == 0)
 			{
 				return rez.ToArray();
 			}
-			// Each row's ORDERNUM is returned when the provider gives it as int.
+			// The files' ISNs in their order, whatever numeric type the provider gives.
 			foreach (DataRow dr in dt.Rows)
 			{
-				if (dr[0] is int hqq)
-					rez.Add(hqq);
+				rez.Add(Convert.ToInt32(dr[0]));
 			}
 			return rez.ToArray();
 		}

@@ -48,7 +48,7 @@ namespace BackEnd.Tests
             Assert.Equal(CryptTestStore.AcSerial, ac.SerialNumber);
             Assert.Equal(cert.SerialNumber, ac.BaseSerial);
             Assert.True(ac.IsActive);
-            Assert.Equal("Директор", ac.Items["title"]);
+            Assert.Equal("Директор; Профессор", ac.Items["title"]); // two attributes of one type keep both values
         }
 
         [Fact]
@@ -112,6 +112,9 @@ namespace BackEnd.Tests
             File.AppendAllText(dat, "2");
             Assert.False(HashHelper.CheckHashOfFile(dat, hash));
             Assert.Throws<FileNotFoundException>(() => HashHelper.CalcBeltOfFile(dat + ".none"));
+            // A file another reader holds open is hashed all the same.
+            using (new FileStream(dat, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.True(HashHelper.CheckHashOfFile(dat, HashHelper.CalcBeltOfFile(dat)));
         }
 
         [Fact]
@@ -120,6 +123,10 @@ namespace BackEnd.Tests
             var hash = HashHelper.CalcBeltOfFile(DataFile("Дело №1"));
             Assert.Equal(hash, HashHelper.CalcBeltOfContent("Дело №1"));
             Assert.Equal(hash, HashHelper.CalcBeltOfContent(new[] { "Дело", " №1" }));
+            // Lists hashed at the same time each get their own hash.
+            var texts = Enumerable.Range(0, 40).Select(i => "Дело №" + i).ToArray();
+            var expected = texts.Select(t => HashHelper.CalcBeltOfContent(t)).ToArray();
+            Assert.Equal(expected, texts.AsParallel().AsOrdered().WithDegreeOfParallelism(8).Select(t => HashHelper.CalcBeltOfContent(new[] { t })).ToArray());
         }
 
         [Fact]

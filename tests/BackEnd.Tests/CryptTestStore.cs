@@ -117,11 +117,17 @@ to=GENTIME:{now.AddYears(1):yyyyMMddHHmmss}Z
 [attrs]
 a1=SEQUENCE:title
 a2=SEQUENCE:unp
+a3=SEQUENCE:title2
 [title]
 type=OID:title
 values=SET:titlev
 [titlev]
 v=FORMAT:UTF8,UTF8String:Директор
+[title2]
+type=OID:title
+values=SET:title2v
+[title2v]
+v=FORMAT:UTF8,UTF8String:Профессор
 [unp]
 type=OID:1.2.112.1.2.1.1.1.1.2
 values=SET:unpv

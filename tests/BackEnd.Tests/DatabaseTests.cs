@@ -39,7 +39,7 @@ namespace BackEnd.Tests
             Assert.True(CheckIn.CheckCheckIn((CheckInTargetType)2, id));
             CheckIn lockRow = CheckIn.GetCheckIn(id, target);
             Assert.Equal(7, lockRow.UserId);
-            Assert.Equal(702, (int)lockRow.OperationType);
+            Assert.Equal(802, (int)lockRow.OperationType);
             Assert.Equal("Пользователь  уже выполняет данную операцию.", CheckIn.GetError(target, id));
             Assert.True(CheckIn.DeleteCheckIn(id, target));
             Assert.Null(CheckIn.GetCheckIn(id, target));

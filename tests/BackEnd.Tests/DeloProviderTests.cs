@@ -293,6 +293,11 @@ namespace BackEnd.Tests
             int isn = await dp.UploadFileAsync(1002, local, "Отчёт");
             Assert.Equal("отчёт", File.ReadAllText(await dp.DownloadFileAsync(1002, isn, target)));
             await Assert.ThrowsAsync<BrirariaException>(() => dp.UploadFileAsync(1003, local));
+            // More than 255 files are all listed.
+            DeloSetup.Sql("INSERT INTO REF_FILE (ISN_REF_DOC, ORDERNUM, NAME) SELECT 1002, seq + 1, 'f.txt' FROM seq_1_to_256");
+            var many = Task.Run(() => dp.GetFileListAsync(1002));
+            Assert.Same(many, await Task.WhenAny(many, Task.Delay(60000)));
+            Assert.Equal(257, many.Result.Length);
         }
 
         [Fact]
@@ -310,8 +315,10 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "R1 Поставки", "R2 Оплата" }, (await dp.GetRubricsAsync(1001)).Select(r => r.Code + " " + r.Name));
             var authors = await dp.GetRcAuthorsAsync(1001);
             Assert.Equal(new[] { ("Иванов", "Минск"), ("Иванова", "Брест") }, authors.Select(a => (a.SignerFaml, a.City)));
+            DeloSetup.Sql("UPDATE REF_CORRESP SET CORRESP_SIGN = 'Петров Пётр Петрович' WHERE CORRESP_NUM = 'К-5'");
             var corresps = await dp.GetRcCorrespsAsync(1001);
             Assert.Equal(new[] { "ООО Ромашка", "ОАО Лютик", "ООО Ромашка" }, corresps.Select(c => c.Organiz.Name));
+            Assert.Equal(("Петров", "Пётр Петрович"), (corresps[1].SignerFaml, corresps[1].SignerName));
             Assert.Equal("190000001", corresps[0].Organiz.UNP);
         }
 
@@ -334,8 +341,8 @@ namespace BackEnd.Tests
         public async Task SearchCitizensAndSelectClassifiers()
         {
             IDeloProvider dp = await LoginWithCardsAsync();
-            // The pattern wants a space after the term, so "ИВАНОВА АННА" is left out.
-            Assert.Equal(new[] { 600 }, (await dp.SearchCitizensAsync("ИВАНОВ")).Select(c => c.Isn));
+            Assert.Equal(new[] { 600, 601 }, (await dp.SearchCitizensAsync("ИВАНОВ")).Select(c => c.Isn).OrderBy(i => i));
+            Assert.Equal(new[] { 602 }, (await dp.SearchCitizensAsync("СМИРНОВ ОЛЕГ")).Select(c => c.Isn));
             Assert.Empty(await dp.SearchCitizensAsync("ПЕТРОВ"));
             Assert.Equal("Почта", (await dp.SelectClassifAsync<DpDelivery>()).Name);
 #pragma warning disable CS0612, CS0618

@@ -102,7 +102,8 @@ namespace BackEnd.Tests
             Assert.Equal("Сидоров С.С.", SqlQueriesCustom.GetRcOwner(RcType.Входящий, 1001));
             Assert.Equal("Петров П.П.", SqlQueriesCustom.GetRcOwner(RcType.Исходящий, 1002));
             Assert.Equal(new DateTime(2024, 5, 7), SqlQueriesCustom.GetSourceApproveTs(RcType.Исходящий, 1002));
-            Assert.Equal(new[] { 1, 2 }, SqlQueriesCustom.GetOrderedFilesIsns(1001));
+            DeloSetup.Sql("UPDATE REF_FILE SET ORDERNUM = 3 WHERE ISN_REF_FILE = 900");
+            Assert.Equal(new[] { 901, 900 }, SqlQueriesCustom.GetOrderedFilesIsns(1001));
             Assert.Equal(new[] { "R1", "R2" }, SqlQueriesCustom.GetRubricsByPrefix("R1").Concat(SqlQueriesCustom.GetRubricsByPrefix("r2")).Select(r => r.Code));
             Assert.Equal(DeloSetup.User, SqlQueriesCustom.GetSystemUserName(1));
             Assert.Equal(new[] { "Подпись", "Виза" }, SqlQueriesCustom.GetSignKinds());

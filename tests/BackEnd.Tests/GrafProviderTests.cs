@@ -134,6 +134,10 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
             var card = provider.AvailableCards.Single(c => c.IsMain);
             Assert.Equal(("0.1.", "Канцелярия", 2), (card.Card.DCode, card.Card.Name, provider.AvailableCards.Length));
             Assert.True(card.Card.GotPermissions(FuncList._11_Отметка_отправки));
+            // A user with no home card still logs in.
+            DeloSetup.Sql("UPDATE USER_CARD SET HOME_CARD = 0");
+            try { Assert.DoesNotContain((await LoginAsync()).AvailableCards, c => c.IsMain); }
+            finally { DeloSetup.Sql("UPDATE USER_CARD SET HOME_CARD = 1 WHERE DUE = '0.1.'"); }
         }
 
         [Fact]
@@ -234,7 +238,7 @@ INSERT INTO REF_RUBRIC VALUES (9101, 9100);";
             var props = (await provider.GetFlatRcAsync(9101, true)).AddProps;
             Assert.Equal(new[] { ("numInKeep", "3"), ("noteInInven", "подлинник") }, props.Select(p => (p.Key, (string)p.Value)));
             var author = (await provider.GetRcAuthorsAsync(9101)).Single();
-            Assert.Equal(("Козлов", "Андрей", "Минская"), (author.SignerFaml, author.SignerName, author.Region));
+            Assert.Equal(("Козлов", "Андрей Петрович", "Минская"), (author.SignerFaml, author.SignerName, author.Region));
             var corr = (await provider.GetRcCorrespsAsync(9101)).Single();
             Assert.Equal(("ООО Ромашка", "Сидоров", "5000"), (corr.Organiz.Name, corr.Organiz.Representatives.Single().Surname, corr.Organiz.Region.OKATO));
         }

@@ -147,6 +147,8 @@ namespace BackEnd.Tests
                 Assert.Contains("1 (один)", text);
                 Assert.Contains("СОГЛАСОВАНО <**>", text);
                 Assert.Contains(new DateTime(2024, 1, 15).ToShortDateString() + " № 4", text);
+                // The approval's breaks sit in runs, as the schema wants.
+                Assert.DoesNotContain(doc.MainDocumentPart.Document.Body.Descendants<W.Paragraph>().SelectMany(p => p.ChildElements), e => e.LocalName == "br");
                 var rows = Rows(doc.MainDocumentPart.Document.Body.Descendants<W.Table>().ElementAt(1));
                 Assert.Equal(new[] { "1", "01-05", "Приказы", "2023", "12", "4096", "10", "" }, rows.Last());
             }

@@ -105,6 +105,10 @@ namespace BackEnd.Tests
             Assert.Equal(string.Empty, noError);
             Assert.False(XsdValidator.IsXmlValidated(bad, xsd, out var error));
             Assert.StartsWith("Ошибка валидации", error);
+            // A schema with a target namespace validates documents in that namespace.
+            File.WriteAllText(xsd, File.ReadAllText(xsd).Replace("<xs:schema ", "<xs:schema targetNamespace=\"urn:inv\" elementFormDefault=\"qualified\" "));
+            File.WriteAllText(good, "<Inv xmlns=\"urn:inv\"><Count>5</Count></Inv>");
+            Assert.True(XsdValidator.IsXmlValidated(good, xsd, out _));
         }
     }
 }

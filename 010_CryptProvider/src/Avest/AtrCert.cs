@@ -25,9 +25,9 @@ namespace CryptProvider.Avest
 
         internal void AddItem(string oid, string value)
         {
-            // Dictionary.Add throws on a repeated key, so two attributes with the same OID name on
-            // one certificate abort the whole list build.
-            _items.Add(oid, value);
+            // A repeated OID name keeps every value, joined by "; "; a missing name is kept as "".
+            oid = oid ?? string.Empty;
+            _items[oid] = _items.TryGetValue(oid, out var earlier) ? earlier + "; " + value : value;
         }
     }
 }

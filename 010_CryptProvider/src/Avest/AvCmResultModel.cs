@@ -42,9 +42,8 @@ namespace CryptProvider.Avest
 
         private void GenerateStringRepresentation()
         {
-            // Only one of the two parts is ever non-empty, so the string is either the native text
-            // or the exception message.
-            _stringRepresentation = $"{Text}{ThrowException?.Message}";
+            // Text holds either the native text or the exception message.
+            _stringRepresentation = Text;
         }
 
         public override string ToString()

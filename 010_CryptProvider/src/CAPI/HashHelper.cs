@@ -69,10 +69,9 @@ namespace CryptProvider.CAPI
     public static string CalcBeltOfContent(System.Collections.Generic.IEnumerable<string> strings)
     {
       //буфер для hash
-      var filePath = Path.Combine(Path.GetTempPath(), "hashes.txt");
+      var filePath = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.txt");
 
-      // A fixed temp file name means two calls at the same time share one file and can hash each
-      // other's data.
+      // Each call has a temp file of its own, so calls at the same time do not share one.
       if (File.Exists(filePath))
         File.Delete(filePath);
 
@@ -116,7 +115,7 @@ namespace CryptProvider.CAPI
         }
 
         //создаем файловый поток для чтения
-        using (FileStream fStream = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite))
+        using (FileStream fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
         {
           using (BinaryReader bReader = new BinaryReader(fStream, System.Text.Encoding.ASCII))
           {

@@ -220,16 +220,16 @@ namespace SolteTia.Reports.Logic
                             // Each insert goes directly after the bookmark run, so the order is
                             // reversed: in the document the result reads break, "СОГЛАСОВАНО
                             // <**>", break, protocol title, break, department, break, date and
-                            // number, break.
-                            eK_Bookmark.InsertAfterSelf(new Break());
+                            // number, break. Each break sits in a run of its own.
+                            eK_Bookmark.InsertAfterSelf(new Run(new Break()));
                             eK_Bookmark.InsertAfterSelf(n1Run);
-                            eK_Bookmark.InsertAfterSelf(new Break());
+                            eK_Bookmark.InsertAfterSelf(new Run(new Break()));
                             eK_Bookmark.InsertAfterSelf(protoDepRun);
-                            eK_Bookmark.InsertAfterSelf(new Break());
+                            eK_Bookmark.InsertAfterSelf(new Run(new Break()));
                             eK_Bookmark.InsertAfterSelf(protoEKRun);
-                            eK_Bookmark.InsertAfterSelf(new Break());
+                            eK_Bookmark.InsertAfterSelf(new Run(new Break()));
                             eK_Bookmark.InsertAfterSelf(doConsRun);
-                            eK_Bookmark.InsertAfterSelf(new Break());
+                            eK_Bookmark.InsertAfterSelf(new Run(new Break()));
                         }
                     }
                 }

@@ -160,8 +160,9 @@ namespace MELVILIA.AIS.App.Logic
         {
             try
             {
-                if (addDocNames)
-                    AddDocumentName("RUBRIC");
+                // A named range that could not be added fails the save.
+                if (addDocNames && !AddDocumentName("RUBRIC"))
+                    return false;
                 workbook.SaveAs(path ?? "");
                 return true;
             }
