@@ -238,11 +238,13 @@ namespace DeloProvider
             if (targetNode == null)
                 return errorStr;
             var depName = targetNode.Name?.ToString();
-            // A department with no parent, such as the root, has nothing to walk up to.
-            if (targetNode.ParentIsn == null || targetNode.ParentIsn == 0)
-                return errorStr;
             while (true)
             {
+                // A department with no parent, or with a parent of zero, ends the walk and returns
+                // "0.", the same value as for an unknown depIsn: the given department (the root,
+                // say) or an ancestor that is neither card-holding nor root.
+                if (targetNode.ParentIsn == null || targetNode.ParentIsn == 0)
+                    return errorStr;
                 var parentIsn = targetNode.ParentIsn;
                 targetNode = deps.FirstOrDefault(x => x.Isn.Equals(parentIsn));
                 // A missing parent means a node points to an ISN that is not in DEPARTMENT. This
@@ -260,11 +262,6 @@ namespace DeloProvider
                 // check is on its parent.
                 if (targetNode.CardFlag == "1" || targetNode.DCode == "0.")
                     return targetNode.DCode;
-                // An ancestor with no parent, or with a parent of zero, that is neither
-                // card-holding nor root ends the walk and returns "0.", the same value as for an
-                // unknown depIsn.
-                if (targetNode.ParentIsn == null || targetNode.ParentIsn == 0)
-                    return errorStr;
             }
         }
 

@@ -69,11 +69,8 @@ namespace CryptProvider.CAPI
     public static string CalcBeltOfContent(System.Collections.Generic.IEnumerable<string> strings)
     {
       //буфер для hash
-      var filePath = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.txt");
-
       // Each call has a temp file of its own, so calls at the same time do not share one.
-      if (File.Exists(filePath))
-        File.Delete(filePath);
+      var filePath = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.txt");
 
       // Strings are joined with no separator, so ["ab","c"] and ["a","bc"] give the same hash.
       File.WriteAllText(filePath, string.Join("", strings));
