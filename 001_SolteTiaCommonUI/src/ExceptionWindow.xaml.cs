@@ -56,8 +56,7 @@ namespace SolteTia.CommonUI
 
         private Exception GetRootException(Exception ex)
         {
-            Exception result = ex.InnerException == null ? ex : GetRootException(ex.InnerException);
-            return result;
+            return ex.InnerException == null ? ex : GetRootException(ex.InnerException);
         }
 
         private void copyButton_Click(object sender, RoutedEventArgs e)
