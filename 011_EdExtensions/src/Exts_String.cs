@@ -51,9 +51,7 @@ namespace EdExtensions
 
             // Base64 text always has a length that is a multiple of 4, e.g. "QUJD" (4) passes and
             // "QUJ" (3) fails.
-            bool isBase64 = str.Length % 4 == 0 && _isBase64Regex.IsMatch(str!);
-
-            return isBase64;
+            return str.Length % 4 == 0 && _isBase64Regex.IsMatch(str!);
         }
 
         public static string? RemoveReturns(this string? source)
