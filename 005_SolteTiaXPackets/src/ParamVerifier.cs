@@ -27,14 +27,14 @@ namespace SolteTia.XPackets
         {
             // A null value compares as false and passes.
             if (value?.Length > maxLength)
-                ThrowException($"Длина значения '{paramName}' ({value.Length}) больше чем {maxLength}.");
+                ShowWarning($"Длина значения '{paramName}' ({value.Length}) больше чем {maxLength}.");
         }
 
         public void Check_Str_IsNumeric(string paramName, string value)
         {
             // Throws NullReferenceException on null, so callers guard for null first.
             if (value.ToArray().Any(x => !_numerics.Contains(x)))
-                ThrowException($"Значение '{paramName}' ({value}) может содержать только цифры.");
+                ShowWarning($"Значение '{paramName}' ({value}) может содержать только цифры.");
         }
         #endregion
 
@@ -43,7 +43,7 @@ namespace SolteTia.XPackets
         {
             // Counts characters of the decimal text, so a minus sign is counted.
             if (value.ToString().Length > maxNumbers)
-                ThrowException($"Количество цифр '{paramName}' ({value.ToString().Length}) больше чем {maxNumbers}.");
+                ShowWarning($"Количество цифр '{paramName}' ({value.ToString().Length}) больше чем {maxNumbers}.");
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace SolteTia.XPackets
         public void Check_Int_MaxNumCount(string paramName, uint value, int maxNumbers)
         {
             if (value.ToString().Length > maxNumbers)
-                ThrowException($"Количество цифр '{paramName}' ({value.ToString().Length}) больше чем {maxNumbers}.");
+                ShowWarning($"Количество цифр '{paramName}' ({value.ToString().Length}) больше чем {maxNumbers}.");
 
         }
         #endregion
@@ -61,7 +61,7 @@ namespace SolteTia.XPackets
         {
             // Null throws NullReferenceException rather than warning.
             if (value.Length < minLength || value.Length > maxLength)
-                ThrowException($"Длина значения '{paramName}' ({value.Length}) вне диапазона от {minLength} до {maxLength}.");
+                ShowWarning($"Длина значения '{paramName}' ({value.Length}) вне диапазона от {minLength} до {maxLength}.");
         }
 
 
@@ -69,7 +69,7 @@ namespace SolteTia.XPackets
         {
             // Digit count, e.g. 0 gives "0", length 1, so a minimum of 1 always passes.
             if (value.ToString().Length < minLength)
-                ThrowException($"Количество цифр '{paramName}' ({value.ToString().Length}) меньше чем {minLength}.");
+                ShowWarning($"Количество цифр '{paramName}' ({value.ToString().Length}) меньше чем {minLength}.");
         }
 
 
@@ -77,12 +77,12 @@ namespace SolteTia.XPackets
         {
             // null?.Count is null, and null < 1 is false, so a null list passes.
             if (value?.Count < 1)
-                ThrowException($"Список '{paramName}' не содержит элементов.");
+                ShowWarning($"Список '{paramName}' не содержит элементов.");
         }
         public void Check_Int_MinValue(string paramName, int value, int minValue)
         {
             if (value < minValue)
-                ThrowException($"Значение '{paramName}' ({value}) меньше чем {minValue}.");
+                ShowWarning($"Значение '{paramName}' ({value}) меньше чем {minValue}.");
         }
 
         /// <summary>
@@ -91,14 +91,14 @@ namespace SolteTia.XPackets
         public void Check_Int_MinValue(string paramName, long value, int minValue)
         {
             if (value < minValue)
-                ThrowException($"Значение '{paramName}' ({value}) меньше чем {minValue}.");
+                ShowWarning($"Значение '{paramName}' ({value}) меньше чем {minValue}.");
         }
 
         public void Check_Str_EqualLength(string paramName, string value, int length)
         {
             // Null throws NullReferenceException.
             if (value.Length != length)
-                ThrowException($"Количество символов '{paramName}' ({value}) не равно {length}.");
+                ShowWarning($"Количество символов '{paramName}' ({value}) не равно {length}.");
         }
 
         /// <summary>
@@ -109,21 +109,21 @@ namespace SolteTia.XPackets
             System.Guid guidVal;
             // Accepts every format Guid.TryParse accepts, with or without braces or hyphens.
             if (!System.Guid.TryParse(value, out guidVal))
-                ThrowException($"Значение '{paramName}' не является Guid.");
+                ShowWarning($"Значение '{paramName}' не является Guid.");
         }
 
 
         public void Check_IsNullOrEmpty(string paramName, string value)
         {
             if (string.IsNullOrEmpty(value))
-                ThrowException($"Значение '{paramName}' не должно быть пустым.");
+                ShowWarning($"Значение '{paramName}' не должно быть пустым.");
         }
 
 
         /// <summary>
         /// Appends a period, so the period already ending each message is doubled.
         /// </summary>
-        private void ThrowException(string msg)
+        private void ShowWarning(string msg)
         {
             DialogFactory.ShowWarning($"[{_targetName}] {msg}.", "Предупреждение");
         }
