@@ -10,8 +10,8 @@ namespace SolteTia.XPackets
         public const string FORMAT_DATE_AND_TIME = "yyyy-MM-dd HH:mm:ss";
         public const string FORMAT_DATE_ONLY = "yyyy-MM-dd";
 
-        internal XNamespace EnvXN { get { return (XNamespace)"http://schemas.xmlsoap.org/soap/envelope/"; } }
-        internal XNamespace ArcXN { get { return (XNamespace)"http://archive-vendor.example/projets/archive"; } }
+        internal XNamespace EnvXN { get { return "http://schemas.xmlsoap.org/soap/envelope/"; } }
+        internal XNamespace ArcXN { get { return "http://archive-vendor.example/projets/archive"; } }
 
         /// <summary>
         /// Every document gets version 1.0, UTF-8 and standalone="no"; instance field, so each
