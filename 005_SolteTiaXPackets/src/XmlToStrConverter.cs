@@ -59,8 +59,7 @@ namespace SolteTia.XPackets
             // encoded are the document text only.
             string xmlStr = File.ReadAllText(path);
             byte[] bytes = Encoding.UTF8.GetBytes(xmlStr);
-            string base64Str = Convert.ToBase64String(bytes);
-            return base64Str;
+            return Convert.ToBase64String(bytes);
         }
     }
 }
