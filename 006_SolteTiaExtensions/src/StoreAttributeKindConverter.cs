@@ -15,7 +15,7 @@ namespace SolteTia.Extensions
         /// Takes up to nine digits so the result always fits in Int32; a longer run is split, e.g.
         /// "1234567890" matches "123456789".
         /// </summary>
-        static Regex num = new Regex("\\d{1,9}"); 
+        static Regex _numberRegex = new Regex("\\d{1,9}"); 
 
         static StoreAttributeKindConverter() { InitDictionary(); }
 
@@ -72,7 +72,7 @@ namespace SolteTia.Extensions
                 else
                 {
                     //проверяю наличие чиселок
-                    if (num.IsMatch(deloStorageString))
+                    if (_numberRegex.IsMatch(deloStorageString))
                     {
                         var NumberTemp = TryGetStorageTime(deloStorageString);
 
@@ -101,8 +101,8 @@ namespace SolteTia.Extensions
 
         private static int? TryGetStorageTime(string deloStorageString)
         {
-            if (num.IsMatch(deloStorageString) == false) return null;            
-            MatchCollection matches = num.Matches(deloStorageString);
+            if (_numberRegex.IsMatch(deloStorageString) == false) return null;            
+            MatchCollection matches = _numberRegex.Matches(deloStorageString);
             // Only the first digit run counts, e.g. "5 лет ст. 123" gives 5.
             return Convert.ToInt32(matches[0].Value);
         }
