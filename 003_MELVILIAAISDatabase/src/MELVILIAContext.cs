@@ -119,8 +119,8 @@ namespace MELVILIA.AIS.Database
         {
             try
             {
-                var modifiedEntities = ChangeTracker.Entries();
-                foreach (var entry in modifiedEntities)
+                var entries = ChangeTracker.Entries();
+                foreach (var entry in entries)
                     UpdateAuditableInfo(entry);
 
                 return base.SaveChanges();
@@ -224,8 +224,8 @@ namespace MELVILIA.AIS.Database
             if (entityType == null)
                 throw new Exception("Не указан обязательный параметр 'entityType'.");
 
-            object customType = entityType.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.Schema.TableAttribute), false).FirstOrDefault();
-            var currentTableAttribute = customType as System.ComponentModel.DataAnnotations.Schema.TableAttribute;
+            object customAttribute = entityType.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.Schema.TableAttribute), false).FirstOrDefault();
+            var currentTableAttribute = customAttribute as System.ComponentModel.DataAnnotations.Schema.TableAttribute;
             if (currentTableAttribute != null)
             {
                 return currentTableAttribute.Name;
