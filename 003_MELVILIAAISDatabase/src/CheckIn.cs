@@ -186,8 +186,7 @@ namespace MELVILIA.AIS.Database
                 if (checkIn != null)
                 {
                     var user = context.MELVILIA_USERS.Where(x => x.Id == checkIn.UserId).FirstOrDefault();
-                    string errorMsg = $"Пользователь {user?.FIO} уже выполняет данную операцию.";
-                    return errorMsg;
+                    return $"Пользователь {user?.FIO} уже выполняет данную операцию.";
                 }
             }
             return null;
@@ -199,8 +198,7 @@ namespace MELVILIA.AIS.Database
                 if (checkIn != null)
                 {
                     var user = context.MELVILIA_USERS.Where(x => x.Id == checkIn.UserId).FirstOrDefault();
-                    string errorMsg = $"Пользователь {user?.FIO} уже выполняет данную операцию.";
-                    return errorMsg;
+                    return $"Пользователь {user?.FIO} уже выполняет данную операцию.";
                 }
                 return null;            
         }
