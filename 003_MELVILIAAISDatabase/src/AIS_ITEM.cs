@@ -1,4 +1,5 @@
 using System;
+using MELVILIA.AIS.Constants;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
 
@@ -23,7 +24,7 @@ namespace MELVILIA.AIS.Database
 		/// Validation on save limits this to 5 through 200. The default is 100.
 		/// </summary>
 		[Range(5, 200)]
-		public int Package_Size { get; set; } = 100;
+		public int Package_Size { get; set; } = GeneralConstants.DefaultDocPacketSize;
 
         public int Plan_FileCount { get; set; } = 1000;
 
