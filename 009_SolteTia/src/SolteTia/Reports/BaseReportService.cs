@@ -96,7 +96,7 @@ namespace SolteTia.Reports
             TableRow templateRow = docTable.ChildElements.LastOrDefault() as TableRow;
             foreach (RowData row in container.Rows)
             {
-                OpenXmlElement lastRow = (OpenXmlElement)templateRow.CloneNode(true);
+                OpenXmlElement lastRow = templateRow.CloneNode(true);
                 // Cell i receives value i; a row with more values than the template row has cells
                 // fails on the index.
                 for (int i = 0; i < row.CellsValues.Count; i++)
