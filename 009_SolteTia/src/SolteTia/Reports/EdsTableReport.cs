@@ -41,7 +41,7 @@ namespace SolteTia.Reports
 
       var wordDoc = wordDocuments.Open(templatePath);
 
-      var wordTables = wordDoc.Tables[1];
+      var wordTable = wordDoc.Tables[1];
 
       var firstRun = true;
 
@@ -49,7 +49,7 @@ namespace SolteTia.Reports
           && string.IsNullOrWhiteSpace(edsModels.FirstOrDefault().CertInfo)
           && string.IsNullOrWhiteSpace(edsModels.FirstOrDefault().EdsDate))
       {
-        wordTables.Cell(1, 1).Range.Text = "Отсутствует ЭЦП на исходном файле";
+        wordTable.Cell(1, 1).Range.Text = "Отсутствует ЭЦП на исходном файле";
       }
       else
       {
@@ -57,21 +57,21 @@ namespace SolteTia.Reports
         {
           if (firstRun)
           {
-            wordTables.Cell(2, 2).Range.Text = edsInfo.EdsDate;
-            wordTables.Cell(3, 2).Range.Text = edsInfo.CertInfo;
+            wordTable.Cell(2, 2).Range.Text = edsInfo.EdsDate;
+            wordTable.Cell(3, 2).Range.Text = edsInfo.CertInfo;
             firstRun = false;
-            wordTables = wordDoc.Tables[1];
+            wordTable = wordDoc.Tables[1];
           }
           else
           {
-            wordTables.Select();
+            wordTable.Select();
             wordApp.Selection.Copy();
             wordApp.Selection.MoveDown(WdUnits.wdLine, 1);
             wordApp.Selection.InsertBreak(WdBreakType.wdLineBreak);
             wordApp.Selection.PasteAndFormat(WdRecoveryType.wdPasteDefault);
-            wordTables = wordDoc.Tables[1];
-            wordTables.Cell(2, 2).Range.Text = edsInfo.EdsDate;
-            wordTables.Cell(3, 2).Range.Text = edsInfo.CertInfo;
+            wordTable = wordDoc.Tables[1];
+            wordTable.Cell(2, 2).Range.Text = edsInfo.EdsDate;
+            wordTable.Cell(3, 2).Range.Text = edsInfo.CertInfo;
           }
         }
       }

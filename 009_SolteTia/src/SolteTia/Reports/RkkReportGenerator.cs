@@ -57,13 +57,13 @@ namespace SolteTia.Reports
 
             //Создание word
             ArchiveKeepengLogger.Write("        Создание процесса Word");
-            Microsoft.Office.Interop.Word.Application wordFile = new Microsoft.Office.Interop.Word.Application();
-            wordFile.Visible = false;
+            Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
+            wordApp.Visible = false;
 
             ArchiveKeepengLogger.Write("        Открытие шаблона");            
-            Documents document = wordFile.Documents;
+            Documents wordDocuments = wordApp.Documents;
 
-            Microsoft.Office.Interop.Word.Document wordDoc = document.Open(path_RKK_dot);
+            Microsoft.Office.Interop.Word.Document wordDoc = wordDocuments.Open(path_RKK_dot);
 
             var arg1 = rcModel.Isn;
             var arg2 = (int)rcModel.DocKind;
@@ -73,7 +73,7 @@ namespace SolteTia.Reports
             ArchiveKeepengLogger.Write(string.Format("        Запуск макроса: arg1 - {0}; arg2 - {1}; arg3 - {2}; arg4 - {3}; arg5 - {4}", arg1, arg2, arg3.ToString(), arg4, arg5));
             // Word's Run takes the macro name plus 30 optional arguments; the five real ones are
             // followed by Missing.Value for the remaining 25.
-            wordFile.Run("Start", arg1, arg2, arg3, arg4, arg5, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+            wordApp.Run("Start", arg1, arg2, arg3, arg4, arg5, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
             //закрытие
             ArchiveKeepengLogger.Write("        Закрытие документа");
@@ -82,8 +82,8 @@ namespace SolteTia.Reports
             wordDoc = null;             
             
             ArchiveKeepengLogger.Write("        Выход из приложения");
-            wordFile.Quit(Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges, ref oMissing, ref oMissing);
-            wordFile = null;
+            wordApp.Quit(Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges, ref oMissing, ref oMissing);
+            wordApp = null;
 
             return pdfSavePath;
         }
