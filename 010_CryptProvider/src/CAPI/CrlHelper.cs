@@ -51,7 +51,7 @@ namespace CryptProvider.CAPI
 
           if (Issuer.ContainsIgnoreCase("=BY"))
           {
-            RevokeList revokeList = new RevokeList(Issuer, avFrom, nextUpdate, (int)info.cCRLEntry);
+            RevokeList revokeList = new RevokeList(Issuer, avFrom, nextUpdate, info.cCRLEntry);
 
             #region Расширения в СОС
             IntPtr intPtr = info.rgExtension;

@@ -176,7 +176,7 @@ namespace CryptProvider.CAPI
         var sb = new System.Text.StringBuilder(256);
         // With ALLOCATE_BUFFER the text comes back through the out StringBuilder; any exception is
         // caught below and its message returned.
-        Kernel32_dll.FormatMessage((FormatMessageFlag)(FormatMessageFlag.ALLOCATE_BUFFER | FormatMessageFlag.FROM_SYSTEM | FormatMessageFlag.IGNORE_INSERTS), IntPtr.Zero, code, 0, out sb, sb.Capacity, IntPtr.Zero);
+        Kernel32_dll.FormatMessage(FormatMessageFlag.ALLOCATE_BUFFER | FormatMessageFlag.FROM_SYSTEM | FormatMessageFlag.IGNORE_INSERTS, IntPtr.Zero, code, 0, out sb, sb.Capacity, IntPtr.Zero);
         return sb.ToString().Trim();
       }
       catch (Exception ex) { return ex.Message; }
