@@ -102,7 +102,7 @@ namespace CryptProvider.CAPI
       {
         // The flag 0xF0000000 asks for a context without key container access, which is enough for
         // hashing.
-        if (!Advapi32_dll.CryptAcquireContext(ref hProv, string.Empty, string.Empty, AvestProvType, 0xF0000000))
+        if (!Advapi32_dll.CryptAcquireContext(ref hProv, string.Empty, string.Empty, AvestProvType, (uint)AcquireContextFlag.CRYPT_VERIFYCONTEXT))
         {
           return hashString;
         }
@@ -136,7 +136,7 @@ namespace CryptProvider.CAPI
         // makes the call fail.
         byte[] hashBytes = new byte[32];
         uint hashSize = 32;
-        if (!Advapi32_dll.CryptGetHashParam(hash, 2, hashBytes, ref hashSize, 0))
+        if (!Advapi32_dll.CryptGetHashParam(hash, (uint)DwGetHashParamKind.HP_HASHVAL, hashBytes, ref hashSize, 0))
         {
           return hashString;
         }
