@@ -47,7 +47,7 @@ namespace CryptProvider.CAPI {
         /// CrlHelper reads this extension's formatted text and looks for issuer key identifiers in
         /// it.
         /// </summary>
-        internal const string szOID_CRL_REASON_CODE2 = "2.5.29.35";
+        internal const string szOID_AUTHORITY_KEY_IDENTIFIER2 = "2.5.29.35";
 
     }
 }

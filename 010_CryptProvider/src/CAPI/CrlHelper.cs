@@ -67,7 +67,7 @@ namespace CryptProvider.CAPI
             }
             #endregion
 
-            if (revokeList.Extensions.TryGetValue(CapiConstant.szOID_CRL_REASON_CODE2, out var keyId))
+            if (revokeList.Extensions.TryGetValue(CapiConstant.szOID_AUTHORITY_KEY_IDENTIFIER2, out var keyId))
             {
               if (keyId.ContainsIgnoreCase("a555b2516310e253dfc62a975bcb9be678782dd5") ||
                 keyId.ContainsIgnoreCase("7ac28d90bdd5e1f62ca0101d61dadcd1e6ac136c") ||
