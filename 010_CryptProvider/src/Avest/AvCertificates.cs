@@ -25,7 +25,7 @@ namespace CryptProvider.Avest
         private static extern AvCmResult AvCmGetCertAttr([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] int attr_param, [In, Out] ref IntPtr buff, [In, Out] ref long buffSize, [In] AvFlags flags);
 
         [DllImport("avcm.dll", EntryPoint = "AvCmGetCertAttr_Custom", CallingConvention = CallingConvention.Cdecl)]
-        private static extern AvCmResult AvCmGetCertAttr2([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] string attr_param, [In, Out] ref IntPtr buff, [In, Out] ref long buffSize, [In] AvFlags flags);
+        private static extern AvCmResult AvCmGetCertAttr([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] string attr_param, [In, Out] ref IntPtr buff, [In, Out] ref long buffSize, [In] AvFlags flags);
 
         [DllImport("avcm.dll", EntryPoint = "AvCmGetCertAttr_Custom", CallingConvention = CallingConvention.Cdecl)]
         private static extern AvCmResult AvCmGetCertAttr([In] IntPtr certHandle, [In] AvAttrKind attr_id, [In] ref int attr_param, [In, Out] ref string buff, [In, Out] ref long buffSize, [In] AvFlags flags);
@@ -201,7 +201,7 @@ namespace CryptProvider.Avest
             DateTime? result = null;
             var buff = IntPtr.Zero;
             long buffSize = 0;
-            AvCmGetCertAttr2(certHandle, atrKind, paramOid, ref buff, ref buffSize, flags);
+            AvCmGetCertAttr(certHandle, atrKind, paramOid, ref buff, ref buffSize, flags);
             if (buff != IntPtr.Zero)
             {
                 var dt = buff.ConvertTo<SYSTEMTIME>();
