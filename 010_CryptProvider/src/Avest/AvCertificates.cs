@@ -180,15 +180,15 @@ namespace CryptProvider.Avest
         {
             string buff = null;
             long buffSize = 0;
-            var resultAtr1 = AvCmGetCertAttr(certHandle, atrKind, paramOid, ref buff, ref buffSize, flags);
-            switch (resultAtr1)
+            var result = AvCmGetCertAttr(certHandle, atrKind, paramOid, ref buff, ref buffSize, flags);
+            switch (result)
             {
                 case AvCmResult.AVCMR_SUCCESS:
                     return buff;
                 case AvCmResult.AVCMR_NOT_FOUND:
                     return string.Empty;
                 default:
-                    throw new Exception(resultAtr1.ToString());
+                    throw new Exception(result.ToString());
             }
         }
 
@@ -218,11 +218,11 @@ namespace CryptProvider.Avest
         {
             var buff = IntPtr.Zero;
             var lenBuff = 0;
-            var r1 = Avcm.AvCmGetCertAttr(certHandle, atrKind, null, ref buff, ref lenBuff, flags);
-            AvResultProcessor.ThrowExceptionIfNotSuccess(r1);
-            var array = new byte[lenBuff];
-            Marshal.Copy(buff, array, 0, lenBuff);
-            return array;
+            var result = Avcm.AvCmGetCertAttr(certHandle, atrKind, null, ref buff, ref lenBuff, flags);
+            AvResultProcessor.ThrowExceptionIfNotSuccess(result);
+            var bytes = new byte[lenBuff];
+            Marshal.Copy(buff, bytes, 0, lenBuff);
+            return bytes;
         }
 
         /// <summary>
