@@ -80,12 +80,12 @@ namespace CryptProvider.Avest
             // certificates meeting it are returned.
             if (GetOnlyPrivateCerts)
             {
-                var iParam = 270;
+                var iParam = (int)Flax.AVCM_TYPE_MY;
                 // The parameter holds a pointer to a local, which is why the method is unsafe;
                 // iParam must stay alive until AvCmOpenCertEnum returns.
                 AvCmEnumGetParam[] getKeyCert =
                 {
-                    new AvCmEnumGetParam { param_id = 38, param_spec = 0, param = &iParam }
+                    new AvCmEnumGetParam { param_id = (int)Flax.AVCM_TYPE, param_spec = 0, param = &iParam }
                 };
                 // private keys : open
                 AvResultProcessor.ThrowExceptionIfNotSuccess(Avcm.AvCmOpenCertEnum(AvConnector.HC, getKeyCert.Length, getKeyCert, ref certEnumHandle, AvCmOpenCertEnumFlags.AVCMF_ALL_CERT));
