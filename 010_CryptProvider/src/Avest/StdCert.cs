@@ -20,10 +20,10 @@ namespace CryptProvider.Avest
             // These objects are used only for the OID friendly names, which are matched against
             // the subject keys; if the system gives no friendly name for an OID, that field stays
             // null.
-            var lastNameData = new AsnEncodedData(new Oid("2.5.4.4"), originalCertificate.SubjectName.RawData);
-            var firstNameData = new AsnEncodedData(new Oid("2.5.4.41"), originalCertificate.SubjectName.RawData);
-            var middleNameData = new AsnEncodedData(new Oid("2.5.4.42"), originalCertificate.SubjectName.RawData);
-            var legalNameData = new AsnEncodedData(new Oid("2.5.4.10"), originalCertificate.SubjectName.RawData);
+            var lastNameData = new AsnEncodedData(new Oid(CryptoConstants.famlOid), originalCertificate.SubjectName.RawData);
+            var firstNameData = new AsnEncodedData(new Oid(CryptoConstants.nameOid), originalCertificate.SubjectName.RawData);
+            var middleNameData = new AsnEncodedData(new Oid(CryptoConstants.otchOid), originalCertificate.SubjectName.RawData);
+            var legalNameData = new AsnEncodedData(new Oid(CryptoConstants.compOid), originalCertificate.SubjectName.RawData);
             var lastName = distNames.FirstOrDefault(x => x.Key.Equals(lastNameData.Oid.FriendlyName, StringComparison.OrdinalIgnoreCase)).Value;
             var firstName = distNames.FirstOrDefault(x => x.Key.Equals(firstNameData.Oid.FriendlyName, StringComparison.OrdinalIgnoreCase)).Value;
             var middleName = distNames.FirstOrDefault(x => x.Key.Equals(middleNameData.Oid.FriendlyName, StringComparison.OrdinalIgnoreCase)).Value;
