@@ -57,7 +57,7 @@ namespace CryptProvider.CAPI
             #region Расширения в СОС
             IntPtr intPtr = info.rgExtension;
 
-            for (Int32 i1 = 0; i1 < info.cExtension; i1++)
+            for (Int32 extIndex = 0; extIndex < info.cExtension; extIndex++)
             {
               CERT_EXTENSION pext = Marshal.PtrToStructure<CERT_EXTENSION>(intPtr);
               var bl = pext.Value;
@@ -73,34 +73,34 @@ namespace CryptProvider.CAPI
             #region Список отозванных сертификатов
             IntPtr crlEntry = info.rgCRLEntry;
 
-            for (Int32 i2 = 0; i2 < info.cCRLEntry; i2++)
+            for (Int32 entryIndex = 0; entryIndex < info.cCRLEntry; entryIndex++)
             {
-              string a2 = "";
-              CRL_ENTRY p = Marshal.PtrToStructure<CRL_ENTRY>(crlEntry);
-              IntPtr dat = p.SerialNumber.pbData;
-              for (Int32 j1 = 0; j1 < p.SerialNumber.cbData; j1++)
+              string serial = "";
+              CRL_ENTRY entry = Marshal.PtrToStructure<CRL_ENTRY>(crlEntry);
+              IntPtr dat = entry.SerialNumber.pbData;
+              for (Int32 byteIndex = 0; byteIndex < entry.SerialNumber.cbData; byteIndex++)
               {
-                byte num = Marshal.ReadByte(dat);
+                byte serialByte = Marshal.ReadByte(dat);
                 // Bytes are prepended because CryptoAPI stores the serial little-endian. For
                 // example, bytes 01 0A give "0A01", the usual big-endian hex.
-                a2 = num.ToString("X").PadLeft(2, '0') + a2;
+                serial = serialByte.ToString("X").PadLeft(2, '0') + serial;
                 dat = (IntPtr)((long)dat + Marshal.SizeOf(typeof(byte)));
               }
               // Joins the FILETIME halves; the low part is cast to UInt32 so sign extension does
               // not corrupt the high bits.
-              DateTime RevokeDate = DateTime.FromFileTime(((Int64)p.RevocationDate.dwHighDateTime << 32) | (UInt32)p.RevocationDate.dwLowDateTime);
+              DateTime RevokeDate = DateTime.FromFileTime(((Int64)entry.RevocationDate.dwHighDateTime << 32) | (UInt32)entry.RevocationDate.dwLowDateTime);
               string code = "";
-              if (p.cExtension != 0)
+              if (entry.cExtension != 0)
               {
                 // Entries without a reason code extension get an empty Reason.
-                IntPtr pExt = Crypt32_dll.CertFindExtension(CapiConstant.szOID_CRL_REASON_CODE, p.cExtension, p.rgExtension);
+                IntPtr pExt = Crypt32_dll.CertFindExtension(CapiConstant.szOID_CRL_REASON_CODE, entry.cExtension, entry.rgExtension);
                 if (!pExt.Equals(IntPtr.Zero))
                 {
-                  CERT_EXTENSION ex = Marshal.PtrToStructure<CERT_EXTENSION>(pExt);
-                  code = BlobToStr(ex.Value, CapiConstant.szOID_CRL_REASON_CODE);
+                  CERT_EXTENSION reasonExt = Marshal.PtrToStructure<CERT_EXTENSION>(pExt);
+                  code = BlobToStr(reasonExt.Value, CapiConstant.szOID_CRL_REASON_CODE);
                 }
               }
-              RevokedCertificate cert = new RevokedCertificate(revokeList.Id, a2, RevokeDate, code);
+              RevokedCertificate cert = new RevokedCertificate(revokeList.Id, serial, RevokeDate, code);
               revokeList.Certs.Add(cert);
               crlEntry = (IntPtr)((long)crlEntry + Marshal.SizeOf(typeof(CRL_ENTRY)));
 
