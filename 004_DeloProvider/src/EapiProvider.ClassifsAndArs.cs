@@ -157,8 +157,7 @@ namespace DeloProvider
         public string GetRcArValue(int rcIsn, string arName)
         {
 
-            var value = EosLogic.GetAddPropValue(rcIsn, arName);
-            return value;
+            return EosLogic.GetAddPropValue(rcIsn, arName);
             
         }
 
@@ -173,8 +172,7 @@ namespace DeloProvider
                 throw new ArgumentException("Invalid column name.", nameof(arName));
 
             string query = $"select {arName} from ar_rc_value where isn_rc={rcIsn}";
-            var result = await ExecuteScalarAsync<string>(query);
-            return result;
+            return await ExecuteScalarAsync<string>(query);
         }
 
 
@@ -187,9 +185,7 @@ namespace DeloProvider
             int qres = await SqlQueries.ExecuteScalarAsync<int>(query, nameof(IsForwardGroupSelectedForDocGroup));
             // Only a count of exactly 1 gives true. Both 0 and more than one matching row give
             // false.
-            bool result = (qres == 1);
-
-            return result;
+            return qres == 1;
         }
     }
 

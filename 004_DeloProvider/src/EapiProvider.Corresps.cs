@@ -36,8 +36,7 @@ namespace DeloProvider
                 {
                     EApi.Organiz sourceOrg = source.Organiz;
                     corr.Organiz = new DpOrganiz();
-                    var cmd=corr.Organiz;
-                    cmd.Name = Convert.ToString(sourceOrg.Name);
+                    corr.Organiz.Name = Convert.ToString(sourceOrg.Name);
                     corr.Organiz.UNP = Convert.ToString(sourceOrg.INN);
                     corr.Organiz.PIndex = Convert.ToString(sourceOrg.PostIndex);
                     corr.Organiz.Email = Convert.ToString(sourceOrg.EMAIL);

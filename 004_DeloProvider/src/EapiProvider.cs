@@ -297,14 +297,12 @@ namespace DeloProvider
 
         public bool IsRcExists(int isn)
         {
-            bool isRcExist = EosLogic.IsRcExists(isn);
-            return isRcExist;
+            return EosLogic.IsRcExists(isn);
         }
 
         public async Task<bool> IsRcExistsAsync(int isn)
         {
-            bool res = await EosLogic.IsRcExistsAsync(isn);
-            return res;
+            return await EosLogic.IsRcExistsAsync(isn);
         }
 
         public async Task<RcType> GetRcTypeAsync(object isn)
@@ -314,8 +312,7 @@ namespace DeloProvider
             long isnDoc = Convert.ToInt64(isn);
             int typeInt = await SqlQueries.ExecuteScalarAsync<int>($"select kind_doc from doc_rc where isn_doc={isnDoc}", nameof(GetRcTypeAsync));
             // KIND_DOC is cast directly to RcType.
-            RcType rcKind = (RcType)typeInt;
-            return rcKind;
+            return (RcType)typeInt;
         }
 
         public async Task EditArAsync(int rcIsn, string arApiName, string arValue)
@@ -325,20 +322,17 @@ namespace DeloProvider
 
         public async Task<bool> IsnDocGroupRequiredWhomAsync(int dgIsn)
         {
-            bool res = await SedCache.DocGroup_IsWhoNeededAsync(dgIsn);
-            return res;
+            return await SedCache.DocGroup_IsWhoNeededAsync(dgIsn);
         } 
 
         public async Task<T> ExecuteScalarAsync<T>(string query)
         {
-            T res = await SqlQueries.ExecuteScalarAsync<T>(query, nameof(ExecuteScalarAsync));
-            return res;
+            return await SqlQueries.ExecuteScalarAsync<T>(query, nameof(ExecuteScalarAsync));
         }
 
         public async Task<bool> IsDocGroupContainsArAsync(string dgDue, string apiName)
         {
-            bool res = await AddPropHelper.IsDocGroupContainsAddPropsAsync(dgDue, new string[]{ apiName });
-            return res;
+            return await AddPropHelper.IsDocGroupContainsAddPropsAsync(dgDue, new string[]{ apiName });
         }
 
         public async Task<EdDocGroupModel> GetDocGroupAsync(string due)
