@@ -424,8 +424,7 @@ namespace DeloProvider
                     result[i] = string.Concat(t[0].ToString().ToUpper(), t.Substring(1));
                 }
             }
-            var resultString = string.Join("", result);
-            return resultString;
+            return string.Join("", result);
         }
 
         public static string GetSafeFileName(this string input) 

@@ -49,8 +49,7 @@ namespace DeloProvider
 				int retVal2 = System.Convert.ToInt32(proc.Parameters["aIsn"].Value);
 				// Holds the operation code returned through aOper and the record number returned
 				// through aIsn.
-				var result = new SaveCitizenWebResult(retVal, retVal2);
-				return result;
+				return new SaveCitizenWebResult(retVal, retVal2);
 			});
 			
 		}

@@ -51,13 +51,11 @@ namespace DeloProvider
         public static object GetRc(int isn)
         {
             // Looks up a registration record by matching Rc.ISN to isn and returns the first item.
-            var result = ApiQueries.GetFirstItem(
+            return ApiQueries.GetFirstItem(
                 new Dictionary<string, string>
                 {
                     { "Rc.ISN", isn.ToString() }
                 });
-
-            return result;
         }
 
         /// <summary>
@@ -66,13 +64,11 @@ namespace DeloProvider
         /// </summary>
         public static async Task<dynamic> GetRcAsync(int isn)
         {
-            var result = ApiQueries.GetFirstItem(
+            return ApiQueries.GetFirstItem(
                 new Dictionary<string, string>
                 {
                     { "Rc.ISN", isn.ToString() }
                 });
-
-            return result;
         }
         #endregion
 

@@ -20,8 +20,7 @@ namespace DeloProvider {
                 var isNode = Convert.ToInt32(response.Rows[0]["IS_NODE"]);
                 var rcTypeV = Convert.ToInt32(response.Rows[0]["RC_TYPE"]);
                 var rcType = (RcType)rcTypeV;
-                var docGroup = new EdDocGroupModel(isn, due1, name, template, isNode, rcType);
-                return docGroup;
+                return new EdDocGroupModel(isn, due1, name, template, isNode, rcType);
             }
             return null;
         }
