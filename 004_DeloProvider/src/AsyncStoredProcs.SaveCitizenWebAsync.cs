@@ -15,7 +15,7 @@ namespace DeloProvider
 			// without holding its own thread.
 			return await Task.Run<SaveCitizenWebResult>(() =>
 			{
-				var aIsn = (int)0;
+				var aIsn = 0;
 				var proc = HeadWrapper.HeadLink.GetProc("save_citizen_web");
 				// Parameters are appended in the procedure's parameter order, so a new parameter
 				// must be inserted at its matching position, not just added at the end.

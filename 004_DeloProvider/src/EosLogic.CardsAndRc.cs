@@ -33,7 +33,7 @@ namespace DeloProvider
                 {
                     // The flag stays false once any right fails, but the loop keeps checking the
                     // remaining rights.
-                    if (!(bool)Convert.ToBoolean(card[right.ToString()]))
+                    if (!Convert.ToBoolean(card[right.ToString()]))
                     {
                         flag = false;
                     }
