@@ -19,7 +19,6 @@ namespace DeloProvider
             {
                 return false;
             }
-            object @null = null;
             Command w = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
             // Action 3 together with aLockFlag changes the lock state, unlike action 1 used when a
             // file is registered.
@@ -31,12 +30,12 @@ namespace DeloProvider
             w.Parameters.Append(PG.Get<string>(w, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
             // Category, security level and access rights are sent as null, and the file size as 0,
             // so they are left to the procedure's handling of empty values.
-            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, @null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, @null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
             // This flag is the only difference from UnsetFileReadOnly, which sends 0.
             w.Parameters.Append(PG.Get<int>(w, "aLockFlag", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, @null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
             // ExecuteProc does not report failure itself; the ErrCode check after it is what
@@ -59,7 +58,6 @@ namespace DeloProvider
             {
                 return false;
             }
-            object @null = null;
             Command w = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
             w.Parameters.Append(PG.Get<int>(w, "action", DataTypeEnum.adInteger, 4, 3, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int?>(w, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
@@ -67,12 +65,12 @@ namespace DeloProvider
             w.Parameters.Append(PG.Get<int>(w, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<string>(w, "aFileExt", DataTypeEnum.adVarChar, 255, extension, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<string>(w, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, @null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, @null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
             // Zero clears the lock that SetFileReadOnly sets with 1.
             w.Parameters.Append(PG.Get<int>(w, "aLockFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, @null, ParameterDirectionEnum.adParamInput));
+            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
             w.Parameters.Append(PG.Get<int>(w, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
             HeadWrapper.HeadLink.ExecuteProc(w);
