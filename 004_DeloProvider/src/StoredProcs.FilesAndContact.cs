@@ -19,28 +19,28 @@ namespace DeloProvider
             {
                 return false;
             }
-            Command w = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
+            Command comm = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
             // Action 3 together with aLockFlag changes the lock state, unlike action 1 used when a
             // file is registered.
-            w.Parameters.Append(PG.Get<int>(w, "action", DataTypeEnum.adInteger, 4, 3, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aFileExt", DataTypeEnum.adVarChar, 255, extension, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "action", DataTypeEnum.adInteger, 4, 3, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aFileExt", DataTypeEnum.adVarChar, 255, extension, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
             // Category, security level and access rights are sent as null, and the file size as 0,
             // so they are left to the procedure's handling of empty values.
-            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
             // This flag is the only difference from UnsetFileReadOnly, which sends 0.
-            w.Parameters.Append(PG.Get<int>(w, "aLockFlag", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aLockFlag", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
             // ExecuteProc does not report failure itself; the ErrCode check after it is what
             // decides the result.
-            HeadWrapper.HeadLink.ExecuteProc(w);
+            HeadWrapper.HeadLink.ExecuteProc(comm);
             if (HeadWrapper.HeadLink.ErrCode != 0)
             {
                 _lastError = $"\u041e\u0448\u0438\u0431\u043a\u0430 \u043f\u0440\u0438 \u0432\u044b\u043f\u043e\u043b\u043d\u0435\u043d\u0438\u0438 \u0445\u0440\u0430\u043d\u0438\u043c\u043e\u0439 \u043f\u0440\u043e\u0446\u0435\u0434\u0443\u0440\u044b \"SAVE_FILE_WF\" ({HeadWrapper.HeadLink.ErrCode}: {HeadWrapper.HeadLink.ErrText})";
@@ -58,22 +58,22 @@ namespace DeloProvider
             {
                 return false;
             }
-            Command w = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
-            w.Parameters.Append(PG.Get<int>(w, "action", DataTypeEnum.adInteger, 4, 3, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aFileExt", DataTypeEnum.adVarChar, 255, extension, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
+            Command comm = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
+            comm.Parameters.Append(PG.Get<int>(comm, "action", DataTypeEnum.adInteger, 4, 3, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aFileExt", DataTypeEnum.adVarChar, 255, extension, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aCategory", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aSecur", DataTypeEnum.adInteger, 4, null, ParameterDirectionEnum.adParamInput));
             // Zero clears the lock that SetFileReadOnly sets with 1.
-            w.Parameters.Append(PG.Get<int>(w, "aLockFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<object>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
-            HeadWrapper.HeadLink.ExecuteProc(w);
+            comm.Parameters.Append(PG.Get<int>(comm, "aLockFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aFileSize", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<object>(comm, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, null, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aDontDelFlag", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aApply_eds", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
+            HeadWrapper.HeadLink.ExecuteProc(comm);
             if (HeadWrapper.HeadLink.ErrCode != 0)
             {
                 _lastError = $"\u041e\u0448\u0438\u0431\u043a\u0430 \u043f\u0440\u0438 \u0432\u044b\u043f\u043e\u043b\u043d\u0435\u043d\u0438\u0438 \u0445\u0440\u0430\u043d\u0438\u043c\u043e\u0439 \u043f\u0440\u043e\u0446\u0435\u0434\u0443\u0440\u044b \"SAVE_FILE_WF\" ({HeadWrapper.HeadLink.ErrCode}: {HeadWrapper.HeadLink.ErrText})";
@@ -92,23 +92,23 @@ namespace DeloProvider
             {
                 return false;
             }
-            Command w = HeadWrapper.HeadLink.GetProc("SAVE_CONTACT_WEB");
+            Command comm = HeadWrapper.HeadLink.GetProc("SAVE_CONTACT_WEB");
             // Sizes here are the varchar lengths given to ADODB; e.g. as_oper holds at most 3
             // characters.
-            w.Parameters.Append(PG.Get<string>(w, "as_oper", DataTypeEnum.adVarChar, 3, as_oper, ParameterDirectionEnum.adParamInputOutput));
-            w.Parameters.Append(PG.Get<int>(w, "al_isn_contact", DataTypeEnum.adInteger, 4, al_isn_contact, ParameterDirectionEnum.adParamInputOutput));
-            w.Parameters.Append(PG.Get<string>(w, "as_due", DataTypeEnum.adVarChar, 48, as_due, ParameterDirectionEnum.adParamInputOutput));
-            w.Parameters.Append(PG.Get<string>(w, "as_due_organiz", DataTypeEnum.adVarChar, 48, as_due_organiz, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "as_surname", DataTypeEnum.adVarChar, 64, as_surname, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "as_surname_dp", DataTypeEnum.adVarChar, 64, as_surname_dp, ParameterDirectionEnum.adParamInputOutput));
-            w.Parameters.Append(PG.Get<string>(w, "as_duty", DataTypeEnum.adVarChar, 255, as_duty, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "as_department", DataTypeEnum.adVarChar, 255, as_department, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aPhoneLocal", DataTypeEnum.adVarChar, 24, aPhoneLocal, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aPhone", DataTypeEnum.adVarChar, 24, aPhone, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aFax", DataTypeEnum.adVarChar, 24, aFax, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aEmail", DataTypeEnum.adVarChar, 64, aEmail, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aNote", DataTypeEnum.adVarChar, 2000, aNote, ParameterDirectionEnum.adParamInput));
-            HeadWrapper.HeadLink.ExecuteProc(w);
+            comm.Parameters.Append(PG.Get<string>(comm, "as_oper", DataTypeEnum.adVarChar, 3, as_oper, ParameterDirectionEnum.adParamInputOutput));
+            comm.Parameters.Append(PG.Get<int>(comm, "al_isn_contact", DataTypeEnum.adInteger, 4, al_isn_contact, ParameterDirectionEnum.adParamInputOutput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_due", DataTypeEnum.adVarChar, 48, as_due, ParameterDirectionEnum.adParamInputOutput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_due_organiz", DataTypeEnum.adVarChar, 48, as_due_organiz, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_surname", DataTypeEnum.adVarChar, 64, as_surname, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_surname_dp", DataTypeEnum.adVarChar, 64, as_surname_dp, ParameterDirectionEnum.adParamInputOutput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_duty", DataTypeEnum.adVarChar, 255, as_duty, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "as_department", DataTypeEnum.adVarChar, 255, as_department, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aPhoneLocal", DataTypeEnum.adVarChar, 24, aPhoneLocal, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aPhone", DataTypeEnum.adVarChar, 24, aPhone, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aFax", DataTypeEnum.adVarChar, 24, aFax, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aEmail", DataTypeEnum.adVarChar, 64, aEmail, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aNote", DataTypeEnum.adVarChar, 2000, aNote, ParameterDirectionEnum.adParamInput));
+            HeadWrapper.HeadLink.ExecuteProc(comm);
             if (HeadWrapper.HeadLink.ErrCode != 0)
             {
                 _lastError = $"\u041e\u0448\u0438\u0431\u043a\u0430 \u043f\u0440\u0438 \u0432\u044b\u043f\u043e\u043b\u043d\u0435\u043d\u0438\u0438 \u0445\u0440\u0430\u043d\u0438\u043c\u043e\u0439 \u043f\u0440\u043e\u0446\u0435\u0434\u0443\u0440\u044b \"SAVE_CONTACT_WEB\" ({HeadWrapper.HeadLink.ErrCode}: {HeadWrapper.HeadLink.ErrText})";
@@ -116,7 +116,7 @@ namespace DeloProvider
             }
             // Only the contact id is copied back; the other in-out parameters (as_oper, as_due,
             // as_surname_dp) are sent as in-out but their returned values are dropped.
-            al_isn_contact = Convert.ToInt32(w.Parameters["al_isn_contact"].Value);
+            al_isn_contact = Convert.ToInt32(comm.Parameters["al_isn_contact"].Value);
             return true;
         }
         /// <summary>
@@ -130,20 +130,20 @@ namespace DeloProvider
             {
                 return false;
             }
-            Command w = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
-            w.Parameters.Append(PG.Get<int>(w, "action", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInputOutput));
-            w.Parameters.Append(PG.Get<int>(w, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aCategory", DataTypeEnum.adVarChar, 64, category, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aSecur", DataTypeEnum.adInteger, 4, securLevel, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aLockFlag", DataTypeEnum.adInteger, 4, lockFlag, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, accessDues, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int?>(w, "aDontDelFlag", DataTypeEnum.adInteger, 4, dontDelFlag, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<string>(w, "aFilename", DataTypeEnum.adVarChar, 2000, fileName, ParameterDirectionEnum.adParamInput));
-            w.Parameters.Append(PG.Get<int>(w, "aApply_eds", DataTypeEnum.adInteger, 4, applyEds, ParameterDirectionEnum.adParamInput));
-            HeadWrapper.HeadLink.ExecuteProc(w);
+            Command comm = HeadWrapper.HeadLink.GetProc("SAVE_FILE_WF");
+            comm.Parameters.Append(PG.Get<int>(comm, "action", DataTypeEnum.adInteger, 4, 1, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aISN_REF_FILE", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInputOutput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aISN_RC", DataTypeEnum.adInteger, 4, rcIsn, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aKind_Doc", DataTypeEnum.adInteger, 4, aKind_Doc, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aDescription", DataTypeEnum.adVarChar, 255, description, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aCategory", DataTypeEnum.adVarChar, 64, category, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aSecur", DataTypeEnum.adInteger, 4, securLevel, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aLockFlag", DataTypeEnum.adInteger, 4, lockFlag, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aFileAccessDues", DataTypeEnum.adVarChar, 8000, accessDues, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int?>(comm, "aDontDelFlag", DataTypeEnum.adInteger, 4, dontDelFlag, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<string>(comm, "aFilename", DataTypeEnum.adVarChar, 2000, fileName, ParameterDirectionEnum.adParamInput));
+            comm.Parameters.Append(PG.Get<int>(comm, "aApply_eds", DataTypeEnum.adInteger, 4, applyEds, ParameterDirectionEnum.adParamInput));
+            HeadWrapper.HeadLink.ExecuteProc(comm);
             if (HeadWrapper.HeadLink.ErrCode != 0)
             {
                 _lastError = $"\u041e\u0448\u0438\u0431\u043a\u0430 \u043f\u0440\u0438 \u0432\u044b\u043f\u043e\u043b\u043d\u0435\u043d\u0438\u0438 \u0445\u0440\u0430\u043d\u0438\u043c\u043e\u0439 \u043f\u0440\u043e\u0446\u0435\u0434\u0443\u0440\u044b \"SAVE_FILE_WF\" ({HeadWrapper.HeadLink.ErrCode}: {HeadWrapper.HeadLink.ErrText})";
