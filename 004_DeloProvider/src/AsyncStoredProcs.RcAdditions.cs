@@ -24,15 +24,15 @@ namespace DeloProvider
             // fresh Command, so nothing is shared between calls.
             await Task.Run(() =>
             {
-                Command link = HeadWrapper.HeadLink.GetProc("add_forward");
-                link.Parameters.Append(PG.Get<int>(link, "aIsnDoc", DataTypeEnum.adInteger, 4, rcIsn));
-                link.Parameters.Append(PG.Get<string>(link, "acard", DataTypeEnum.adVarChar, 48, cardDue));
-                link.Parameters.Append(PG.Get<int>(link, "acab", DataTypeEnum.adInteger, 4, cabIsn));
-                link.Parameters.Append(PG.Get<string>(link, "codes", DataTypeEnum.adVarChar, 2000, adrDues));
+                Command cmd = HeadWrapper.HeadLink.GetProc("add_forward");
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aIsnDoc", DataTypeEnum.adInteger, 4, rcIsn));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "acard", DataTypeEnum.adVarChar, 48, cardDue));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "acab", DataTypeEnum.adInteger, 4, cabIsn));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "codes", DataTypeEnum.adVarChar, 2000, adrDues));
 
                 // Execution errors are not read from the return value here; they are checked
                 // separately in the next step.
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
 
                 // The method name is passed so a raised exception identifies which wrapper failed.
                 ThrowExceptionIfError("AddForwardAsync");
@@ -50,12 +50,12 @@ namespace DeloProvider
         {
             await Task.Run(() =>
             {
-                Command link = HeadWrapper.HeadLink.GetProc("add_rubric");
-                link.Parameters.Append(PG.Get<int>(link, "aIsnDoc", DataTypeEnum.adInteger, 4, rcIns));
-                link.Parameters.Append(PG.Get<string>(link, "codes", DataTypeEnum.adVarChar, 2000, codes));
-                link.Parameters.Append(PG.Get<string>(link, "acard", DataTypeEnum.adVarChar, 48, acard));
+                Command cmd = HeadWrapper.HeadLink.GetProc("add_rubric");
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aIsnDoc", DataTypeEnum.adInteger, 4, rcIns));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "codes", DataTypeEnum.adVarChar, 2000, codes));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "acard", DataTypeEnum.adVarChar, 48, acard));
 
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
 
                 ThrowExceptionIfError("AddRubricAsync");
             });
@@ -72,21 +72,21 @@ namespace DeloProvider
         {
             return await Task.Run<ReservedNum>(() =>
             {
-                Command link = HeadWrapper.HeadLink.GetProc("RESERVE_NUM");
+                Command cmd = HeadWrapper.HeadLink.GetProc("RESERVE_NUM");
                 // The operation code "N" is paired with RESERVE_NUM, while ReturnNumAsync passes
                 // "R" to RETURN_NUM.
-                link.Parameters.Append(PG.Get<string>(link, "aOper", DataTypeEnum.adVarChar, 2, "N"));
-                link.Parameters.Append(PG.Get<string>(link, "aDueDocgroup", DataTypeEnum.adVarChar, 48, docGroupDue));
-                link.Parameters.Append(PG.Get<int>(link, "aYear", DataTypeEnum.adInteger, 4, year));
-                link.Parameters.Append(PG.Get<string>(link, "card_id", DataTypeEnum.adVarChar, 48, cardId));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aOper", DataTypeEnum.adVarChar, 2, "N"));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aDueDocgroup", DataTypeEnum.adVarChar, 48, docGroupDue));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aYear", DataTypeEnum.adInteger, 4, year));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "card_id", DataTypeEnum.adVarChar, 48, cardId));
                 // Sent as 0 and overwritten by the procedure with the reserved order number.
-                link.Parameters.Append(PG.Get<int?>(link, "aOrderNum", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<int?>(cmd, "aOrderNum", DataTypeEnum.adInteger, 4, 0, ParameterDirectionEnum.adParamInputOutput));
                 // Sent as null; the procedure fills it with the free number text, up to 64
                 // characters.
-                link.Parameters.Append(PG.Get<string>(link, "aFreeNum", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInputOutput));
-                link.Parameters.Append(PG.Get<string>(link, "aSessionId", DataTypeEnum.adVarChar, 255, null));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aFreeNum", DataTypeEnum.adVarChar, 64, null, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aSessionId", DataTypeEnum.adVarChar, 255, null));
 
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
 
                 ThrowExceptionIfError("ReserveNumAsync");
 
@@ -94,10 +94,10 @@ namespace DeloProvider
                 // reservation throws instead of returning a number. Convert.ToInt32 turns a DBNull
                 // output into an exception, so orderNum is never null here even though it is
                 // declared nullable.
-                int? orderNum = Convert.ToInt32(link.Parameters["aOrderNum"].Value);
+                int? orderNum = Convert.ToInt32(cmd.Parameters["aOrderNum"].Value);
                 // Convert.ToString of a DBNull output gives an empty string, so freeNum is never
                 // null.
-                string freeNum = Convert.ToString(link.Parameters["aFreeNum"].Value);
+                string freeNum = Convert.ToString(cmd.Parameters["aFreeNum"].Value);
 
                 return new ReservedNum(orderNum, freeNum);
             });
@@ -114,14 +114,14 @@ namespace DeloProvider
         {
             return await Task.Run<bool>(() =>
             {
-                Command link = HeadWrapper.HeadLink.GetProc("RETURN_NUM");
-                link.Parameters.Append(PG.Get<string>(link, "aOper", DataTypeEnum.adVarChar, 2, "R"));
-                link.Parameters.Append(PG.Get<string>(link, "aDueDocgroup", DataTypeEnum.adVarChar, 48, docGroupDue));
-                link.Parameters.Append(PG.Get<int>(link, "aYear", DataTypeEnum.adInteger, 4, year));
-                link.Parameters.Append(PG.Get<int>(link, "aOrderNum", DataTypeEnum.adInteger, 4, orderNum));
-                link.Parameters.Append(PG.Get<string>(link, "aFreeNum", DataTypeEnum.adVarChar, 64, null));
+                Command cmd = HeadWrapper.HeadLink.GetProc("RETURN_NUM");
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aOper", DataTypeEnum.adVarChar, 2, "R"));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aDueDocgroup", DataTypeEnum.adVarChar, 48, docGroupDue));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aYear", DataTypeEnum.adInteger, 4, year));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aOrderNum", DataTypeEnum.adInteger, 4, orderNum));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aFreeNum", DataTypeEnum.adVarChar, 64, null));
                 
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
 
                 ThrowExceptionIfError("ReturnNumAsync");
 
@@ -156,30 +156,30 @@ namespace DeloProvider
 
                 //формирование команды
 
-                Command link = HeadWrapper.HeadLink.GetProc("add_cover_doc");
+                Command cmd = HeadWrapper.HeadLink.GetProc("add_cover_doc");
 
                 // Parameters are appended in the order the procedure declares them; ADODB binds
                 // them by position, so reordering these lines would pass values to the wrong
                 // arguments.
-                link.Parameters.Append(PG.Get<int>(link, "aIsnDoc", DataTypeEnum.adInteger, 4, aIsnDoc));
-                link.Parameters.Append(PG.Get<string>(link, "aCard", DataTypeEnum.adVarChar, 48, aCard));
-                link.Parameters.Append(PG.Get<int?>(link, "aCab", DataTypeEnum.adInteger, 4, aCab));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "aIsnDoc", DataTypeEnum.adInteger, 4, aIsnDoc));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aCard", DataTypeEnum.adVarChar, 48, aCard));
+                cmd.Parameters.Append(PG.Get<int?>(cmd, "aCab", DataTypeEnum.adInteger, 4, aCab));
 
-                link.Parameters.Append(PG.Get<string>(link, "aCodes", DataTypeEnum.adVarChar, 8000, aCodes));
-                link.Parameters.Append(PG.Get<string>(link, "aCorrespNums", DataTypeEnum.adVarChar, 8000, aCorrespNums));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aCodes", DataTypeEnum.adVarChar, 8000, aCodes));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aCorrespNums", DataTypeEnum.adVarChar, 8000, aCorrespNums));
                 // The date goes as text in yyyyMMdd form, for example 5 March 2024 becomes
                 // "20240305", under a parameter named in the plural.
-                link.Parameters.Append(PG.Get<DateTime>(link, "aCorrespDates", DataTypeEnum.adVarChar, 8000, aCorrespDate, "yyyyMMdd"));
+                cmd.Parameters.Append(PG.Get<DateTime>(cmd, "aCorrespDates", DataTypeEnum.adVarChar, 8000, aCorrespDate, "yyyyMMdd"));
 
-                link.Parameters.Append(PG.Get<string>(link, "aCorrespSigns", DataTypeEnum.adVarChar, 8000, aCorrespSigns));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aCorrespSigns", DataTypeEnum.adVarChar, 8000, aCorrespSigns));
 
-                link.Parameters.Append(PG.Get<string>(link, "aAnnotats", DataTypeEnum.adVarChar, 8000, aAnnotats));
-                link.Parameters.Append(PG.Get<string>(link, "aConsists", DataTypeEnum.adVarChar, 8000, aConsists));
-                link.Parameters.Append(PG.Get<string>(link, "aNotes", DataTypeEnum.adVarChar, 8000, aNotes));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aAnnotats", DataTypeEnum.adVarChar, 8000, aAnnotats));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aConsists", DataTypeEnum.adVarChar, 8000, aConsists));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aNotes", DataTypeEnum.adVarChar, 8000, aNotes));
 
-                link.Parameters.Append(PG.Get<string>(link, "aIsnsContact", DataTypeEnum.adVarChar, 8000, aIsnsContact));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aIsnsContact", DataTypeEnum.adVarChar, 8000, aIsnsContact));
                 
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
                 
                 ThrowExceptionIfError("AddCoverDocAsync");
             });
@@ -194,32 +194,32 @@ namespace DeloProvider
         {
             await Task.Run(() =>
             {
-                Command link = HeadWrapper.HeadLink.GetProc("SAVE_CONTACT_WEB");
+                Command cmd = HeadWrapper.HeadLink.GetProc("SAVE_CONTACT_WEB");
 
                 // Several parameters are input-output, but only al_isn_contact is read back after
                 // execution.
-                link.Parameters.Append(PG.Get<string>(link, "as_oper", DataTypeEnum.adVarChar, 3, as_oper, ParameterDirectionEnum.adParamInputOutput));
-                link.Parameters.Append(PG.Get<int>(link, "al_isn_contact", DataTypeEnum.adInteger, 4, al_isn_contact, ParameterDirectionEnum.adParamInputOutput));
-                link.Parameters.Append(PG.Get<string>(link, "as_due", DataTypeEnum.adVarChar, 48, as_due, ParameterDirectionEnum.adParamInputOutput));
-                link.Parameters.Append(PG.Get<string>(link, "as_due_organiz", DataTypeEnum.adVarChar, 48, as_due_organiz));
-                link.Parameters.Append(PG.Get<string>(link, "as_surname", DataTypeEnum.adVarChar, 64, as_surname));
-                link.Parameters.Append(PG.Get<string>(link, "as_surname_dp", DataTypeEnum.adVarChar, 64, as_surname_dp, ParameterDirectionEnum.adParamInputOutput));
-                link.Parameters.Append(PG.Get<string>(link, "as_duty", DataTypeEnum.adVarChar, 255, as_duty));
-                link.Parameters.Append(PG.Get<string>(link, "as_department", DataTypeEnum.adVarChar, 255, as_department));
-                link.Parameters.Append(PG.Get<string>(link, "aPhoneLocal", DataTypeEnum.adVarChar, 24, aPhoneLocal));
-                link.Parameters.Append(PG.Get<string>(link, "aPhone", DataTypeEnum.adVarChar, 24, aPhone));
-                link.Parameters.Append(PG.Get<string>(link, "aFax", DataTypeEnum.adVarChar, 24, aFax));
-                link.Parameters.Append(PG.Get<string>(link, "aEmail", DataTypeEnum.adVarChar, 64, aEmail));
-                link.Parameters.Append(PG.Get<string>(link, "aNote", DataTypeEnum.adVarChar, 2000, aNote));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_oper", DataTypeEnum.adVarChar, 3, as_oper, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<int>(cmd, "al_isn_contact", DataTypeEnum.adInteger, 4, al_isn_contact, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_due", DataTypeEnum.adVarChar, 48, as_due, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_due_organiz", DataTypeEnum.adVarChar, 48, as_due_organiz));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_surname", DataTypeEnum.adVarChar, 64, as_surname));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_surname_dp", DataTypeEnum.adVarChar, 64, as_surname_dp, ParameterDirectionEnum.adParamInputOutput));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_duty", DataTypeEnum.adVarChar, 255, as_duty));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "as_department", DataTypeEnum.adVarChar, 255, as_department));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aPhoneLocal", DataTypeEnum.adVarChar, 24, aPhoneLocal));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aPhone", DataTypeEnum.adVarChar, 24, aPhone));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aFax", DataTypeEnum.adVarChar, 24, aFax));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aEmail", DataTypeEnum.adVarChar, 64, aEmail));
+                cmd.Parameters.Append(PG.Get<string>(cmd, "aNote", DataTypeEnum.adVarChar, 2000, aNote));
 
-                HeadWrapper.HeadLink.ExecuteProc(link);
+                HeadWrapper.HeadLink.ExecuteProc(cmd);
 
                 ThrowExceptionIfError("SaveContactWebAsync");
 
                 // The lambda writes back to the captured parameter, so the value returned below is
                 // the ISN read from the output parameter after the procedure ran, not the one
                 // passed in.
-                al_isn_contact = Convert.ToInt32(link.Parameters["al_isn_contact"].Value);
+                al_isn_contact = Convert.ToInt32(cmd.Parameters["al_isn_contact"].Value);
             });
 
             // Reached only after the awaited task finished, so al_isn_contact already holds the
