@@ -43,13 +43,13 @@ namespace DeloProvider
 				// Checked before reading the output parameters so values from a failed call are
 				// never wrapped in a result.
 				ThrowExceptionIfError(nameof(SaveCitizenWebAsync));
-				string retVal = System.Convert.ToString(proc.Parameters["aOper"].Value);
+				string retOper = System.Convert.ToString(proc.Parameters["aOper"].Value);
 				// Convert.ToInt32 throws on DBNull, so a procedure that leaves aIsn unset fails
 				// here instead of returning a number.
-				int retVal2 = System.Convert.ToInt32(proc.Parameters["aIsn"].Value);
+				int retIsn = System.Convert.ToInt32(proc.Parameters["aIsn"].Value);
 				// Holds the operation code returned through aOper and the record number returned
 				// through aIsn.
-				return new SaveCitizenWebResult(retVal, retVal2);
+				return new SaveCitizenWebResult(retOper, retIsn);
 			});
 			
 		}
