@@ -11,7 +11,7 @@ namespace DeloProvider
         {
             // The date is formatted to text once here because it goes to the procedure as a
             // varchar parameter (aDate below), not as a date type.
-            var a = PG.FormatValue(aDate, dateTimeMask: "yyyyMMdd HH:mm:ss");
+            var sendDate = PG.FormatValue(aDate, dateTimeMask: "yyyyMMdd HH:mm:ss");
 
 
 	        // The procedure receives the enum member's name, not its numeric value; a value with
@@ -31,7 +31,7 @@ namespace DeloProvider
             proc.Parameters.Append(PG.Get(proc, "aFlagsOriginal", ADODB.DataTypeEnum.adVarChar, 8000, flagsOriginal));
             proc.Parameters.Append(PG.Get(proc, "aOrigNums", ADODB.DataTypeEnum.adVarChar, 8000, origNums));
             proc.Parameters.Append(PG.Get(proc, "aCopyNums", ADODB.DataTypeEnum.adVarChar, 8000, copyNums));
-            proc.Parameters.Append(PG.Get(proc, "aDate", ADODB.DataTypeEnum.adVarChar, 8000, a));
+            proc.Parameters.Append(PG.Get(proc, "aDate", ADODB.DataTypeEnum.adVarChar, 8000, sendDate));
             proc.Parameters.Append(PG.Get(proc, "aSend_Person", ADODB.DataTypeEnum.adVarChar, 8000, sendPerson));
             proc.Parameters.Append(PG.Get(proc, "aIsn_Delivery", ADODB.DataTypeEnum.adVarChar, 8000, deliveryIsn));
             proc.Parameters.Append(PG.Get(proc, "aSendingType", ADODB.DataTypeEnum.adInteger, 4, sendingType));
