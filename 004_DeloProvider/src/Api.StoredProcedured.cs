@@ -205,7 +205,7 @@ public static bool edit_outer_send(
             if (HeadWrapper.HeadLink == null)
                 return false;
 
-            string sessionId = null;
+            string freeNum = null;
 
             Command cmd = HeadWrapper.HeadLink.GetProc("RETURN_NUM");
 
@@ -213,9 +213,9 @@ public static bool edit_outer_send(
             cmd.Parameters.Append(PG.Get(cmd, "aDueDocgroup", DataTypeEnum.adVarChar, 48, docGroupDue, ParameterDirectionEnum.adParamInput));
             cmd.Parameters.Append(PG.Get(cmd, "aYear", DataTypeEnum.adInteger, 4, year, ParameterDirectionEnum.adParamInput));
             cmd.Parameters.Append(PG.Get(cmd, "aOrderNum", DataTypeEnum.adInteger, 4, orderNum, ParameterDirectionEnum.adParamInput));
-            // The free-number slot is filled from sessionId, which is always null, so no free
+            // The free-number slot is filled from freeNum, which is always null, so no free
             // number is ever returned by this method.
-            cmd.Parameters.Append(PG.Get(cmd, "aFreeNum", DataTypeEnum.adVarChar, 64, sessionId, ParameterDirectionEnum.adParamInput));
+            cmd.Parameters.Append(PG.Get(cmd, "aFreeNum", DataTypeEnum.adVarChar, 64, freeNum, ParameterDirectionEnum.adParamInput));
 
             HeadWrapper.HeadLink.ExecuteProc(cmd);
 
