@@ -85,12 +85,12 @@ namespace DeloProvider
                                         {
                                             Sign = Convert.ToString(((dynamic)crpd).Sign)
                                         };
-                                        Organiz Organiz = ((dynamic)crpd).Organiz as Organiz;
-                                        if (Organiz != null)
+                                        Organiz organiz = ((dynamic)crpd).Organiz as Organiz;
+                                        if (organiz != null)
                                         {
-                                            corresp.Organiz = new EdOrganiz(Convert.ToInt32(((dynamic)Organiz).Isn))
+                                            corresp.Organiz = new EdOrganiz(Convert.ToInt32(((dynamic)organiz).Isn))
                                             {
-                                                Name = Convert.ToString(((dynamic)Organiz).Name)
+                                                Name = Convert.ToString(((dynamic)organiz).Name)
                                             };
                                         }
                                         card._Corresps.Add(corresp);
@@ -136,10 +136,10 @@ namespace DeloProvider
                     {
                         // This cast applies only to outgoing cards. If it fails, no signers are
                         // added, and the error is logged under "PersonSigns".
-                        EApi.RcOut RcOut = (EApi.RcOut)((dynamic)oCard);
+                        EApi.RcOut rcOut = (EApi.RcOut)((dynamic)oCard);
                         // Signers are added in a single try, so a failure partway keeps the
                         // signers already added and drops the rest.
-                        foreach (Signs sign in RcOut.Personsigns)
+                        foreach (Signs sign in rcOut.Personsigns)
                         {
                             EdSign edSign = new EdSign(Convert.ToInt32(sign.Isn));
                             Department dep = sign.Who_sign as Department;
@@ -159,12 +159,12 @@ namespace DeloProvider
                     }
                 }
 
-                AddressesCollection Addresses = ((dynamic)oCard).Addr as AddressesCollection;
-                if (Addresses != null)
+                AddressesCollection addresses = ((dynamic)oCard).Addr as AddressesCollection;
+                if (addresses != null)
                 {
                     // Each address has its own try, so a bad address is skipped and the loop
                     // continues.
-                    foreach (Addr addr in Addresses)
+                    foreach (Addr addr in addresses)
                     {
                         try
                         {
@@ -177,20 +177,20 @@ namespace DeloProvider
                     }
                 }
 
-                LinksCollection Links = ((dynamic)oCard).LinkRef as LinksCollection;
-                if (Links != null)
+                LinksCollection links = ((dynamic)oCard).LinkRef as LinksCollection;
+                if (links != null)
                 {
-                    foreach (LinkRef linkRef in Links)
+                    foreach (LinkRef linkRef in links)
                     {
                         try
                         {
                             // The second argument is the ISN of the linked card, taken from
                             // RcLink, not from the link entry.
                             EdLinkCard link = new EdLinkCard(Convert.ToInt32(((dynamic)linkRef).Isn), Convert.ToInt32(((dynamic)linkRef).RcLink.Isn));
-                            Link Link = linkRef.TypeLink as Link;
-                            if (Link != null)
+                            Link typeLink = linkRef.TypeLink as Link;
+                            if (typeLink != null)
                             {
-                                link.TypeLink = new EdLink(Convert.ToInt32(((dynamic)Link).Isn));
+                                link.TypeLink = new EdLink(Convert.ToInt32(((dynamic)typeLink).Isn));
                             }
                             link.RcKind = Convert.ToString(((dynamic)linkRef).RcKind);
                             card._LinkRefs.Add(link);
@@ -230,11 +230,11 @@ namespace DeloProvider
                             // SignKind is optional; when it is null, eds.SignKind is left unset.
                             if (((dynamic)fileEDS).SignKind != null)
                             {
-                                SignKind SignKind = ((dynamic)fileEDS).SignKind;
-                                eds.SignKind = new EdSignKind(Convert.ToInt32(((dynamic)SignKind).Isn))
+                                SignKind signKind = ((dynamic)fileEDS).SignKind;
+                                eds.SignKind = new EdSignKind(Convert.ToInt32(((dynamic)signKind).Isn))
                                 {
-                                    Name = Convert.ToString(((dynamic)SignKind).Name),
-                                    SignText = Convert.ToString(((dynamic)SignKind).SignText)
+                                    Name = Convert.ToString(((dynamic)signKind).Name),
+                                    SignText = Convert.ToString(((dynamic)signKind).SignText)
                                 };
                             }
                             DateTime dateTime;
