@@ -28,18 +28,18 @@ namespace DeloProvider
             {
                 UserCard card = (UserCard)item;
 
-                bool flag = true;
+                bool hasAllRights = true;
                 foreach (var right in rights)
                 {
-                    // The flag stays false once any right fails, but the loop keeps checking the
+                    // hasAllRights stays false once any right fails, but the loop keeps checking the
                     // remaining rights.
                     if (!Convert.ToBoolean(card[right.ToString()]))
                     {
-                        flag = false;
+                        hasAllRights = false;
                     }
 
                 }
-                if (flag)
+                if (hasAllRights)
                 {
                     list.Add(new CardModel(card.CardIndex));
                 }

@@ -64,9 +64,9 @@ namespace DeloProvider
 
             try
             {
-                object obj = ExecuteScalar($"select count (isn_doc) from doc_rc where isn_doc = {isn}", nameof(IsRcExists));
+                object res = ExecuteScalar($"select count (isn_doc) from doc_rc where isn_doc = {isn}", nameof(IsRcExists));
 
-                int count = Convert.ToInt32(obj);
+                int count = Convert.ToInt32(res);
 
                 result = count != 0;
             }
