@@ -9,65 +9,65 @@ namespace DeloProvider
 	{
 		#region Parser
 
-		public static ParsedOfficeIni Parse(string p)
+		public static ParsedOfficeIni Parse(string path)
 		{
 			var parsed = new ParsedOfficeIni();
 
 			// The file is read with the system ANSI code page, so values containing non-Latin
 			// characters depend on the machine's locale.
-			var lines = File.ReadAllLines(p, Encoding.Default);
+			var lines = File.ReadAllLines(path, Encoding.Default);
 
-			foreach (var l in lines)
+			foreach (var line in lines)
 			{
 				// Keys are matched by prefix and case-insensitively, so the order of checks
 				// matters: a longer key sharing a prefix with an earlier one would be caught by
 				// the earlier branch.
-				if (l.StartsWithIgnoreCase("ServerName"))
+				if (line.StartsWithIgnoreCase("ServerName"))
 				{
 					// Only the text between the first and second '=' is kept; a line without '='
 					// throws IndexOutOfRangeException.
-					var a = l.Split('=');
-					parsed.ServerName = a[1];
+					var parts = line.Split('=');
+					parsed.ServerName = parts[1];
 					continue;
 				}
 
-				if (l.StartsWithIgnoreCase("Owner"))
+				if (line.StartsWithIgnoreCase("Owner"))
 				{
-					var a = l.Split('=');
-					parsed.Owner = a[1];
+					var parts = line.Split('=');
+					parsed.Owner = parts[1];
 					continue;
 				}
 
-				if (l.StartsWithIgnoreCase("DBMSType"))
+				if (line.StartsWithIgnoreCase("DBMSType"))
 				{
-					var a = l.Split('=');
-					int b = Convert.ToInt32(a[1]);
+					var parts = line.Split('=');
+					int dbmsType = Convert.ToInt32(parts[1]);
 					// The number is truncated to a byte before the cast, so 257 becomes kind 1.
-					parsed.DBMSType = (DatabaseKind)(byte)b;
+					parsed.DBMSType = (DatabaseKind)(byte)dbmsType;
 					continue;
 				}
 
-				if (l.StartsWithIgnoreCase("LoggingType"))
+				if (line.StartsWithIgnoreCase("LoggingType"))
 				{
-					var a = l.Split('=');
-					string b = a[1];
+					var parts = line.Split('=');
+					string loggingType = parts[1];
 					// Any value other than "v8Hex", including an empty one, means domain login.
-					parsed.LoggingType = b.EqualsIgnoreCase("v8Hex") ? LoginKind.Classic : LoginKind.Domain;
+					parsed.LoggingType = loggingType.EqualsIgnoreCase("v8Hex") ? LoginKind.Classic : LoginKind.Domain;
 					continue;
 				}
 
-				if (l.StartsWithIgnoreCase("LogId"))
+				if (line.StartsWithIgnoreCase("LogId"))
 				{
-					var a = l.Split('=');
+					var parts = line.Split('=');
 					// Only whether a user is preset is recorded; the value itself is not stored.
-					parsed.PredefinedUser = !string.IsNullOrEmpty(a[1]);
+					parsed.PredefinedUser = !string.IsNullOrEmpty(parts[1]);
 					continue;
 				}
 
-				if (l.StartsWithIgnoreCase("LogPassword"))
+				if (line.StartsWithIgnoreCase("LogPassword"))
 				{
-					var a = l.Split('=');
-					parsed.PredefinedPass = !string.IsNullOrEmpty(a[1]);
+					var parts = line.Split('=');
+					parsed.PredefinedPass = !string.IsNullOrEmpty(parts[1]);
 					continue;
 				}
 			}
