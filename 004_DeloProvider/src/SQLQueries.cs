@@ -42,17 +42,17 @@ namespace DeloProvider
                 try
                 {
                     DataTable db = new DataTable();
-                    EApi.ResultSet head = HeadWrapper.HeadLink.GetResultSet();
-                    dynamic GetRecordset = head.GetRecordset(query);
+                    EApi.ResultSet resultSet = HeadWrapper.HeadLink.GetResultSet();
+                    dynamic recordset = resultSet.GetRecordset(query);
                     // Only an ADODB Recordset or Record is filled and closed. Any other return
                     // leaves db empty.
-                    if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
+                    if ((recordset is ADODB.Recordset || recordset is ADODB.Record))
                     {
                         // The recordset copies its rows into db (there is no OleDb here). The
                         // recordset is closed afterwards, even when Fill throws, because Fill does
                         // not close it itself.
-                        try { GetRecordset.Fill(db); }
-                        finally { GetRecordset.Close(); }
+                        try { recordset.Fill(db); }
+                        finally { recordset.Close(); }
                     }
                     result = db;
                 }
@@ -74,12 +74,12 @@ namespace DeloProvider
             if (HeadWrapper.HeadLink != null)
             {
                 DataTable db = new DataTable();
-                EApi.ResultSet head = HeadWrapper.HeadLink.GetResultSet();
-                dynamic GetRecordset = head.GetRecordset(query);
-                if ((GetRecordset is ADODB.Recordset || GetRecordset is ADODB.Record))
+                EApi.ResultSet resultSet = HeadWrapper.HeadLink.GetResultSet();
+                dynamic recordset = resultSet.GetRecordset(query);
+                if ((recordset is ADODB.Recordset || recordset is ADODB.Record))
                 {
-                    try { GetRecordset.Fill(db); }
-                    finally { GetRecordset.Close(); }
+                    try { recordset.Fill(db); }
+                    finally { recordset.Close(); }
                 }
                 result = db;
             }
