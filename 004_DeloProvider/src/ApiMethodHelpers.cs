@@ -383,12 +383,12 @@ namespace DeloProvider
         /// <summary>
         /// Удаляет кавычки в наименованиях объектов Дело
         /// </summary>
-        /// <param name="source16">Строка</param>
+        /// <param name="source">Строка</param>
         /// <returns>Строка без кавычек</returns>
-        public static string DeleteQuotes(this string source16)
+        public static string DeleteQuotes(this string source)
         {
             // Removes straight double quotes and the guillemets « and »; a null string throws.
-            return source16.Replace("\"", string.Empty).Replace("«", string.Empty).Replace("»", string.Empty);
+            return source.Replace("\"", string.Empty).Replace("«", string.Empty).Replace("»", string.Empty);
         }
 
         /// <summary>
