@@ -143,8 +143,8 @@ namespace DeloProvider
 				var isn = Convert.ToInt32(dr["isn"]);
 				var wei = Convert.ToInt32(dr["wei"]);
 
-				var ne = new SedListItem(lst, isn, wei);
-				SedListItems.Add(ne);
+				var item = new SedListItem(lst, isn, wei);
+				SedListItems.Add(item);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace DeloProvider
 			if (sedAvailCards == null)
 				return;
 
-			var ext = new List<UserCardDocGroup>();
+			var cardDocGroups = new List<UserCardDocGroup>();
 			var dues = sedAvailCards.Select(x => "'" + x.DCode?.Replace("'", "''") + "'");
 			string cardDues = string.Join(",", dues);
 			// An empty IN list would be invalid SQL, so with no cards the cache stays empty.
@@ -176,15 +176,15 @@ namespace DeloProvider
 				string dgDue = Convert.ToString(dr["DUE"]);
 				int allowed = Convert.ToInt32(dr["ALLOWED"]);
 
-				UserCardDocGroup kvp = new UserCardDocGroup(cardDue, dgDue, allowed);
+				UserCardDocGroup cardDocGroup = new UserCardDocGroup(cardDue, dgDue, allowed);
 
-				ext.Add(kvp);
+				cardDocGroups.Add(cardDocGroup);
 			}
 
 			var allDocGroups = new List<EdDocGroupModel>();
 			// The docgroup classifier is loaded only when the user has at least one permission
 			// row.
-			if (ext.Count > 0)
+			if (cardDocGroups.Count > 0)
 			{
 				query = "SELECT ISN_NODE, DUE, IS_NODE, CLASSIF_NAME, SHABLON, RC_TYPE " +
 					"FROM DOCGROUP_CL " +
@@ -193,66 +193,66 @@ namespace DeloProvider
 				DataTable dt2 = SqlQueries.ExecQuery(query, nameof(FillCardsCache));
 				foreach (DataRow dr in dt2.Rows)
 				{
-					EdDocGroupModel dgui = new EdDocGroupModel(Convert.ToInt32(dr["ISN_NODE"]), Convert.ToString(dr["DUE"]), Convert.ToString(dr["CLASSIF_NAME"]), Convert.ToString(dr["SHABLON"]), Convert.ToInt32(dr["IS_NODE"]), Convert.ToInt32(dr["RC_TYPE"]));
-					allDocGroups.Add(dgui);
+					EdDocGroupModel docGroup = new EdDocGroupModel(Convert.ToInt32(dr["ISN_NODE"]), Convert.ToString(dr["DUE"]), Convert.ToString(dr["CLASSIF_NAME"]), Convert.ToString(dr["SHABLON"]), Convert.ToInt32(dr["IS_NODE"]), Convert.ToInt32(dr["RC_TYPE"]));
+					allDocGroups.Add(docGroup);
 				}
 
 				foreach (var card in sedAvailCards)
 				{
 					// Marks the card as main when it matches the active user's main card by isn.
-					var ac = card.Isn == HeadWrapper.ActiveUserMainCard.Isn;
+					var isMainCard = card.Isn == HeadWrapper.ActiveUserMainCard.Isn;
 					var allwDgs = new List<EdDocGroupModel>();
 					// Rows are ordered by the number of dots in the group code, so shallower
 					// levels apply before deeper ones; for example "0.1." is handled before
 					// "0.1.5.".
-					var ks = ext.Where(x => x.CardDue == card.DCode).OrderBy(x => x.DocGroupDue.Count(y => y == '.'));
-					foreach (var kvp in ks)
+					var rowsOfCard = cardDocGroups.Where(x => x.CardDue == card.DCode).OrderBy(x => x.DocGroupDue.Count(y => y == '.'));
+					foreach (var cardDocGroup in rowsOfCard)
 					{
-						switch (kvp.Allowed)
+						switch (cardDocGroup.Allowed)
 						{
 							case 0:
 								// A zero row removes every group already collected under that
 								// prefix; because rows are processed parent-first, a deny on a
 								// deeper level carves holes out of a broader allow.
-								allwDgs.RemoveAll(x => x.DCode.StartsWith(kvp.DocGroupDue));
+								allwDgs.RemoveAll(x => x.DCode.StartsWith(cardDocGroup.DocGroupDue));
 								break;
 							case 1:
 								// An allowed row adds only groups with IsNode == 1 under the
 								// prefix, so the same group can be added twice if two allowed rows
 								// overlap.
-								allwDgs.AddRange(allDocGroups.Where(x => x.DCode.StartsWith(kvp.DocGroupDue) && x.IsNode == 1));
+								allwDgs.AddRange(allDocGroups.Where(x => x.DCode.StartsWith(cardDocGroup.DocGroupDue) && x.IsNode == 1));
 								break;
 							default:
 								break;
 						}
 					}
 
-					var cmb = new CardFullModel(ac, card);
+					var cardFullModel = new CardFullModel(isMainCard, card);
 
-					foreach (var dir in allwDgs)
+					foreach (var docGroup in allwDgs)
 					{
-						var dgex = new EdDocGroupModel(dir.Isn, dir.DCode, dir.Name, dir.Pattern, dir.IsNode, dir.RcKind);
+						var group = new EdDocGroupModel(docGroup.Isn, docGroup.DCode, docGroup.Name, docGroup.Pattern, docGroup.IsNode, docGroup.RcKind);
 
 						// One query per allowed group fetches its additional-field names; cost
 						// grows with the number of groups.
 						query = " select AR_DESCRIPT.API_NAME as apiName, AR_DESCRIPT.UI_NAME as uiName " +
 							"from AR_DOCGROUP " +
 							"join AR_DESCRIPT on AR_DESCRIPT.ISN_AR_DESCRIPT = AR_DOCGROUP.ISN_AR_DESCRIPT" +
-							$" where AR_DOCGROUP.ISN_DOCGROUP={dir.Isn}";
-						var dv = SqlQueries.ExecQuery(query, nameof(FillCardsCache));
-						foreach (DataRow dr2 in dv.Rows)
+							$" where AR_DOCGROUP.ISN_DOCGROUP={docGroup.Isn}";
+						var arTypes = SqlQueries.ExecQuery(query, nameof(FillCardsCache));
+						foreach (DataRow dr2 in arTypes.Rows)
 						{
 							string apiName = Convert.ToString(dr2["apiName"]);
 							string uiName = Convert.ToString(dr2["uiName"]);
 
 							// Dictionary.Add throws if the same API name appears twice for one
 							// group.
-							dgex.ArList.Add(apiName, uiName);
+							group.ArList.Add(apiName, uiName);
 						}
-						cmb.DocGroups.Add(dgex);
+						cardFullModel.DocGroups.Add(group);
 					}
 
-					Cards.Add(cmb);
+					Cards.Add(cardFullModel);
 				}
 			}
 		}
