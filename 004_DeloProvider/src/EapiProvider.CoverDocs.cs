@@ -26,17 +26,17 @@ namespace DeloProvider
 
                 for (int i = 0; i < cnt; i++)
                 {
-                    EApi.Correspondent ti = rc.Corresp[i];
+                    EApi.Correspondent correspondent = rc.Corresp[i];
                     
-                    if (ti.Kind == 2)//Внешняя
+                    if (correspondent.Kind == 2)//Внешняя
                     {
                         string corr = null;
                         
                         // A correspondent without an organisation gets a null organisation name.
-                        if (ti.Organiz != null)
-                            corr = (ti.Organiz as EApi.Organiz).Name;
+                        if (correspondent.Organiz != null)
+                            corr = (correspondent.Organiz as EApi.Organiz).Name;
 
-                        DpCoverDoc vm = new DpCoverDoc(ti.Isn, ti.Contents, corr, ti.OutNum, ti.OutDate, ti.Sign, ti.Consists, ti.Note);
+                        DpCoverDoc vm = new DpCoverDoc(correspondent.Isn, correspondent.Contents, corr, correspondent.OutNum, correspondent.OutDate, correspondent.Sign, correspondent.Consists, correspondent.Note);
                        
                         result.Add(vm);
 
