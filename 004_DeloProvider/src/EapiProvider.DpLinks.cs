@@ -10,31 +10,31 @@ namespace DeloProvider
 		async Task<DpRefLink[]> GetDpLinksAsync(string link, string rcIsn)
 		{
 			dynamic rc = EosLogic.GetRc(Convert.ToInt32(rcIsn));
-			int LinkCnt = Convert.ToInt32(rc.LinkCnt);
+			int linkCnt = Convert.ToInt32(rc.LinkCnt);
 			// The array is sized from LinkCnt, so LinkRef must hold at least that many entries.
-			var DpLinks = new DpRefLink[LinkCnt];
-			for (int i = 0; i < LinkCnt; i++)
+			var dpLinks = new DpRefLink[linkCnt];
+			for (int i = 0; i < linkCnt; i++)
 			{
-				EApi.LinkRef _link = rc.LinkRef[i];
+				EApi.LinkRef linkRef = rc.LinkRef[i];
 				var dpLink = new DpRefLink();
-				dpLink.Isn = Convert.ToInt32(_link.Isn);
+				dpLink.Isn = Convert.ToInt32(linkRef.Isn);
 				try
 				{
-					var rcLinkIsn = Convert.ToInt32(_link.RcLink.Isn);
+					var rcLinkIsn = Convert.ToInt32(linkRef.RcLink.Isn);
 					dpLink.RcLink = await GetFlatRcAsync(rcLinkIsn);
 				}
 				catch { }
-				dpLink.LinkIsn = Convert.ToInt32(_link.TypeLink.Isn);
-				dpLink.LinkName = Convert.ToString(_link.TypeLink.Name);
+				dpLink.LinkIsn = Convert.ToInt32(linkRef.TypeLink.Isn);
+				dpLink.LinkName = Convert.ToString(linkRef.TypeLink.Name);
 				// A link type with no back link leaves BackLinkIsn and BackLinkName null.
-				if (_link.TypeLink.BackLink != null)
+				if (linkRef.TypeLink.BackLink != null)
 				{
-					dpLink.BackLinkIsn = Convert.ToInt32(_link.TypeLink.BackLink.Isn);
-					dpLink.BackLinkName = Convert.ToString(_link.TypeLink.BackLink.Name);
+					dpLink.BackLinkIsn = Convert.ToInt32(linkRef.TypeLink.BackLink.Isn);
+					dpLink.BackLinkName = Convert.ToString(linkRef.TypeLink.BackLink.Name);
 				}
-				DpLinks[i] = dpLink;
+				dpLinks[i] = dpLink;
 			}
-			return DpLinks;
+			return dpLinks;
 		}
 
 	}
