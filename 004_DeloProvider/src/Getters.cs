@@ -14,13 +14,13 @@ namespace DeloProvider {
             var response = SqlQueries.ExecQuery(request, "GetDocGroup");
             if (response.Rows.Count > 0) {
                 var isn = Convert.ToInt32(response.Rows[0]["ISN_NODE"]);
-                var due1 = Convert.ToString(response.Rows[0]["DUE"]);
+                var dCode = Convert.ToString(response.Rows[0]["DUE"]);
                 var name = Convert.ToString(response.Rows[0]["CLASSIF_NAME"]);
                 var template = Convert.ToString(response.Rows[0]["SHABLON"]);
                 var isNode = Convert.ToInt32(response.Rows[0]["IS_NODE"]);
                 var rcTypeV = Convert.ToInt32(response.Rows[0]["RC_TYPE"]);
                 var rcType = (RcType)rcTypeV;
-                return new EdDocGroupModel(isn, due1, name, template, isNode, rcType);
+                return new EdDocGroupModel(isn, dCode, name, template, isNode, rcType);
             }
             return null;
         }
@@ -32,13 +32,13 @@ namespace DeloProvider {
             var response = await SqlQueries.ExecQueryAsync(request, "GetDocGroupAsync");
             if (response.Rows.Count > 0) {
                 var isn = Convert.ToInt32(response.Rows[0]["ISN_NODE"]);
-                var due1 = Convert.ToString(response.Rows[0]["DUE"]);
+                var dCode = Convert.ToString(response.Rows[0]["DUE"]);
                 var name = Convert.ToString(response.Rows[0]["CLASSIF_NAME"]);
                 var template = Convert.ToString(response.Rows[0]["SHABLON"]);
                 var isNode = Convert.ToInt32(response.Rows[0]["IS_NODE"]);
                 var rcTypeV = Convert.ToInt32(response.Rows[0]["RC_TYPE"]);
                 var rcType = (RcType)rcTypeV;
-                return new EdDocGroupModel(isn, due1, name, template, isNode, rcType);
+                return new EdDocGroupModel(isn, dCode, name, template, isNode, rcType);
             }
             return null;
         }
