@@ -19,7 +19,7 @@ namespace DeloProvider
 				return false;
 
 			// A null edsData makes this call throw before any database work.
-			var tableLength = Encoding.Default.GetByteCount(edsData);
+			var byteCount = Encoding.Default.GetByteCount(edsData);
 			var oBuff = Encoding.Default.GetBytes(edsData);
 			Command cmd = HeadWrapper.HeadLink.GetProc("import_file_eds");
 			cmd.Parameters.Append(PG.Get(cmd, "aIsnRefFile", DataTypeEnum.adInteger, 4, fileIsn, ParameterDirectionEnum.adParamInput));
@@ -29,7 +29,7 @@ namespace DeloProvider
 			// The signature text is sent as bytes in the system's default ANSI code page; the
 			// length passed is that byte count, not the character count, so the two must come from
 			// the same encoding.
-			cmd.Parameters.Append(PG.Get(cmd, "a_eds_body_blob", DataTypeEnum.adLongVarBinary, tableLength, oBuff, ParameterDirectionEnum.adParamInput));
+			cmd.Parameters.Append(PG.Get(cmd, "a_eds_body_blob", DataTypeEnum.adLongVarBinary, byteCount, oBuff, ParameterDirectionEnum.adParamInput));
 			cmd.Parameters.Append(PG.Get(cmd, "a_isn_sign_kind", DataTypeEnum.adInteger, 4, signKindIsn, ParameterDirectionEnum.adParamInput));
 			cmd.Parameters.Append(PG.Get(cmd, "a_certificate_owner", DataTypeEnum.adVarChar, 255, signer, ParameterDirectionEnum.adParamInput));
 			cmd.Parameters.Append(PG.Get(cmd, "a_signing_date", DataTypeEnum.adDBTimeStamp, 7, signDate, ParameterDirectionEnum.adParamInput));
