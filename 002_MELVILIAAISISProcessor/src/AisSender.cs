@@ -63,9 +63,8 @@ namespace MELVILIA.AIS.ISProcessor
                 },
             };
 
-            saveInventoryResponse responsePackage = SendRequest(
+            return SendRequest(
                 ref requestPackage, _srvClient.SaveAcceptanceInventory, requestId, psoId, psxId, sentElmIds);
-            return responsePackage;
         }
 
         public innerInventoryResponse Send_InnerInventory(
@@ -78,9 +77,8 @@ namespace MELVILIA.AIS.ISProcessor
                 System = GetSenderSystemBlock(externalSysId),
                 InnerInventories = innInvs
             };
-            innerInventoryResponse responsePackage = SendRequest(
+            return SendRequest(
                 ref requestPackage, _srvClient.SaveInnerInventory, psoRequestId, psoId, psxId, sentElmIds);
-            return responsePackage;
         }
 
         public inventoryTransferCompletedResponse Send_InventoriesTransferCompleted(
@@ -95,18 +93,16 @@ namespace MELVILIA.AIS.ISProcessor
             };
             // No element ids are passed, so transfer-completed and status packages are never
             // linked to sent elements.
-            inventoryTransferCompletedResponse responsePackage = SendRequest(
+            return SendRequest(
                 ref requestPackage, _srvClient.InvTransferCompleted, psoRequestId, psoId, psxId, null);
-            return responsePackage;
         }
 
         public getInventoryStatusResponse Send_GetAcceptanceInventoryStatus(
             string externalSysId, long inventoryId, Guid? psoRequestId, int? psoId, int? psxId)
         {
             getInventoryStatusRequest requestPackage = Create_getInventoryStatusRequest(externalSysId, inventoryId);
-            getInventoryStatusResponse responsePackage = SendRequest(
+            return SendRequest(
                 ref requestPackage, _srvClient.GetInventoryStatus, psoRequestId, psoId, psxId, null);
-            return responsePackage;
         }
     }
 }

@@ -41,14 +41,13 @@ namespace MELVILIA.AIS.ISProcessor
             PackageType pType, string pEntry)
             where T : abstractPackageRequest, new()
         {
-            T request = new T
+            return new T
             {
                 idpackage = Guid.NewGuid().ToString().ToUpper(),
                 dateoftransmission = ToPacketTs(DateTime.Now),
                 type = pType,
                 entry = pEntry,
             };
-            return request;
         }
 
         /// <summary>
