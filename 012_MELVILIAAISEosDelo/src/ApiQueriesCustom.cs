@@ -16,8 +16,7 @@ namespace MELVILIA.AIS.EosDelo
             // Each code is wrapped in single quotes so the array can be joined into an SQL IN
             // list; an empty result passes an empty array on.
             var codes = list.Select(x => "'" + x.DCode + "'").ToArray();
-            var res = SqlQueriesCustom.GetDepartmentsForNomencls(codes, false);
-            return res;
+            return SqlQueriesCustom.GetDepartmentsForNomencls(codes, false);
         }
 
         /// <summary>

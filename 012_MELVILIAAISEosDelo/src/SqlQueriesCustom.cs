@@ -59,9 +59,7 @@ namespace MELVILIA.AIS.EosDelo
 
 			object rez = SqlQueries.ExecuteScalar(query);
 
-			string rezz = Convert.ToString(rez)?.Trim() ?? string.Empty;
-
-			return rezz;
+			return Convert.ToString(rez)?.Trim() ?? string.Empty;
 		}
 
 		/// <summary>
@@ -704,8 +702,7 @@ namespace MELVILIA.AIS.EosDelo
 		public static string GetSystemUserName(int isn)
 		{
 			object ret = SqlQueries.ExecuteScalar($@"select oracle_id from user_cl where ISN_LCLASSIF={isn}");
-			string retStr = Convert.ToString(ret)?.Trim() ?? string.Empty;
-			return retStr;
+			return Convert.ToString(ret)?.Trim() ?? string.Empty;
 		}
 
 		/// <summary>
@@ -743,8 +740,7 @@ namespace MELVILIA.AIS.EosDelo
 		public static string GetDepartmentNameByDueCode(string dueCode)
 		{
 			object ret = SqlQueries.ExecuteScalar(@"SELECT classif_name from DEPARTMENT where DUE='" + dueCode?.Replace("'", "''") + "'");
-			string retStr = Convert.ToString(ret)?.Trim() ?? string.Empty;
-			return retStr;
+			return Convert.ToString(ret)?.Trim() ?? string.Empty;
 		}
 
 		public static string GetSomeFun(int isn, dynamic parrent)
