@@ -487,13 +487,13 @@ namespace MELVILIA.AIS.EosDelo
 					if (dr["NonECPFileCount"].CheckOnNull())
 						nonEcpFileCount = Convert.ToInt32(dr["NonECPFileCount"]);
 
-					int doCISN = Convert.ToInt32(dr["ISN_DOC"]);
+					int docIsn = Convert.ToInt32(dr["ISN_DOC"]);
 					int docKind = Convert.ToInt32(dr["KIND_DOC"]);
 					RcType kind = (RcType)docKind;
 
-					DocRcModel doCuMent = new DocRcModel
+					DocRcModel docModel = new DocRcModel
 						(
-						doCISN,
+						docIsn,
 						kind,
 						numInKeep,
 						Convert.ToString(dr["FREE_NUM"]),
@@ -509,7 +509,7 @@ namespace MELVILIA.AIS.EosDelo
 						numGroup,
 						Convert.ToString(dr["Note"])
 						);
-					rezult.Add(doCuMent);
+					rezult.Add(docModel);
 				}
 
 				int i = 0;
@@ -649,10 +649,10 @@ namespace MELVILIA.AIS.EosDelo
 
 			object rez = SqlQueries.ExecuteScalar(query);
 
-			string rezz = Convert.ToString(rez)?.Trim() ?? string.Empty;
+			string owner = Convert.ToString(rez)?.Trim() ?? string.Empty;
 
 			// The owner text is trimmed and then cut to at most 300 characters.
-			return rezz.Length <= 300 ? rezz : rezz.Substring(0, 300);
+			return owner.Length <= 300 ? owner : owner.Substring(0, 300);
 		}
 
 		public static DateTime GetSourceApproveTs(RcType kind, int isn)
