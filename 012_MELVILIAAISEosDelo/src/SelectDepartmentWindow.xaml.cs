@@ -232,12 +232,12 @@ namespace MELVILIA.AIS.EosDelo
         /// <summary>
         /// Rejects departments that start after the given year; the end date is not checked here.
         /// </summary>
-        private bool CheckStartDate(DepartmentNodeViewModel node, int date)
+        private bool CheckStartDate(DepartmentNodeViewModel node, int year)
         {
             if (!node.Source.START_DATE.HasValue) {
                 return true;
             }
-            if (node.Source.START_DATE.Value.Year > date) {
+            if (node.Source.START_DATE.Value.Year > year) {
                 return false;
             }
             return true;
