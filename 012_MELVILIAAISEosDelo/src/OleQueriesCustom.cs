@@ -45,7 +45,7 @@ namespace MELVILIA.AIS.EosDelo
 
                     // Closing also sets the archive flag and records the active user as closer
                     // and today as the close date.
-                    sql = $"update nomenkl_cl set closed=1, arch_flag={1}, close_who={HeadWrapper.ActiveUser.Isn}, close_date=? where isn_lclassif={deloIsn}";
+                    sql = $"update nomenkl_cl set closed=1, arch_flag=1, close_who={HeadWrapper.ActiveUser.Isn}, close_date=? where isn_lclassif={deloIsn}";
                     command = new OleDbCommand(sql, connection);
                     command.Parameters.AddWithValue("@closeDate", DateTime.Today);
                     command.ExecuteNonQuery();
