@@ -42,9 +42,7 @@ namespace DeloProvider
 			while (fio.Contains("  "))
 				fio = fio.Replace("  ", " ");
 
-			var a = fio.Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
-			var l = a.ToList();
-			return l;
+			return fio.Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries).ToList();
 		}
 	}
 }

@@ -62,8 +62,7 @@ namespace DeloProvider
 
         private static async Task<HttpResponseMessage> SendRequestAsync(HttpRequestMessage request)
         {
-            HttpResponseMessage response = await CustomClient.SendAsync(request);
-            return response;
+            return await CustomClient.SendAsync(request);
         }
 
         internal static async Task LoginAsync(string user, string pass, string appId)

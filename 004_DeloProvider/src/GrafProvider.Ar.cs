@@ -42,8 +42,7 @@ namespace DeloProvider
             var qc = new QueryContainer(query);
             var response = await CoreHost.ExecuteAsync(qc);
             var value = JsonProcessor.FindFirstValue(Convert.ToString(response.Obj));
-            var result = EdTypeConverter.TryConvertToUnsafe<T>(value);
-            return result;
+            return EdTypeConverter.TryConvertToUnsafe<T>(value);
         }
 
         public async Task<bool> IsDocGroupContainsArAsync(string dgDue, string apiName)

@@ -42,13 +42,11 @@ public sealed partial class GrafProvider : BaseProvider, IDeloProvider {
   {
     // Doubled braces in the interpolated strings produce literal braces in the query text. For
     // example, rcIsn 42 and arName "NUM_IN_KEEP" give {getDocRc(isnDoc: 42){arRcValue{numInKeep}}}.
-    string result = await ExecuteScalarAsync<string>("{" +
-                                                       $"getDocRc(isnDoc: {rcIsn}){{" +
-                                                         $"arRcValue{{{arName.ToCamelCase('_')}}}" +
-                                                       "}" +
-                                                     "}");
-
-    return result;
+    return await ExecuteScalarAsync<string>("{" +
+                                                $"getDocRc(isnDoc: {rcIsn}){{" +
+                                                  $"arRcValue{{{arName.ToCamelCase('_')}}}" +
+                                                "}" +
+                                              "}");
   }
 
   #region Встроенные функции

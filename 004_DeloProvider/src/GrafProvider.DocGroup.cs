@@ -51,13 +51,10 @@ namespace DeloProvider
                 }
 
                 // The raw kind string is kept alongside the mapped enum.
-                var result =
-                    new EdDocGroupModel(isnNode, dcode, clsName, shablon, isNode, rcType)
-                    {
-                        RcKindByGraph = rcTypeStr
-                    };
-
-                return result;
+                return new EdDocGroupModel(isnNode, dcode, clsName, shablon, isNode, rcType)
+                {
+                    RcKindByGraph = rcTypeStr
+                };
             }
 
             // Null means the service returned no group for this code.

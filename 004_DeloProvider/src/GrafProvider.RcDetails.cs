@@ -40,11 +40,8 @@ namespace DeloProvider
 
 			var response = await CoreHost.ExecuteAsync(qc);
 			var item = response.Obj.data.getRefSend;
-			var result =
-				new AddrModel(item.isnRefSend, item.isnRefDoc, item.sendPerson, item.isnDelivery, item.sendDate,
-					item.isnContact, item.note, item.regN, item.regDate);
-
-			return result;
+			return new AddrModel(item.isnRefSend, item.isnRefDoc, item.sendPerson, item.isnDelivery, item.sendDate,
+				item.isnContact, item.note, item.regN, item.regDate);
 		}
 
 		public async Task<DpRefLink[]> GetRefLinksAsync(int rcIsn)

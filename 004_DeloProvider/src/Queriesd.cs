@@ -23,14 +23,12 @@ namespace DeloProvider
 
             // Fields are read dynamically; a missing getDepartment in the response fails here at
             // run time.
-            gDepartment result = new gDepartment
+            return new gDepartment
             (
                 (response.Obj).data.getDepartment.isnNode,
                 (response.Obj).data.getDepartment.due,
                 (response.Obj).data.getDepartment.cardName
             );
-
-            return result;
         }
 
         public static async Task<gDepartment[]> GetDepartmentsCrAsync()
