@@ -12,7 +12,7 @@ namespace DeloProvider
 
         internal DpDelivery(EApi.Delivery source)
         {
-            Isn = (int)Convert.ToInt32(source.Isn);
+            Isn = Convert.ToInt32(source.Isn);
             Name = Convert.ToString(source.Name);
         }
 
@@ -20,7 +20,7 @@ namespace DeloProvider
         {
             // Dynamic dispatch picks the Convert overload matching the runtime type of the raw
             // value.
-            Isn = (int)Convert.ToInt32((dynamic)isn);
+            Isn = Convert.ToInt32((dynamic)isn);
             Name = Convert.ToString((dynamic)name);
         }
 

@@ -9,17 +9,17 @@ namespace DeloProvider
 
         internal DpOrganiz(EApi.Organiz source)
         {
-            Isn = (int)Convert.ToInt32(source.Isn);
+            Isn = Convert.ToInt32(source.Isn);
             // Parent is dereferenced without a check, so a record without a parent throws here.
-            ParentIsn = (int)Convert.ToInt32(source.Parent.Isn);
+            ParentIsn = Convert.ToInt32(source.Parent.Isn);
             // A record flagged as a node is treated as not expandable, so the flag is inverted
             // here.
-            IsExpandable = (bool)!source.IsNode;
-            DCode = (string)CustomConverter.ToString(source.DCode);
-            Name = (string)CustomConverter.ToString(source.Name);
-            UNP = (string)CustomConverter.ToString(source.INN);
-            PIndex = (string)CustomConverter.ToString(source.PostIndex);
-            Email = (string)CustomConverter.ToString(source.EMAIL);
+            IsExpandable = !source.IsNode;
+            DCode = CustomConverter.ToString(source.DCode);
+            Name = CustomConverter.ToString(source.Name);
+            UNP = CustomConverter.ToString(source.INN);
+            PIndex = CustomConverter.ToString(source.PostIndex);
+            Email = CustomConverter.ToString(source.EMAIL);
         }
 
         internal DpOrganiz(

@@ -60,7 +60,7 @@ namespace DeloProvider
         {
           var item = response.Obj.data.linkClsPg.items[i];
 
-          var isn = (int)Convert.ToInt32(item.isnLclassif);
+          int isn = Convert.ToInt32(item.isnLclassif);
 
           // The label joins the link name and its paired link name, for example "A - B". A missing
           // pareLinkCl fails here, not later.
@@ -93,9 +93,9 @@ namespace DeloProvider
         {
           var item = response.Obj.data.organizClsPg.items[i];
 
-          var isn = (int)Convert.ToInt32(item.isnNode);
-          int parentIsn = (int)Convert.ToInt32(item.isnHighNode);
-          bool isNode = (bool)Convert.ToBoolean(item.isNode);
+          int isn = Convert.ToInt32(item.isnNode);
+          int parentIsn = Convert.ToInt32(item.isnHighNode);
+          bool isNode = Convert.ToBoolean(item.isNode);
           string due = CustomConverter.ToString(item.due);
           string name = CustomConverter.ToString(item.classifName);
           string unp = CustomConverter.ToString(item.inn);
