@@ -19,7 +19,7 @@ namespace DeloProvider
 		protected Dictionary<SpecificParamKind, string> _SpecificParams;
 		public Dictionary<SpecificParamKind, string> SpecificParams => _SpecificParams;
 
-		internal bool _AlloShowSuccessConnectionMessage;
+		internal bool _AllowShowSuccessConnectionMessage;
 
 		public AuthKindEnum AuthKind { get; internal set; }
 
@@ -30,7 +30,7 @@ namespace DeloProvider
 
 		public void AllowShowSuccessConnectionMessage()
 		{
-			_AlloShowSuccessConnectionMessage = true;
+			_AllowShowSuccessConnectionMessage = true;
 		}
 
 		protected void CheckLoginParamsCount(int expectedLen, string[] values)
@@ -43,7 +43,7 @@ namespace DeloProvider
 		protected void ShowSuccessConnectionMessage(string title, string login, string fio, string dep, string card, List<string> availableCardList)
 		{
 			// The message is shown only after AllowShowSuccessConnectionMessage has set the flag.
-			if (_AlloShowSuccessConnectionMessage)
+			if (_AllowShowSuccessConnectionMessage)
 			{
 				EdExtensions.EdMessa.ShowInfo("Сведения о пользователе:\r\n\r\n"
 					+ $"Логин: {login}\r\n"
@@ -55,7 +55,7 @@ namespace DeloProvider
 					+ ".", title);
 				// The flag is reset so the message appears only once per
 				// AllowShowSuccessConnectionMessage call.
-				_AlloShowSuccessConnectionMessage = false;
+				_AllowShowSuccessConnectionMessage = false;
 			}
 		}
 
