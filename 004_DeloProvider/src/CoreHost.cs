@@ -11,7 +11,7 @@ namespace DeloProvider
 {
     internal static class CoreHost
     {
-        private static string _baseIP;
+        private static string _baseUrl;
         private static string _loginUrl;
         private static string _logoutUrl;
         private static string _queryUrl;
@@ -48,12 +48,12 @@ namespace DeloProvider
             IPAddress ip;
             if (IPAddress.TryParse(ipAdr, out ip))
             {
-                _baseIP = "https://" + fullIpAdr;
-                _loginUrl = _baseIP + "/CoreHost/identity/api/login/";
-                _logoutUrl = _baseIP + "/CoreHost/identity/api/logout/";
-                _queryUrl = _baseIP + "/CoreHost/gql/query/";
-                SrvAuthLoginUrl = _baseIP + "/";
-                SrvGraphiQLUrl = _baseIP + "/CoreHost/graphiql/";
+                _baseUrl = "https://" + fullIpAdr;
+                _loginUrl = _baseUrl + "/CoreHost/identity/api/login/";
+                _logoutUrl = _baseUrl + "/CoreHost/identity/api/logout/";
+                _queryUrl = _baseUrl + "/CoreHost/gql/query/";
+                SrvAuthLoginUrl = _baseUrl + "/";
+                SrvGraphiQLUrl = _baseUrl + "/CoreHost/graphiql/";
 
             }
             else
@@ -126,11 +126,11 @@ namespace DeloProvider
                 case HttpStatusCode.OK:
                     return new QueryExecutionResponse(response.StatusCode, rawContent);
                 case HttpStatusCode.Forbidden:
-                    BaseResponse forbidenResponse = JsonConvert.DeserializeObject<BaseResponse>(rawContent);
-                    throw new UnauthorizedAccessException(forbidenResponse.Message);
+                    BaseResponse forbiddenResponse = JsonConvert.DeserializeObject<BaseResponse>(rawContent);
+                    throw new UnauthorizedAccessException(forbiddenResponse.Message);
                 case HttpStatusCode.InternalServerError:
-                    BaseResponse str500 = JsonConvert.DeserializeObject<BaseResponse>(rawContent);
-                    return new QueryExecutionResponse(response.StatusCode, str500.Message);
+                    BaseResponse serverErrorResponse = JsonConvert.DeserializeObject<BaseResponse>(rawContent);
+                    return new QueryExecutionResponse(response.StatusCode, serverErrorResponse.Message);
                 default:
                     throw new Exception(String.Format("{0}", response.StatusCode));
             }
