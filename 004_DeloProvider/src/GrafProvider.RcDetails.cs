@@ -64,9 +64,9 @@ namespace DeloProvider
 			var result = new List<DpCoverDoc>();
 			foreach (var item in data)
 			{
-				var refLink = new DpCoverDoc(item.isnLinkedDoc, null, null, null, item.dateLink, item.person, null, item.note);
+				var coverDoc = new DpCoverDoc(item.isnLinkedDoc, null, null, null, item.dateLink, item.person, null, item.note);
 
-				result.Add(refLink);
+				result.Add(coverDoc);
 			}
 
 			// Cover documents have no rank grouping. The newest link comes first, and the linked
